@@ -1,0 +1,7 @@
+/// <summary>
+/// Last parsed bundle list, shared across scenes.
+/// </summary>
+public class AssetBundleConfig
+{
+	public static AssetBundleResponses response;
+}

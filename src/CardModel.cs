@@ -1,0 +1,14 @@
+using UnityEngine;
+using DG.Tweening;
+
+
+
+/// <summary>
+/// Card component holding its value, index and whether it is revealed.
+/// </summary>
+public class CardModel : MonoBehaviour 
+{
+	public bool revealed;
+	public int value;
+	public int index;
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class DeviceLookUp : MonoBehaviour
+{
+    public static bool DoesCurrentDeviceRequireSmallAssetBundle()
+    {
+        return false;
+    }
+}

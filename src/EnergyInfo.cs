@@ -1,0 +1,6 @@
+using UnityEngine;
+public class EnergyInfo
+{
+    public string id;
+    public int amount;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class LastTurnResult
+{
+    public static TurnResult turnResult;
+}

@@ -1,0 +1,10 @@
+using Newtonsoft.Json;
+
+public class MainConfigResponse
+{
+    private string status;
+
+    private string utc;
+
+    public SingleConfig[] data;
+}

@@ -1,0 +1,4 @@
+public class PlayerModel
+{
+    public int points;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Repeat
+{
+    public static bool repeat= false;
+}

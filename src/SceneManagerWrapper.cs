@@ -1,0 +1,10 @@
+using UnityEngine.SceneManagement;
+
+public class SceneManagerWrapper  {
+
+	
+	public static void LoadSceneAsync(string scene)
+	{
+		SceneManager.LoadSceneAsync(scene);
+	}
+}

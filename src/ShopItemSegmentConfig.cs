@@ -1,0 +1,33 @@
+using System.Collections.Generic;
+
+public class ShopItemSegmentConfig
+{
+	public string name;
+
+	public bool available = true;
+
+	public ShopItemConfig[] items;
+
+	public string generatedOfferVesion;
+
+	/// <summary>
+	/// The copy shares the item objects. generatedOfferVesion is not copied.
+	/// </summary>
+	public ShopItemSegmentConfig ExtractVisible()
+	{
+		ShopItemSegmentConfig shopItemSegmentConfig = new ShopItemSegmentConfig();
+		List<ShopItemConfig> list = new List<ShopItemConfig>();
+		ShopItemConfig[] array = items;
+		foreach (ShopItemConfig shopItemConfig in array)
+		{
+			if (shopItemConfig.visible)
+			{
+				list.Add(shopItemConfig);
+			}
+		}
+		shopItemSegmentConfig.items = list.ToArray();
+		shopItemSegmentConfig.name = name;
+		shopItemSegmentConfig.available = available;
+		return shopItemSegmentConfig;
+	}
+}

@@ -1,0 +1,6 @@
+public class ShopLimitedOrders
+{
+	public string id;
+
+	public int amount;
+}

@@ -1,0 +1,6 @@
+public class TypeAmountConfig
+{
+    public string type;
+
+    public int amount;
+}

@@ -1,0 +1,96 @@
+using System.Collections;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class WorldUI : MonoBehaviour
+{
+    Transform[] worldPanels;
+    private int currentPos = 0;
+    private Transform currentPanel;
+    public WorldPanelScroll wps;
+    public Transform leftArrow;
+    public Transform rightArrow;
+    public Transform playButton;
+    private bool isMoving = false;
+
+    /// <summary>
+    /// Registers every page with wps and makes the first page current. The left arrow is hidden
+    /// because the view starts at position 0.
+    /// </summary>
+    public void LoadPanels(Transform[] panels)
+    {
+        this.wps.Reload();
+        foreach (var panel in panels)
+        {
+            this.wps.AddPanel(panel);
+        }
+        this.worldPanels = panels;
+        this.currentPanel = this.worldPanels[0];
+        this.leftArrow.gameObject.SetActive(false);
+    }
+
+    /// <summary>
+    /// dir is the page step added to currentPos. Calls made while a slide is running are ignored.
+    /// </summary>
+    public void Move(int dir)
+    {
+        if (isMoving) return; 
+
+        this.currentPos += dir;
+        this.currentPanel = this.worldPanels[currentPos];
+
+        if (this.currentPanel.GetComponent<WorldComponent>().isEnabled == true)
+        {
+            if (WorldsManager.Instance.ChangeWorldPossible() == true)
+            {
+                // The stored world is the model index plus one, e.g. index 2 is saved as 3.
+                PreferencesConfig.preferences.world = this.worldPanels[currentPos].GetComponent<WorldComponent>().GetModel().index + 1;
+            }
+
+            this.playButton.gameObject.SetActive(true);
+        }
+        else
+        {
+            this.playButton.gameObject.SetActive(false);
+        }
+
+        // At either end only that end's arrow is hidden; the other arrow keeps its earlier state.
+        if (this.currentPos == 0)
+        {
+            this.leftArrow.gameObject.SetActive(false);
+        }
+        else if (this.currentPos == this.worldPanels.Length - 1)
+        {
+            this.rightArrow.gameObject.SetActive(false);
+        }
+        else
+        {
+            this.leftArrow.gameObject.SetActive(true);
+            this.rightArrow.gameObject.SetActive(true);
+        }
+
+        // Every page slides one canvas width opposite to dir, which brings the target page into
+        // view.
+        foreach (var panel in this.worldPanels)
+        {
+            StartCoroutine(Move(0.3f, panel, (Vector2)panel.position, -dir));
+        }
+    }
+
+    /// <summary>
+    /// The final assignment snaps to the exact end position, whatever the frame timing. isMoving is
+    /// cleared by whichever page's coroutine finishes.
+    /// </summary>
+    public IEnumerator Move(float duration, Transform t, Vector2 initPos, float direction)
+    {
+        isMoving = true;
+        var time = Time.time;
+        while (Time.time - time < duration)
+        {
+            t.position = Vector2.Lerp(initPos, new Vector2(initPos.x + WelcomeUIReferences.Instance.welcomeUICanvas.pixelRect.width * direction, initPos.y), (Time.time - time) / duration);
+            yield return new WaitForFixedUpdate();
+        }
+        t.position = new Vector2(initPos.x + WelcomeUIReferences.Instance.welcomeUICanvas.pixelRect.width * direction, initPos.y);
+        isMoving = false;
+    }
+}
