@@ -190,7 +190,7 @@ public class AI : MonoBehaviour
             // Memory is updated from the previous turn before choosing, so tiles revealed last
             // turn can already be used.
             GetLastTurn();
-            if (MainConfig.Instance.gameplayConf.gameplayState == GameplayMessageData.State.ready)
+            if (MainConfig.Instance.gameplayConf.gameplayState == GameplayState.PlayerTurn)
             {
                 // The random fallback picks need at least one active tile, and a second active
                 // tile with a different index; otherwise these loops never end.

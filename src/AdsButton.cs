@@ -1,9 +1,6 @@
 using UnityEngine;
 using TMPro;
 using UnityEngine.UI;
-using PlayFab;
-using PlayFab.ClientModels;
-using PlayFab.Json;
 
 public class AdsButton : MonoBehaviour
 {

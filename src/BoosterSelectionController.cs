@@ -1,4 +1,3 @@
-using Assets.Scripts.Server;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

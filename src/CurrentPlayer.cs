@@ -1,11 +1,8 @@
 using UnityEngine;
 using System.Security.Cryptography;
 using UnityEngine.SceneManagement;
-using DigitalOpus.MB.Core;
-using BestHTTP.WebSocket;
 using UnityEngine.UI;
 using TMPro;
-using UnityEngine.Networking;
 using Newtonsoft.Json;
 
 /// <summary>

@@ -349,7 +349,7 @@ public class DeltaDnaController : MonoBehaviour
 		if (parameters.ContainsKey("iapProduct"))
 		{
 			string iapProductID = GetIapProductID(parameters["iapProduct"].ToString());
-			Product product = IAPController.GetProduct(iapProductID);
+			UnityEngine.Purchasing.Product product = IAPController.GetProduct(iapProductID);
 			IAPController.InitiatePurchaseFromDelta(iapProductID);
 		}
 	}

@@ -1,5 +1,4 @@
 using System;
-using Facebook.MiniJSON;
 using Facebook.Unity;
 using TMPro;
 using UnityEngine;

@@ -394,7 +394,7 @@ public class IAPController : MonoBehaviour, IStoreListener
      /// <summary>
      /// When the store is not ready yet, the player sees only a floating "waiting" text.
      /// </summary>
-     public static void InitiatePurchase(ShopItemConfig itemConfig, Image displayImage)
+     public static void InitiatePurchase(ShopItemConfig itemConfig, Image displayImage = null)
     {
         lastClickedTileImage = displayImage;
 

@@ -87,6 +87,16 @@ public class InitializeGUI : MonoBehaviour
 
     }
 
+    /// <summary>
+    /// Repeat mode (bot matches back to back): starts the next match in the last selected world.
+    /// </summary>
+    private void Find()
+    {
+        PreferencesConfig.preferences.world = Mathf.Max(1, WorldsManager.Instance.GetLastSelectedWorld());
+        PreferencesConfig.preferences.assetbundle = WorldsManager.Instance.GetWorld(PreferencesConfig.preferences.world).bundle;
+        UnityEngine.SceneManagement.SceneManager.LoadScene("GameplayScene");
+    }
+
     public void ResetGUI()
     {
         GetProfile();

@@ -103,7 +103,7 @@ public static class Localization
 		}
 	}
 
-	public static string GetLocalizedString( string Key, string defaultValue )
+	public static string GetLocalizedString( string Key, string defaultValue = null )
 	{
 		// The implicit conversions from string and back to string look the key up in the current
 		// language.

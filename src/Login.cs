@@ -5,7 +5,6 @@ using System.Linq;
 using UnityEngine.UI;
 using Newtonsoft.Json;
 using System.Text;
-using UnityEngine.Networking;
 using UnityEngine.Events;
 using System;
 using TheNextFlow.UnityPlugins;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using BestHTTP.WebSocket;
 using Newtonsoft.Json;
 using UnityEngine;
 

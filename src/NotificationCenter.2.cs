@@ -19,7 +19,6 @@ public partial class NotificationCenter {
   public event TurnMessageEventHandler TurnOvertimeMessageEvent;
   public event MessageEventHandler StartTurnMessageEvent;
   public event StringMessageEventHandler SendLogToServerEvent;
-  public event WarningEventHandler WarningReceivedEvent;
   public event TurnMessageEventHandler FinishTurnEvent;
   public event InitResultEventHandler InitResultEvent;
   public event DoubleEventHandler TurnStartEvent;
@@ -53,7 +52,8 @@ public partial class NotificationCenter {
   public static NotificationCenter Instance {
     get {
       if (instance == null) {
-        instance = new NotificationCenter();
+        instance = new UnityEngine.GameObject("NotificationCenter").AddComponent<NotificationCenter>();
+        DontDestroyOnLoad(instance.gameObject);
       }
       return instance;
     }

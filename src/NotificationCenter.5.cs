@@ -15,7 +15,7 @@ public partial class NotificationCenter : MonoBehaviour {
 	public event TransformArrayEventHandler WorldsLoadededEvent;
 	public event StringMessageEventHandler SwipedEvent;
 	/// <summary>
-	/// Carries the text together with a Vector3 position where it should appear.
+	/// Carries the text together with the Transform where it should appear, a size and a duration.
 	/// </summary>
 	public event FloatingTextEventHandler FloatingText;
 	public event MessageEventHandler SpawnShopOptions; 
@@ -23,12 +23,6 @@ public partial class NotificationCenter : MonoBehaviour {
 	public event MessageEventHandler ShowLeaderboards;
 	public event StringMessageEventHandler ShowNotification;
 	public event MessageEventHandler GetPreferences;
-	/// <summary>
-	/// Passes the GameObject that describes the booster; BoosterRemoved uses the same handler
-	/// signature.
-	/// </summary>
-	public event CustomizationBoosterEventHandler BoosterClicked;
-	public event CustomizationBoosterEventHandler BoosterRemoved;
 	public event MessageEventHandler GridSizeOptionClicked;
 	public event MessageEventHandler DeckOptionClicked;
 	public event MessageEventHandler NextSceneTransition;
@@ -54,11 +48,6 @@ public partial class NotificationCenter : MonoBehaviour {
 	public event MessageEventHandler ChatOptionsSpawned;
 
     /// <summary>
-    /// Customization booster event handler.
-    /// </summary>
-    public delegate void CustomizationBoosterEventHandler(GameObject boosterDescription);
-
-    /// <summary>
     /// Transform array event handler.
     /// </summary>
     public delegate void TransformArrayEventHandler(Transform[] worldTransformArray);
@@ -68,5 +57,4 @@ public partial class NotificationCenter : MonoBehaviour {
 	/// </summary>
 	public delegate void MessageEventHandler();
 	public delegate void StringMessageEventHandler(string message);
-	public delegate void FloatingTextEventHandler(string message, Vector3 location);
 }

@@ -59,7 +59,6 @@ public partial class NotificationCenter {
     public event MessageEventHandler HideBubble;
 
     public event MessageEventHandler GoToNextStep;
-    public event TutorialStepEventHadler GoToStep;
 
     public event MessageEventHandler TutorialOpponentMove;
     public event MessageEventHandler TutorialLockGrid;

@@ -8,44 +8,27 @@ public partial class NotificationCenter
     #region Observer
 
     // Connection
-    public delegate void MessageEventHandler();
     /// <summary>
     /// Subscribers are called in the order they subscribed. If one throws, the exception reaches
     /// the caller of the dispatcher and the handlers after it are not run.
     /// </summary>
     public event MessageEventHandler OnSocketConnectedEvent;
     public delegate void FloatEventHandler(float f);
-    public delegate void StringMessageEventHandler(string m);
     public delegate void WarningEventHandler(WarningMessage m);
-    /// <summary>
-    /// This is a different event from BundlesLoaded, and OnBundlesLoadedEvent never raises it.
-    /// </summary>
-    public event MessageEventHandler BundlesLoadedEvent;
 
     // Loader
-    public event MessageEventHandler LoaderNextStep;
     public event MessageEventHandler ConfigsDownloaded;
-    public event MessageEventHandler ProgressBarStartedEvent;
-    public event MessageEventHandler ProgressBarReachedEndEvent;
-    public event MessageEventHandler ProgressBarEndedEvent;
 
     // Game
     public event MessageEventHandler GameReadyEvent;
-    public event MessageEventHandler TurnTransitionEvent;
     public event MessageEventHandler ChatWindowOpened;
     public event MessageEventHandler LockBottomScrollEvent;
-    public event MessageEventHandler AFK;
 
     // World
-    public event MessageEventHandler WorldUnlockedAnimationEnded;
-    public event MessageEventHandler ReadyToMoveToWorld;
-    public event IntMessageEventHandler NewWorldUnlocked;
-    public event IntMessageEventHandler ScrollToWorld;
     /// <summary>
     /// WorldsLoaded hands subscribers the world Transforms in a single call rather than one event
     /// per world.
     /// </summary>
-    public delegate void TransformArrayEventHandler(Transform[] pArray);
     public event TransformArrayEventHandler WorldsLoaded;
 
     // Summary
@@ -54,20 +37,15 @@ public partial class NotificationCenter
     public event MessageEventHandler IapValidated;
 
     // Scene manager
-    public event MessageEventHandler NextSceneTransition;
-    public event MessageEventHandler SearchingForOpponent;
 
     // Popups
     public event MessageEventHandler PopupCreated;
     public event MessageEventHandler TutorialCanvasClick;
 
     // tutorial
-    public event MessageEventHandler TutorialLoadBundles;
     public event MessageEventHandler GiftTimerEnded;
     public event MessageEventHandler BgClickEvent;
     public event MessageEventHandler BoosterTutorialComplete;
-    public event MessageEventHandler TutorialLockGrid;
-    public event MessageEventHandler TutorialUnlockGrid;
 
 
     public event MessageEventHandler TutorialToWelcome;
@@ -78,18 +56,13 @@ public partial class NotificationCenter
     public event MessageEventHandler TutorialSetPlayers;
 
     // tutorial
-    public event MessageEventHandler UndarkenScreen;
-    public event MessageEventHandler DarkenScreen;
     public event MessageEventHandler ToPair;
     public event MessageEventHandler ToNoMatch;
-    public event MessageEventHandler GoToNextStep;
     public event MessageEventHandler ShowBgEvent;
     public event MessageEventHandler HideBGEvent;
     public event MessageEventHandler CallParallax;
     public event StringMessageEventHandler ShowBubbleEvent;
     public event MessageEventHandler HideBubbleEvent;
-    public event MessageEventHandler TutorialCardClicked;
-    public event MessageEventHandler TutorialBadCardClicked;
 
 
     /// <summary>
@@ -100,13 +73,6 @@ public partial class NotificationCenter
     public event MessageEventHandler TutorialStep2;
     public event MessageEventHandler TutorialStep4;
     public event MessageEventHandler TutorialStepGameStart;
-    public event IntMessageEventHandler PopUpCardTutorial;
-    public event MessageEventHandler TutorialOpponentMove;
-    public event MessageEventHandler TutorialDone;
-    public event MessageEventHandler TutorialOpponentMistake;
-    public event MessageEventHandler StartTutorialGameplay;
-    public event MessageEventHandler TutorialOpponentTurn;
-    public event MessageEventHandler TutorialYourTurn;
     public event MessageEventHandler TutorialStartEvent;
     public event MessageEventHandler TutorialCommandsBegin;
     public event MessageEventHandler TutorialCommandsFinish;
@@ -132,8 +98,6 @@ public partial class NotificationCenter
 
     // Gifts
     public event MessageEventHandler GiftBoxFocusedEvent;
-    public event MessageEventHandler TempDisplayGiftBoxEvent;
-    public event MessageEventHandler CardBoughtEvent;
     public event MessageEventHandler GiftBoxUnfocusedEvent;
 
     public event MessageEventHandler ChatOptionsSpawnedEvent;
@@ -151,10 +115,7 @@ public partial class NotificationCenter
     public event MessageEventHandler QuitButtonClicked;
 
     // Animations
-    public event MessageEventHandler YourTurnAnimationStarted;
-    public event MessageEventHandler YourTurnAnimationEnded;
 
-    public event IntMessageEventHandler SyncTimer;
     public event MessageEventHandler NetworkChecked;
     public event MessageEventHandler CloseConnectionEvent;
 
@@ -177,13 +138,11 @@ public partial class NotificationCenter
     public event MessageEventHandler OpponentTurn;
     public event MessageEventHandler MyTurnTurnTimerEnded;
     public event MessageEventHandler OpTurnTurnTimerEnded;
-    public event MessageEventHandler CheckBoardState;
 
     public event StringMessageEventHandler LogMessageEvent;
 
     public event MessageEventHandler OpponentDidNotJoinTheMatch;
 
-    public event MessageEventHandler GridLoadedEvent;
 
     public event MessageEventHandler GridErrorEvent;
     public event MessageEventHandler CantSyncError;
@@ -194,13 +153,10 @@ public partial class NotificationCenter
 
     public event MessageEventHandler ChatOptionsSwitch;
 
-    public event StringMessageEventHandler ShowNotification;
     public event StringMessageEventHandler ShowScoreNotification;
     public event StringMessageEventHandler ShowCardNotification;
     public event MessageEventHandler NotificationClicked;
 
-    public event MessageEventHandler GridSizeOptionClicked;
-    public event MessageEventHandler DeckOptionClicked;
 
     public event MessageEventHandler KeyboardOpened;
     public event MessageEventHandler KeyboardClosed;
@@ -216,13 +172,9 @@ public partial class NotificationCenter
     /// </summary>
     public event CustomizationBoosterEventHandler BoosterClicked, BoosterRemoved;
 
-    public event MessageEventHandler LagEvent;
-    public event MessageEventHandler LoginDisplayEvent;
     public event MessageEventHandler GetPreferencesEvent;
-    public event MessageEventHandler ReadySent;
 
     public event StringMessageEventHandler InputEdited;
-    public event StringMessageEventHandler PingReceivedEvent;
 
     /// <summary>
     /// WarningEventHandler is declared above with the connection delegates, and this is the only
@@ -253,8 +205,8 @@ public partial class NotificationCenter
     // Game
     public virtual void OnGameReady()
     {
-        if (GameReadyEvent != null)
-            GameReadyEvent();
+        if (GameReady != null)
+            GameReady();
     }
     public virtual void OnTurnTransition()
     {
@@ -278,14 +230,14 @@ public partial class NotificationCenter
     // Loader
     public virtual void OnUpdateCoinsSummary(float f)
     {
-        if (UpdateCoinSummaryEvent != null)
-            UpdateCoinSummaryEvent(f);
+        if (UpdateCoinsSummary != null)
+            UpdateCoinsSummary(f);
     }
 
     public virtual void OnUpdateDiamondsSummary(float f)
     {
-        if (UpdateDiamondsSummaryEvent != null)
-            UpdateDiamondsSummaryEvent(f);
+        if (UpdateDiamondsSummary != null)
+            UpdateDiamondsSummary(f);
     }
 
     // Tutorials
@@ -347,8 +299,8 @@ public partial class NotificationCenter
     // Loader
     public virtual void OnConfigsDownloaded()
     {
-        if (ConfigsDownloaded != null)
-            ConfigsDownloaded();
+        if (ConfigDownloaded != null)
+            ConfigDownloaded();
     }
 
     // Game controller
@@ -364,12 +316,12 @@ public partial class NotificationCenter
             ReadyToMoveToWorld();
     }
     /// <summary>
-    /// The value goes straight to InitializeLoaderEvent subscribers. No range is checked here.
+    /// The value goes straight to InitializeLoader subscribers. No range is checked here.
     /// </summary>
     public virtual void OnInitializeLoader(float f)
     {
-        if (InitializeLoaderEvent != null)
-            InitializeLoaderEvent(f);
+        if (InitializeLoader != null)
+            InitializeLoader(f);
     }
     // Worlds
     public virtual void OnNewWorldUnlocked(int f)
@@ -412,9 +364,9 @@ public partial class NotificationCenter
     // Popups
     public virtual void OnPopupOpen()
     {
-        // OnPopupOpen raises PopupCreated. Search for both names when tracing popup flow.
-        if (PopupCreated != null)
-            PopupCreated();
+        // OnPopupOpen raises PopupOpen; PopupCreated is a separate event it does not raise.
+        if (PopupOpen != null)
+            PopupOpen();
     }
 
     public virtual void OnTutorialCanvasClick()
@@ -425,8 +377,8 @@ public partial class NotificationCenter
 
     public virtual void OnGiftTimerEnd()
     {
-        if (GiftTimerEnded != null)
-            GiftTimerEnded();
+        if (GiftTimerEnd != null)
+            GiftTimerEnd();
     }
 
     public virtual void OnBoosterTutorialComplete()
@@ -546,23 +498,23 @@ public partial class NotificationCenter
 
     public virtual void OnHideBubble()
     {
-        if (HideBubbleEvent != null)
-            HideBubbleEvent();
+        if (HideBubble != null)
+            HideBubble();
     }
     /// <summary>
-    /// OnTutorialPair raises ToPair and OnTutorialNoMatch raises ToNoMatch, so the names don't line
-    /// up.
+    /// OnTutorialPair raises TutorialPair and OnTutorialNoMatch raises TutorialNoMatch, not ToPair
+    /// and ToNoMatch.
     /// </summary>
     public virtual void OnTutorialPair()
     {
-        if (ToPair != null)
-            ToPair();
+        if (TutorialPair != null)
+            TutorialPair();
     }
 
     public virtual void OnTutorialNoMatch()
     {
-        if (ToNoMatch != null)
-            ToNoMatch();
+        if (TutorialNoMatch != null)
+            TutorialNoMatch();
     }
 
     public virtual void OnGoToNextStep()
@@ -573,14 +525,14 @@ public partial class NotificationCenter
 
     public virtual void OnShowBg()
     {
-        if (ShowBgEvent != null)
-            ShowBgEvent();
+        if (ShowBg != null)
+            ShowBg();
     }
 
     public virtual void OnHideBG()
     {
-        if (HideBGEvent != null)
-            HideBGEvent();
+        if (HideBG != null)
+            HideBG();
     }
     public virtual void OnDarkenScreen()
     {
@@ -599,8 +551,8 @@ public partial class NotificationCenter
     /// </summary>
     public virtual void OnShowBubble(string str)
     {
-        if (ShowBubbleEvent != null)
-            ShowBubbleEvent(str);
+        if (ShowBubble != null)
+            ShowBubble(str);
     }
 
     public virtual void OnTutorialCardClicked()
@@ -634,15 +586,15 @@ public partial class NotificationCenter
     /// </summary>
     public virtual void OnFloatingText(Transform tr, string message, float f = 60f, float duration = 1f)
     {
-        if (FloatingTextEvent != null)
-            FloatingTextEvent(tr, message, f, duration);
+        if (FloatingText != null)
+            FloatingText(tr, message, f, duration);
     }
 
     // Boosters
     public virtual void OnBoosterSetupSent()
     {
-        if (BoostersSetupSentEvent != null)
-            BoostersSetupSentEvent();
+        if (BoosterSetupSend != null)
+            BoosterSetupSend();
     }
 
     /// <summary>
@@ -661,15 +613,15 @@ public partial class NotificationCenter
     /// </summary>
     public virtual void OnBoosterSetupReceived(string[] a)
     {
-        if (BoosterSetupReceivedEvent != null)
-            BoosterSetupReceivedEvent(a);
+        if (BoosterSetupReceived != null)
+            BoosterSetupReceived(a);
     }
 
     // Mouse events
     public virtual void OnSwipe(string a)
     {
-        if (Swipe != null)
-            Swipe(a);
+        if (SwipedEvent != null)
+            SwipedEvent(a);
     }
 
     // Gifts
@@ -704,15 +656,15 @@ public partial class NotificationCenter
     }
 
     /// <summary>
-    /// This raises BundlesLoaded, not BundlesLoadedEvent. Both are declared with the same handler
+    /// This raises BundlesLoadedEvent, not BundlesLoaded. Both are declared with the same handler
     /// type, so subscribing to the wrong one compiles but never fires from here.
     /// </summary>
     public virtual void OnBundlesLoadedEvent()
     {
-        // This line is logged on every call, even when BundlesLoaded has no subscribers.
+        // This line is logged on every call, even when BundlesLoadedEvent has no subscribers.
         Debug.Log("bundles loaded");
-        if (BundlesLoaded != null)
-            BundlesLoaded();
+        if (BundlesLoadedEvent != null)
+            BundlesLoadedEvent();
     }
 
     /// <summary>
@@ -726,8 +678,8 @@ public partial class NotificationCenter
 
     public virtual void OnGetProfile()
     {
-        if (GetProfileEvent != null)
-            GetProfileEvent();
+        if (GetProfile != null)
+            GetProfile();
     }
 
     public virtual void OnResetProfile()
@@ -738,38 +690,38 @@ public partial class NotificationCenter
 
     public virtual void OnGameplayGraphicsLoaded()
     {
-        if (GameplayGraphicsLoaded != null)
-            GameplayGraphicsLoaded();
+        if (GameplayGraphicsLoadedEvent != null)
+            GameplayGraphicsLoadedEvent();
     }
 
     public virtual void OnGameplayBundleLoaded()
     {
-        if (GameplayBundleLoaded != null)
-            GameplayBundleLoaded();
+        if (GameplayBundleLoadedEvent != null)
+            GameplayBundleLoadedEvent();
     }
 
     public virtual void OnSummaryGraphicsLoaded()
     {
-        if (SummaryGraphicsLoaded != null)
-            SummaryGraphicsLoaded();
+        if (SummaryGraphicsLoadedEvent != null)
+            SummaryGraphicsLoadedEvent();
     }
 
     public virtual void OnWelcomeGraphicsLoaded()
     {
-        if (WelcomeGraphicsLoaded != null)
-            WelcomeGraphicsLoaded();
+        if (WelcomeGraphicsLoadedEvent != null)
+            WelcomeGraphicsLoadedEvent();
     }
 
     public virtual void OnBoosterGraphicsLoaded()
     {
-        if (BoosterGraphicsLoaded != null)
-            BoosterGraphicsLoaded();
+        if (BoosterGraphicsLoadedEvent != null)
+            BoosterGraphicsLoadedEvent();
     }
 
     public virtual void OnChatGraphicsLoaded()
     {
-        if (ChatGraphicsLoaded != null)
-            ChatGraphicsLoaded();
+        if (ChatGraphicsLoadedEvent != null)
+            ChatGraphicsLoadedEvent();
     }
 
     /// <summary>
@@ -783,18 +735,18 @@ public partial class NotificationCenter
     }
 
     /// <summary>
-    /// The dispatcher name and the event name differ: OnNetworkChanged raises NetworkChecked.
+    /// OnNetworkChanged raises NetworkChanged, not the separate NetworkChecked.
     /// </summary>
     public virtual void OnNetworkChanged()
     {
-        if (NetworkChecked != null)
-            NetworkChecked();
+        if (NetworkChanged != null)
+            NetworkChanged();
     }
 
     public virtual void OnCloseConnection()
     {
-        if (CloseConnectionEvent != null)
-            CloseConnectionEvent();
+        if (CloseConnection != null)
+            CloseConnection();
     }
 
     public virtual void OnShowBlur()
@@ -810,19 +762,19 @@ public partial class NotificationCenter
     }
 
     /// <summary>
-    /// SendLogEvent and LogMessageEvent are separate events with separate dispatchers. Subscribing
+    /// SendLogToServerEvent and LogMessage are separate events with separate dispatchers. Subscribing
     /// to one does not receive messages sent through the other.
     /// </summary>
     public virtual void OnSendLog(string a)
     {
-        if (SendLogEvent != null)
-            SendLogEvent(a);
+        if (SendLogToServerEvent != null)
+            SendLogToServerEvent(a);
     }
 
     public virtual void OnQuitClicked()
     {
-        if (QuitButtonClicked != null)
-            QuitButtonClicked();
+        if (QuitClicked != null)
+            QuitClicked();
     }
 
     // Animations
@@ -860,17 +812,17 @@ public partial class NotificationCenter
     }
 
     /// <summary>
-    /// Only OpponentLeft is raised here. OpponentLeftCobi and OpponentFuckedUp are separate events,
-    /// and this dispatcher never raises them.
+    /// Only LooksLikeOpponentLeftMatchEvent is raised here. OpponentLeft, OpponentLeftCobi and
+    /// OpponentFuckedUp are separate events, and this dispatcher never raises them.
     /// </summary>
     public virtual void OnLooksLikeOpponentLeftMatch()
     {
-        // Listeners of OpponentLeft run before the analytics report, so any state they change is
-        // already in place when the report is made.
-        if (OpponentLeft != null)
-            OpponentLeft();
-        // The analytics call runs whether or not OpponentLeft has subscribers. It is skipped if a
-        // handler throws, because it comes after them.
+        // Listeners of LooksLikeOpponentLeftMatchEvent run before the analytics report, so any state
+        // they change is already in place when the report is made.
+        if (LooksLikeOpponentLeftMatchEvent != null)
+            LooksLikeOpponentLeftMatchEvent();
+        // The analytics call runs whether or not LooksLikeOpponentLeftMatchEvent has subscribers. It is
+        // skipped if a handler throws, because it comes after them.
         AnalyticsEvent.OpponentLeftMatch();
     }
 
@@ -888,14 +840,14 @@ public partial class NotificationCenter
 
     public virtual void OnCantSyncError()
     {
-        if (CantSyncError != null)
-            CantSyncError();
+        if (CantSyncErrorEvent != null)
+            CantSyncErrorEvent();
     }
 
     public virtual void OnOpponentDidNotJoinGame()
     {
-        if (OpponentDidNotJoinTheMatch != null)
-            OpponentDidNotJoinTheMatch();
+        if (OpponentDidNotJoinGame != null)
+            OpponentDidNotJoinGame();
     }
 
     public virtual void OnGridLoaded()
@@ -945,8 +897,8 @@ public partial class NotificationCenter
 
     public virtual void OnPair(string a)
     {
-        if (Pair != null)
-            Pair(a);
+        if (PairMessage != null)
+            PairMessage(a);
     }
 
     public virtual void OnYourTurnAnimationStarted()
@@ -962,18 +914,18 @@ public partial class NotificationCenter
     }
 
     /// <summary>
-    /// Unlike the other dispatchers, this one has no "On" prefix. It raises LogMessageEvent.
+    /// Unlike the other dispatchers, this one has no "On" prefix. It raises LogMessage.
     /// </summary>
     public virtual void NewLogMessage(string m)
     {
-        if (LogMessageEvent != null)
-            LogMessageEvent(m);
+        if (LogMessage != null)
+            LogMessage(m);
     }
 
     public virtual void OnSinglePlayerMode()
     {
-        if (SinglePlayer != null)
-            SinglePlayer();
+        if (SinglePlayerModeEvent != null)
+            SinglePlayerModeEvent();
     }
 
     /// <summary>

@@ -1,6 +1,3 @@
-using Assets.Scripts;
-using Assets.Scripts.Layout;
-using Assets.Scripts.Server.Raceplay.Loby;
 using System;
 using UnityEngine;
 
@@ -39,9 +36,9 @@ public partial class NotificationCenter
 
     public virtual void OnShowLeaderboards()
     {
-        if (LeaderBoards != null)
+        if (ShowLeaderboards != null)
         {
-            LeaderBoards();
+            ShowLeaderboards();
         }
     }
 
@@ -84,9 +81,9 @@ public partial class NotificationCenter
 
     public virtual void OnBringBackCubesMessageEvent(CardConfig card1, CardConfig card2)
     {
-        if (BringBackCardsEvent != null)
+        if (BringBackCubesMessageEvent != null)
         {
-            BringBackCardsEvent(card1, card2);
+            BringBackCubesMessageEvent(card1, card2);
         }
     }
 
@@ -100,9 +97,9 @@ public partial class NotificationCenter
 
     public virtual void OnChatMessageReceived(string player, string message)
     {
-        if (ChatMessageReceived != null)
+        if (ChatMessageEvent != null)
         {
-            ChatMessageReceived(player, message);
+            ChatMessageEvent(player, message);
         }
     }
 
@@ -155,24 +152,24 @@ public partial class NotificationCenter
     }
 
     /// <summary>
-    /// Raises TurnEvent with no arguments; OnFinishTurn below logs the same text but passes the
-    /// TurnResult to FinishTurn.
+    /// Raises TurnMessageEvent with no arguments; OnFinishTurn below logs the same text but passes the
+    /// TurnResult to FinishTurnEvent.
     /// </summary>
     public virtual void OnTurnReceived()
     {
         Debug.Log("OnTurnReceived");
-        if (TurnEvent != null)
+        if (TurnMessageEvent != null)
         {
-            TurnEvent();
+            TurnMessageEvent();
         }
     }
 
     public virtual void OnFinishTurn(TurnResult turnResult)
     {
         Debug.Log("OnTurnReceived");
-        if (FinishTurn != null)
+        if (FinishTurnEvent != null)
         {
-            FinishTurn(turnResult);
+            FinishTurnEvent(turnResult);
         }
     }
 
@@ -204,9 +201,9 @@ public partial class NotificationCenter
 
     public virtual void OnTurnStartReceived(double startTime)
     {
-        if (TurnStartMessageEvent != null)
+        if (TurnStartEvent != null)
         {
-            TurnStartMessageEvent(startTime);
+            TurnStartEvent(startTime);
         }
     }
 
@@ -220,9 +217,9 @@ public partial class NotificationCenter
 
     public virtual void OnTurnOvertimeReceived(TurnResult turnResult)
     {
-        if (TurnOvertimeEvent != null)
+        if (TurnOvertimeMessageEvent != null)
         {
-            TurnOvertimeEvent(turnResult);
+            TurnOvertimeMessageEvent(turnResult);
         }
     }
 
@@ -250,33 +247,33 @@ public partial class NotificationCenter
 
     public virtual void OnGameEnding()
     {
-        if (GameEndingEvent != null)
+        if (GameEnding != null)
         {
-            GameEndingEvent();
+            GameEnding();
         }
     }
 
     public virtual void OnFlashbackAnimationEvent(CardConfig card)
     {
-        if (FlashbackMessageEvent != null)
+        if (FlashbackAnimationEvent != null)
         {
-            FlashbackMessageEvent(card);
+            FlashbackAnimationEvent(card);
         }
     }
 
     public virtual void OnPopUpAnimationMessageEvent(CardModel card)
     {
-        if (PopUpMessageEvent != null)
+        if (PopUpAnimationMessageEvent != null)
         {
-            PopUpMessageEvent(card);
+            PopUpAnimationMessageEvent(card);
         }
     }
 
     public virtual void OnRevealAnimationMessageEvent(CardConfig card)
     {
-        if (RevealMessageEvent != null)
+        if (RevealAnimationMessageEvent != null)
         {
-            RevealMessageEvent(card);
+            RevealAnimationMessageEvent(card);
         }
     }
 
@@ -290,90 +287,90 @@ public partial class NotificationCenter
 
     public virtual void OnWowEffects()
     {
-        if (WowEffects != null)
+        if (WowEffectsEvent != null)
         {
-            WowEffects();
+            WowEffectsEvent();
         }
     }
 
     public virtual void OnWowParticles(CardConfig card)
     {
-        if (WowParticles != null)
+        if (WowParticlesEvent != null)
         {
-            WowParticles(card);
+            WowParticlesEvent(card);
         }
     }
 
     public virtual void OnWowEffectsSoClose()
     {
-        if (WowSoCloseEffects != null)
+        if (WowEffectsSoCloseEvent != null)
         {
-            WowSoCloseEffects();
+            WowEffectsSoCloseEvent();
         }
     }
 
     public virtual void OnLevelUp()
     {
-        if (LevelUp != null)
+        if (LevelUpEvent != null)
         {
-            LevelUp();
+            LevelUpEvent();
         }
     }
 
     public virtual void OnGainedXp()
     {
-        if (GainedXp != null)
+        if (GainXpEvent != null)
         {
-            GainedXp();
+            GainXpEvent();
         }
     }
 
     public virtual void OnRevealCardImageEvent(CardConfig card)
     {
-        if (RevealCardMessageEvent != null)
+        if (RevealCardImageEvent != null)
         {
-            RevealCardMessageEvent(card);
+            RevealCardImageEvent(card);
         }
     }
 
     public virtual void OnHideCardImageEvent(CardConfig card)
     {
-        if (HideCardMessageEvent != null)
+        if (HideCardImageEvent != null)
         {
-            HideCardMessageEvent(card);
+            HideCardImageEvent(card);
         }
     }
 
     public virtual void OnHideCardOnSyncEvent(CardConfig card)
     {
-        if (HideCardOnSyncEvent != null)
+        if (HideCardOnSync != null)
         {
-            HideCardOnSyncEvent(card);
+            HideCardOnSync(card);
         }
     }
 
     public virtual void OnHideCardOnErrorEvent(int index)
     {
-        if (HideCardOnErrorEvent != null)
+        if (HideCardOnError != null)
         {
-            HideCardOnErrorEvent(index);
+            HideCardOnError(index);
         }
     }
 
     public virtual void OnDestroyCardsEvent(CardConfig card1, CardConfig card2)
     {
         Debug.Log("OnDestroy");
-        if (DestroyCubesMessageEvent != null)
+        if (DestroyCardsEvent != null)
         {
-            DestroyCubesMessageEvent(card1, card2);
+            DestroyCardsEvent(card1, card2);
         }
     }
 
     public virtual void OnSimpleDestroy(CardConfig card)
     {
-        if (SimpleDestroyEvent != null)
+        if (SimpleDestroy != null)
         {
-            SimpleDestroyEvent(card);
+            SimpleDestroy(card);
         }
     }
 
@@ -411,9 +408,9 @@ public partial class NotificationCenter
 
     public virtual void OnBoosterUse(string boosterCode, int index, bool valid)
     {
-        if (BoosterUseEvent != null)
+        if (BoosterEvent != null)
         {
-            BoosterUseEvent(boosterCode, index, valid);
+            BoosterEvent(boosterCode, index, valid);
         }
     }
 
@@ -439,9 +436,9 @@ public partial class NotificationCenter
     /// </summary>
     public virtual void OnServerRequestSend()
     {
-        if (ShowLoaders && ServerRequestSendEvent != null)
+        if (ShowLoaders && ServerRequesSend != null)
         {
-            ServerRequestSendEvent();
+            ServerRequesSend();
         }
     }
 
@@ -450,9 +447,9 @@ public partial class NotificationCenter
     /// </summary>
     public virtual void OnLoaderRequiredInstant()
     {
-        if (ShowLoaders && LoaderRequiredInstant != null)
+        if (ShowLoaders && DisplayLoaderInstant != null)
         {
-            LoaderRequiredInstant();
+            DisplayLoaderInstant();
         }
     }
 
@@ -461,9 +458,9 @@ public partial class NotificationCenter
     /// </summary>
     public virtual void OnServerRequesRecived()
     {
-        if (ServerRequestRecived != null)
+        if (ServerRequesRecived != null)
         {
-            ServerRequestRecived();
+            ServerRequesRecived();
         }
     }
 
@@ -513,33 +510,33 @@ public partial class NotificationCenter
 
     public virtual void OnPlayIntroAnimation()
     {
-        if (PlayIntroAnimationEvent != null)
+        if (PlayIntroAnimation != null)
         {
-            PlayIntroAnimationEvent();
+            PlayIntroAnimation();
         }
     }
 
     public virtual void OnStartEndTurnCounting(float time)
     {
-        if (StartEndTurnCountingEvent != null)
+        if (StartEndTurnCounting != null)
         {
-            StartEndTurnCountingEvent(time);
+            StartEndTurnCounting(time);
         }
     }
 
     public virtual void OnStartButtonClicked()
     {
-        if (StartButtonClickedEvent != null)
+        if (StartButtonClicked != null)
         {
-            StartButtonClickedEvent();
+            StartButtonClicked();
         }
     }
 
     public virtual void OnUndarkenStart()
     {
-        if (UndarkenStartEvent != null)
+        if (UndarkenStart != null)
         {
-            UndarkenStartEvent();
+            UndarkenStart();
         }
     }
 
@@ -553,33 +550,33 @@ public partial class NotificationCenter
 
     public virtual void OnStringMessageLog(string message)
     {
-        if (StringMessageLogEvent != null)
+        if (StringMessageLog != null)
         {
-            StringMessageLogEvent(message);
+            StringMessageLog(message);
         }
     }
 
     public virtual void OnTurnMessageLog(TurnResult turnResult)
     {
-        if (TurnMessageLogEvent != null)
+        if (TurnMessageLog != null)
         {
-            TurnMessageLogEvent(turnResult);
+            TurnMessageLog(turnResult);
         }
     }
 
     public virtual void OnTurnOverTimeMessageLog(TurnResult turnResult)
     {
-        if (TurnOverTimeMessageLogEvent != null)
+        if (TurnOverTimeMessageLog != null)
         {
-            TurnOverTimeMessageLogEvent(turnResult);
+            TurnOverTimeMessageLog(turnResult);
         }
     }
 
     public virtual void OnCardMessageLog(CardConfig card)
     {
-        if (CardMessageLogEvent != null)
+        if (CardMessageLog != null)
         {
-            CardMessageLogEvent(card);
+            CardMessageLog(card);
         }
     }
 
@@ -593,23 +590,16 @@ public partial class NotificationCenter
     public delegate void CardEventHandler(CardConfig card);
     public delegate void CardsEventHandler(CardConfig card1, CardConfig card2);
     public delegate void ChatMessageEventHandler(string player, string message);
-    public delegate void CustomizationBoosterEventHandler(CustomizationBooster booster);
     public delegate void DoubleEventHandler(double d);
-    public delegate void FloatEventHandler(float f);
-    public delegate void FloatingTextEventHandler(Transform parent, string message, float size, float duration);
     public delegate void GameObjectEventHandler(GameObject gameObject);
     public delegate void InitResultEventHandler(InitResult initResult);
     public delegate void IntArrayEventHandler(int[] array);
     public delegate void IntEventHandler(int i);
     public delegate void IntMessageEventHandler(int message);
-    public delegate void MessageEventHandler();
     public delegate void ScaleAnimationEventHandler(ScaleAnimationParameters p, bool b);
     public delegate void SpriteEventHandler(Sprite sprite);
     public delegate void StringArrayEventHandler(string[] array);
-    public delegate void StringMessageEventHandler(string message);
-    public delegate void TransformArrayEventHandler(Transform[] array);
     public delegate void TurnMessageEventHandler(TurnResult turnResult);
     public delegate void TurnTransitionEventHandler();
     public delegate void TutorialStepEventHadler(TutorialStep step);
-    public delegate void WarningEventHandler(WarningMessage message);
 }

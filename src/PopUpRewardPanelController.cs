@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
-using BuildSettings;
-using MatchupBackend;
 
 /// <summary>
 /// Base for chest reward lists: subclasses build the reward data and this class creates and clears

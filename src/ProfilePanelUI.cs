@@ -1,4 +1,3 @@
-using Sylavan.CommonScripts.Configs;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;

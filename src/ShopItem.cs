@@ -15,6 +15,8 @@ using UnityEngine.UI;
 /// </summary>
 public class ShopItem : MonoBehaviour
 {
+	public enum PriceType { coins, diamonds }
+
 	[SerializeField]
 	private TextNIcon amount;
 

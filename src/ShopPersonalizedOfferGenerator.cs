@@ -147,7 +147,7 @@ public class ShopPersonalizedOfferGenerator
                     }
                 }
                 CardsPricesConfig.CardPriceConfigType cardPriceConfigType = CardsPricesConfig.GetCardPriceConfigType(shopItemSegmentConfig.items[i].isNew);
-                if (cardPriceConfigType == CardsPricesConfig.CardPriceConfigType.newCard)
+                if (cardPriceConfigType == CardsPricesConfig.CardPriceConfigType.unique)
                 {
                     shopItemSegmentConfig.items[i].price = CardsPricesConfig.cardsPricesConfig[cardPriceConfigType].price * shopItemSegmentConfig.items[i].quantity;
                 }
@@ -207,7 +207,7 @@ public class ShopPersonalizedOfferGenerator
                     if (cardDisplayInfo.acummulatedCards <= cardDisplayInfo.maxCardsToCollect - 3 && cardsSegment.items[i].settings.world <= lowestLockedWorldID)
                     {
                         CardsPricesConfig.CardPriceConfigType cardPriceConfigType = CardsPricesConfig.GetCardPriceConfigType(cardsSegment.items[i].isNew);
-                        if (cardPriceConfigType == CardsPricesConfig.CardPriceConfigType.newCard)
+                        if (cardPriceConfigType == CardsPricesConfig.CardPriceConfigType.unique)
                         {
                             cardsSegment.items[i].price = CardsPricesConfig.cardsPricesConfig[cardPriceConfigType].price * cardsSegment.items[i].quantity;
                         }

@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class ShopPopupType : MonoBehaviour
 {
-	public static PopupType GetItemPopupType(string itemType, string id)
+	public static PopupType GetItemPopupType(string itemType, string id = "")
 	{
 		// Checked first, so "giftbox_booster" counts as a booster and never as a chest.
 		if (itemType == "giftbox_booster" || StringStartWith(itemType, "booster") || StringStartWith(itemType, "powerUp"))

@@ -1,5 +1,4 @@
 using System;
-using Mime;
 using Newtonsoft.Json;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using MatchupFriends.Scripts.Utils;
 using System;
 using System.Collections;
 using System.Collections.Generic;

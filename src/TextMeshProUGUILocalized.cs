@@ -76,11 +76,10 @@ public class TextMeshProUGUILocalized : MonoBehaviour
 			text.text = convert2( Localization.GetLocalizedString( textKey, defaultText ), Localization.GetLocalizedString( textKey1, defaultText1 ) );
 		}
 	}
-
+}
 	/// <summary>
 	/// Converters take the localized strings and return the final text, e.g. to insert values into
 	/// it.
 	/// </summary>
 	public delegate string StringConvert( string s );
 	public delegate string StringConvert2( string s, string s1 );
-}

@@ -502,7 +502,7 @@ public class TileScripts : MonoBehaviour
 			}
 
 			Debug.Log("Spawning rewards...");
-			if (MainConfig.Instance.gameplayConf.gameplayState == GameplayState.gameplay
+			if (MainConfig.Instance.gameplayConf.gameplayState == GameplayState.PlayerTurn
 			    && GameplayUIReferences.Instance != null
 			    && GameplayUIReferences.Instance.boosterPanelUI.CanShowPanel)
 			{

@@ -1,6 +1,6 @@
 using System;
 [Serializable]
-public class TransactionData
+public partial class TransactionData
 {
     public string uuid;
     public Gift[] gifts;

@@ -1,4 +1,4 @@
-public class TransactionData
+public partial class TransactionData
 {
 	public string currency;
 

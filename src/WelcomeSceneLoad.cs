@@ -7,7 +7,6 @@ using UnityEngine;
 using UnityEngine.U2D;
 using UnityEngine.Assertions;
 
-using UnityEngine.Networking;
 
 using Newtonsoft.Json;
 using UnityEngine.SceneManagement;

@@ -1,14 +1,10 @@
-using Assets.Scripts.Popup;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using WorldRequirements;
 using TMPro;
-using Assets.Scripts.PopUps;
-using Assets.Scripts.TextStorage;
 
 public class WorldComponent : MonoBehaviour {
 

@@ -6,7 +6,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.U2D;
-using UnityEngine.Networking;
 using UnityEngine.EventSystems;
 using SimpleUI;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using Assets.Scripts.PopUps;
 using UnityEngine.SceneManagement;
 
 public class YourTurn : MonoBehaviour {

@@ -54,7 +54,7 @@ int enemyTurns = 1;
     public void StartTurn()
     {
         yourTurnPanel.ActivateText();
-        if(MainConfig.Instance.gameplayConf.gameplayState == GameplayState.MyTurn)
+        if(MainConfig.Instance.gameplayConf.gameplayState == GameplayState.PlayerTurn)
         {
             
             TimerUI.Instance.ResetTimer();

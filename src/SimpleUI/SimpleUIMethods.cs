@@ -6,14 +6,14 @@ using System.Text;
 
 namespace SimpleUI
 {
-    public class SimpleUIMethods 
+    public static class SimpleUIMethods 
     {        
         public static Color defaultColor = Color.white;
         public static Color darkBlueColor = new Color(0.18f, 0.302f, 0.49f);
 
         public static float noStrokeDilate = 0f; 
 
-        public static string RemoveRichText(string toChange)
+        public static string RemoveRichText(this string toChange)
         {            
             // The lazy match removes each tag separately, so text between two tags is kept.
             return Regex.Replace(toChange, "\\<.*?\\>", string.Empty); ;
@@ -22,7 +22,7 @@ namespace SimpleUI
         /// <summary>
         /// A null component is logged and skipped instead of throwing.
         /// </summary>
-        public static void SetTMProUGUITextSecure(TextMeshProUGUI textComponent, string textToSet)
+        public static void SetTMProUGUITextSecure(this TextMeshProUGUI textComponent, string textToSet)
         {
             if(textComponent == null)
             {
@@ -32,7 +32,7 @@ namespace SimpleUI
             textComponent.text = textToSet;
         }
 
-        public static void SetGameObjectActiveSecure(GameObject gameObject, bool setActive)
+        public static void SetGameObjectActiveSecure(this GameObject gameObject, bool setActive)
         {
             if(gameObject == null)
             {
@@ -46,7 +46,7 @@ namespace SimpleUI
         /// Sets a dark blue face with no dilation, outline or underlay. It edits the component's
         /// font material, so the styling applies only to this text.
         /// </summary>
-        public static void SetTMProUGUIDarkBlue(TextMeshProUGUI text)
+        public static void SetTMProUGUIDarkBlue(this TextMeshProUGUI text)
         {            
             SetTMProUGUITextFaceColor(text, darkBlueColor);
             SetTMProUGUITextFaceDilate(text, noStrokeDilate);
@@ -138,7 +138,7 @@ namespace SimpleUI
             }
         }
 
-        public static void SetImageSpriteSecure(Image image, Sprite spriteToSet)
+        public static void SetImageSpriteSecure(this Image image, Sprite spriteToSet)
         {
             if(image == null)
             {
@@ -158,7 +158,7 @@ namespace SimpleUI
             targetAnimator.speed = speed;
         }
 
-        public static string ValueToString(float value, NumberFormat format)
+        public static string ValueToString(this int value, NumberFormat format)
         {
             switch(format)
             {
@@ -226,7 +226,7 @@ namespace SimpleUI
             return toReturn.ToString();
         }
 
-        public static int GetIntFormString(string s)
+        public static int GetIntFormString(this string s)
         {
             // A string like "x5" returns 5 and throws if the rest is not a number; any other
             // string that does not parse returns 0.

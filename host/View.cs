@@ -1,0 +1,62 @@
+// What a person would see and do: active texts by object name, native popups with their buttons, taps.
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
+
+namespace Host
+{
+    public sealed partial class Stage
+    {
+        /// <summary>Active texts on screen, by object name.</summary>
+        public List<KeyValuePair<string, string>> Texts()
+        {
+            var texts = new List<KeyValuePair<string, string>>();
+            foreach (TMPro.TMP_Text t in Object.FindObjectsOfType<TMPro.TMP_Text>())
+                if (!string.IsNullOrEmpty(t.text)) texts.Add(new KeyValuePair<string, string>(t.name, t.text));
+            foreach (Text t in Object.FindObjectsOfType<Text>())
+                if (!string.IsNullOrEmpty(t.text)) texts.Add(new KeyValuePair<string, string>(t.name, t.text));
+            return texts;
+        }
+
+        void Report()
+        {
+            foreach (var pair in Texts())
+                if (!shownTexts.TryGetValue(pair.Key, out string old) || old != pair.Value)
+                {
+                    shownTexts[pair.Key] = pair.Value;
+                    output.WriteLine("  " + pair.Key + ": " + pair.Value);
+                }
+            foreach (NativePopupBoard.Entry popup in NativePopupBoard.Open.ToList())
+                if (shownPopups.Add(popup)) output.WriteLine("  [popup] " + Describe(popup));
+        }
+
+        static string Describe(NativePopupBoard.Entry popup)
+        {
+            return popup.title + ": " + popup.message + " [" + string.Join("] [", popup.buttons.Select(b => b.Key)) + "]";
+        }
+
+        public void Show()
+        {
+            output.WriteLine("scene: " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            foreach (var pair in Texts()) output.WriteLine("  " + pair.Key + ": " + pair.Value);
+            foreach (NativePopupBoard.Entry popup in NativePopupBoard.Open) output.WriteLine("  [popup] " + Describe(popup));
+        }
+
+        /// <summary>A tap on the named object: a native popup's button, a Button, a pointer handler.</summary>
+        public bool Click(string name)
+        {
+            if (NativePopupBoard.Choose(name)) return true;
+            GameObject go = GameObject.Find(name);
+            if (go == null) return false;
+            Button button = go.GetComponent<Button>();
+            if (button != null && button.interactable) { button.onClick.Invoke(); return true; }
+            var data = new PointerEventData(EventSystem.current);
+            bool handled = false;
+            foreach (IPointerClickHandler h in go.GetComponents<IPointerClickHandler>()) { h.OnPointerClick(data); handled = true; }
+            return handled;
+        }
+    }
+}

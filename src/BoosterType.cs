@@ -1,0 +1,7 @@
+public enum BoosterType
+{
+    none,
+    tip,
+    shuffle,
+    freeze
+}

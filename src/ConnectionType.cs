@@ -1,0 +1,7 @@
+/// <summary>
+/// Server environment; the int value picks the remote config file (config-0.json for production).
+/// </summary>
+public enum ConnectionType
+{
+    production
+}

@@ -1,0 +1,5 @@
+public enum CurrencyType
+{
+    coins,
+    diamonds
+}

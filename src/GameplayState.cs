@@ -1,0 +1,6 @@
+public enum GameplayState
+{
+    NoTurn,
+    PlayerTurn,
+    OpponentTurn
+}

@@ -1,0 +1,13 @@
+public enum GiftType
+{
+    none,
+    card,
+    booster,
+    chatEmote,
+    chatText,
+    coin,
+    diamond,
+    boosterPack,
+    emotePack,
+    cardPack
+}

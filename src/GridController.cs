@@ -1,0 +1,67 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Keeps which tiles are frozen by the freeze booster; a frozen tile ignores taps. Made on first
+/// use when the scene holds none, and gone with the scene, so no freeze outlives its match.
+/// </summary>
+public class GridController : MonoBehaviour
+{
+    private static GridController instance;
+
+    private readonly HashSet<int> frozenCards = new HashSet<int>();
+
+    public static GridController Instance
+    {
+        get
+        {
+            if (instance == null)
+            {
+                instance = new GameObject("GridController").AddComponent<GridController>();
+            }
+            return instance;
+        }
+    }
+
+    private void Awake()
+    {
+        instance = this;
+    }
+
+    /// <summary>
+    /// Boosters are only used on one's own turn, so a freeze arriving on the player's turn is the
+    /// player's.
+    /// </summary>
+    public void FreezeCards(int[] indexes)
+    {
+        bool frozenByPlayer = MainConfig.Instance.gameplayConf.gameplayState == GameplayState.PlayerTurn;
+        foreach (int index in indexes)
+        {
+            if (frozenCards.Add(index))
+            {
+                GetBoosterAnimator(index).StartFreezeAnimation(frozenByPlayer);
+            }
+        }
+    }
+
+    public void UnfreezeCards(int[] indexes)
+    {
+        foreach (int index in indexes)
+        {
+            if (frozenCards.Remove(index))
+            {
+                GetBoosterAnimator(index).StopFreezeAnimation();
+            }
+        }
+    }
+
+    public bool IsCardFrozen(int index)
+    {
+        return frozenCards.Contains(index);
+    }
+
+    private CardBoosterAnimatorController GetBoosterAnimator(int index)
+    {
+        return GameplayUIReferences.Instance.gridUI.GetGrid()[index].GetComponentInChildren<CardBoosterAnimatorController>();
+    }
+}

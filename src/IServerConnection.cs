@@ -1,0 +1,6 @@
+/// <summary>
+/// Marks the match server connection (ServerConnection).
+/// </summary>
+public interface IServerConnection
+{
+}

@@ -1,0 +1,10 @@
+public enum PopupType
+{
+    none,
+    booster,
+    chest,
+    chestRandomCards,
+    simple,
+    special,
+    wrongType
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Shop item types compared by name with ShopItemConfig.type.
+/// </summary>
+public enum ShopConfigItemType
+{
+    cards
+}

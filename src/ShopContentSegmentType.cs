@@ -1,0 +1,9 @@
+public enum ShopContentSegmentType
+{
+    coins,
+    diamonds,
+    boosters,
+    chest,
+    COINS = coins,
+    DIAMONDS = diamonds
+}

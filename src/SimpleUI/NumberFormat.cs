@@ -1,0 +1,9 @@
+namespace SimpleUI
+{
+    public enum NumberFormat
+    {
+        full,
+        metricPrefix,
+        metricPrefixSigned
+    }
+}

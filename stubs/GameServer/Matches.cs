@@ -1,0 +1,500 @@
+// Stand-in for the game's backend, socket part: matchmaking (/gs/0.1/find answered with a computer opponent) and
+// the match (/mf/0.1/*): it deals shuffled pairs, judges reveals and turns, plays the opponent, sends pings and ends
+// the match with the progression paid. One WebSocket per connection, one JSON ["event", data] per text message.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.WebSockets;
+using System.Text;
+using System.Threading;
+using System.Threading.Channels;
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.Http;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+    sealed class Conn
+    {
+        public readonly WebSocket ws;
+        public readonly Channel<string> outbox = Channel.CreateUnbounded<string>();
+        public readonly string host;
+        public Match match;
+
+        public Conn(WebSocket ws, string host) { this.ws = ws; this.host = host; }
+
+        public void Send(string ev, JToken payload)
+        {
+            outbox.Writer.TryWrite(new JArray(ev, payload).ToString(Formatting.None));
+        }
+
+        public async Task Write()
+        {
+            try
+            {
+                await foreach (string text in outbox.Reader.ReadAllAsync())
+                    await ws.SendAsync(Encoding.UTF8.GetBytes(text), WebSocketMessageType.Text, true, CancellationToken.None);
+            }
+            catch (Exception) { }
+        }
+    }
+
+    sealed class Match
+    {
+        public string id, human, bot, botName;
+        public JObject world;
+        public Conn conn;
+        public int[] values;
+        public bool[] active, frozen;
+        public readonly List<int> picks = new List<int>();
+        public readonly Dictionary<string, int> points = new Dictionary<string, int>(), energy = new Dictionary<string, int>();
+        public readonly Dictionary<int, int> botMemory = new Dictionary<int, int>();
+        public readonly List<string> boosters = new List<string>(), usedThisTurn = new List<string>();
+        public string turn;
+        public bool dealt, started, waitingNext, over, interactions;
+        public int epoch, afk, fee, turnStarted, gameStarted;
+    }
+
+    public sealed partial class Server
+    {
+        const string Mf = "/mf/0.1/", Gs = "/gs/0.1/";
+        readonly List<Conn> conns = new List<Conn>();
+        readonly Dictionary<string, Match> matches = new Dictionary<string, Match>();
+
+        JObject MatchData { get { return (JObject)data["match"]; } }
+
+        async Task Socket(HttpContext ctx)
+        {
+            var c = new Conn(await ctx.WebSockets.AcceptWebSocketAsync(), ctx.Connection.LocalIpAddress.ToString());
+            lock (gate)
+            {
+                if (disposed) { c.ws.Abort(); return; }
+                conns.Add(c);
+            }
+            Task writing = c.Write();
+            c.Send(Mf + "connected", new JObject());
+            var buffer = new byte[8192];
+            var message = new MemoryStream();
+            try
+            {
+                while (c.ws.State == WebSocketState.Open)
+                {
+                    WebSocketReceiveResult r = await c.ws.ReceiveAsync(new ArraySegment<byte>(buffer), CancellationToken.None);
+                    if (r.MessageType == WebSocketMessageType.Close) break;
+                    message.Write(buffer, 0, r.Count);
+                    if (!r.EndOfMessage) continue;
+                    string text = Encoding.UTF8.GetString(message.ToArray());
+                    message.SetLength(0);
+                    Guarded(() =>
+                    {
+                        var packet = JArray.Parse(text);
+                        OnEvent(c, (string)packet[0], packet.Count > 1 ? packet[1] : null);
+                    });
+                }
+            }
+            catch (Exception) { }
+            lock (gate)
+            {
+                conns.Remove(c);
+                if (c.match != null && c.match.conn == c) c.match.conn = null;
+            }
+            c.outbox.Writer.TryComplete();
+            await writing;
+            if (c.ws.State == WebSocketState.CloseReceived)
+                await c.ws.CloseOutputAsync(WebSocketCloseStatus.NormalClosure, "", CancellationToken.None);
+        }
+
+        // Runs the action later under the lock, unless the match has moved on (a new turn) since.
+        void Later(Match m, int ms, Action action)
+        {
+            int epoch = m.epoch;
+            Task.Delay(ms).ContinueWith(_ => Guarded(() => { if (!m.over && m.epoch == epoch) action(); }));
+        }
+
+        void Guarded(Action action)
+        {
+            lock (gate)
+            {
+                try { if (!disposed) action(); }
+                catch (Exception e) { Console.Error.WriteLine("[GameServer] " + e); }
+            }
+        }
+
+        void OnEvent(Conn c, string ev, JToken payload)
+        {
+            JObject d = payload as JObject ?? new JObject();
+            Match m = c.match;
+            switch (ev)
+            {
+                case Gs + "find": FindOpponent(c, d); return;
+                case Mf + "join":
+                case Mf + "rejoin": Join(c, d); return;
+                case Mf + "chat": c.Send(Mf + "chat", new JObject { ["message"] = d["message"], ["player"] = m == null ? d["player"] : m.human }); return;
+            }
+            if (m == null || m.over) return;
+            switch (ev)
+            {
+                case Mf + "setup":
+                    m.boosters.Clear();
+                    if (d["config"] is JArray config) m.boosters.AddRange(config.Select(x => (string)x).Where(x => !string.IsNullOrEmpty(x)));
+                    break;
+                case Mf + "ready":
+                    if (m.started) break;
+                    m.started = true;
+                    m.gameStarted = Now;
+                    c.Send(Mf + "setup", new JObject { ["player"] = m.bot, ["type"] = "booster", ["config"] = MatchData["botBoosters"].DeepClone() });
+                    c.Send(Mf + "start", new JObject { ["utc"] = (double)Now, ["timer"] = new JObject() });
+                    BeginTurn(m, m.human);
+                    Ping(m);
+                    break;
+                case Mf + "reveal": Reveal(m, (int?)d["index"] ?? -1); break;
+                case Mf + "next":
+                    if (!m.waitingNext) break;
+                    m.waitingNext = false;
+                    c.Send(Mf + "resume", new JObject { ["utc"] = (double)Now, ["timer"] = new JObject() });
+                    BeginTurn(m, m.turn);
+                    break;
+                case Mf + "use": UseBooster(m, (string)d["code"], (int?)d["index"] ?? 0); break;
+                case Mf + "quit": Finish(m, "PLAYER-QUIT-GAME", m.human, m.bot); break;
+            }
+        }
+
+        void FindOpponent(Conn c, JObject d)
+        {
+            Player p = Find((string)d["cognitoId"]);
+            if (p == null)
+            {
+                c.Send(Gs + "failed", new JObject { ["status"] = "ERR", ["message"] = "profile not found" });
+                return;
+            }
+            foreach (string stale in matches.Where(kv => kv.Value.human == p.id && !kv.Value.dealt).Select(kv => kv.Key).ToList())
+                matches.Remove(stale);
+            int worldId = (int?)(d["properties"] as JObject)?["world"] ?? 1;
+            var m = new Match
+            {
+                id = Guid.NewGuid().ToString(), human = p.id, bot = "id-bot-" + rnd.Next(1000, 10000),
+                botName = (string)MatchData["botName"], world = World(worldId)
+            };
+            matches[m.id] = m;
+            c.Send(Gs + "success", new JObject
+            {
+                ["status"] = "OK", ["message"] = "", ["gameSessionId"] = m.id, ["playerSessionId"] = "psess-" + m.id,
+                ["host"] = c.host, ["port"] = Port,
+                ["opponents"] = new JArray(new JObject { ["id"] = m.bot, ["name"] = m.botName, ["level"] = MatchData["botLevel"], ["facebookId"] = "" })
+            });
+        }
+
+        void Join(Conn c, JObject d)
+        {
+            Match m;
+            if (!matches.TryGetValue((string)d["gameSessionId"] ?? "", out m) || m.human != Key((string)d["playerId"]))
+            {
+                c.Send(Mf + "error", new JObject { ["code"] = "538", ["message"] = "game session not found", ["payload"] = new JObject { ["index"] = -1 } });
+                return;
+            }
+            if (m.conn != null && m.conn != c) m.conn.match = null;
+            m.conn = c;
+            c.match = m;
+            if (!m.dealt) Deal(m);
+            if (!m.started) c.Send(Mf + "init", Init(m));
+            else c.Send(Mf + "sync", Sync(m));
+        }
+
+        // Shuffled pairs of distinct card values of the world, one pair per two tiles of its grid.
+        void Deal(Match m)
+        {
+            int size = (int)m.world["gridSize"], cards = (int)m.world["cards"];
+            List<int> chosen = Enumerable.Range(0, cards).OrderBy(i => rnd.Next()).ToList();
+            m.values = Enumerable.Range(0, size / 2).SelectMany(i => new[] { chosen[i % cards], chosen[i % cards] }).OrderBy(i => rnd.Next()).ToArray();
+            m.active = Enumerable.Repeat(true, m.values.Length).ToArray();
+            m.frozen = new bool[m.values.Length];
+            foreach (string id in new[] { m.human, m.bot })
+            {
+                m.points[id] = 0;
+                m.energy[id] = (int)MatchData["startEnergy"];
+            }
+            Player p = players[m.human];
+            m.fee = Math.Min(p.coins, (int)m.world["entryfee"]);
+            p.coins -= m.fee;
+            m.turn = m.human;
+            m.dealt = true;
+        }
+
+        JObject Init(Match m)
+        {
+            return new JObject
+            {
+                ["opponents"] = new JArray(new JObject { ["id"] = m.bot, ["name"] = m.botName }),
+                ["board"] = new JObject { ["size"] = m.values.Length },
+                ["first"] = m.turn,
+                ["time"] = new JObject { ["game"] = MatchData["gameTime"], ["turn"] = MatchData["turnTime"] },
+                ["energy"] = Energy(m)
+            };
+        }
+
+        JArray Energy(Match m) { return new JArray(m.energy.Select(kv => new JObject { ["id"] = kv.Key, ["amount"] = kv.Value })); }
+        JArray Points(Match m) { return new JArray(m.points.Select(kv => new JObject { ["id"] = kv.Key, ["amount"] = kv.Value })); }
+
+        // Hidden tiles show value 0; revealed and taken ones their card.
+        JArray Board(Match m)
+        {
+            return new JArray(m.values.Select((v, i) => new JObject
+            {
+                ["revealed"] = m.picks.Contains(i), ["active"] = m.active[i], ["value"] = m.picks.Contains(i) || !m.active[i] ? v : 0
+            }));
+        }
+
+        JObject Sync(Match m)
+        {
+            float turnTime = (float)MatchData["turnTime"], gameTime = (float)MatchData["gameTime"];
+            return new JObject
+            {
+                ["waiting"] = m.waitingNext, ["player"] = m.turn, ["board"] = Board(m), ["points"] = Points(m),
+                ["time"] = new JObject
+                {
+                    ["game"] = gameTime, ["gameRemaining"] = Math.Max(0, gameTime - (Now - m.gameStarted)),
+                    ["turn"] = turnTime, ["turnRemaining"] = Math.Max(0, turnTime - (Now - m.turnStarted))
+                }
+            };
+        }
+
+        void Send(Match m, string ev, JToken payload)
+        {
+            if (m.conn != null) m.conn.Send(Mf + ev, payload);
+        }
+
+        void Ping(Match m)
+        {
+            if (m.over) return;
+            Send(m, "ping", new JObject { ["board"] = Board(m) });
+            Task.Delay((int)MatchData["pingMs"]).ContinueWith(_ => Guarded(() => Ping(m)));
+        }
+
+        void BeginTurn(Match m, string player)
+        {
+            m.turn = player;
+            m.picks.Clear();
+            m.usedThisTurn.Clear();
+            m.epoch++;
+            m.turnStarted = Now;
+            if (player == m.bot) Later(m, (int)MatchData["botDelayMs"], () => BotReveal(m));
+            else Later(m, (int)MatchData["turnTime"] * 1000, () => Overtime(m));
+        }
+
+        static JObject CardJson(Match m, int index)
+        {
+            return new JObject { ["index"] = index, ["value"] = m.values[index], ["flags"] = new JArray() };
+        }
+
+        bool CanPick(Match m, int index, bool forBot)
+        {
+            return index >= 0 && index < m.values.Length && m.active[index] && !m.picks.Contains(index) && !(forBot && m.frozen[index]);
+        }
+
+        void Reveal(Match m, int index)
+        {
+            if (m.turn != m.human || m.waitingNext || !m.started || !CanPick(m, index, false))
+            {
+                Send(m, "error", new JObject { ["code"] = "8776", ["message"] = "card cannot be revealed", ["payload"] = new JObject { ["index"] = index } });
+                return;
+            }
+            m.afk = 0;
+            Pick(m, index);
+            if (m.picks.Count == 2) EndTurn(m);
+        }
+
+        void Pick(Match m, int index)
+        {
+            m.picks.Add(index);
+            m.interactions = true;
+            if (rnd.NextDouble() < (double)MatchData["botMemory"]) m.botMemory[index] = m.values[index];
+            if (m.picks.Count == 1) Send(m, "card", CardJson(m, index));
+        }
+
+        void Overtime(Match m)
+        {
+            if (++m.afk >= (int)MatchData["afkMax"]) Finish(m, "PLAYER-AFK-MAX", m.human, m.bot);
+            else EndTurn(m);
+        }
+
+        // Judges the picks of the turn (fewer than two when the time ran out) and passes the turn on after a miss.
+        void EndTurn(Match m)
+        {
+            string player = m.turn, other = player == m.human ? m.bot : m.human;
+            bool valid = m.picks.Count == 2 && m.values[m.picks[0]] == m.values[m.picks[1]];
+            if (valid)
+            {
+                foreach (int i in m.picks) { m.active[i] = false; m.botMemory.Remove(i); }
+                m.points[player]++;
+                int max = Math.Min((int)m.world["maxEnergy"], (int)Config("gameplay.turn-based.max-player-energy"));
+                m.energy[player] = Math.Min(max, m.energy[player] + EnergyGain(m, player, m.values[m.picks[0]]));
+            }
+            if (player == m.bot && m.frozen.Any(f => f))
+            {
+                var thawed = new JArray(Enumerable.Range(0, m.frozen.Length).Where(i => m.frozen[i]));
+                m.frozen = new bool[m.frozen.Length];
+                Send(m, "booster", new JObject { ["code"] = "freeze", ["player"] = m.human, ["run"] = false, ["status"] = "OK", ["index"] = 0, ["data"] = thawed });
+            }
+            int left = m.active.Count(a => a);
+            Send(m, "turn", new JObject
+            {
+                ["valid"] = valid,
+                ["next"] = new JObject { ["player"] = valid ? player : other, ["time"] = MatchData["turnTime"] },
+                ["cards"] = new JObject
+                {
+                    ["firstCard"] = m.picks.Count > 0 ? CardJson(m, m.picks[0]) : null,
+                    ["secondCard"] = m.picks.Count > 1 ? CardJson(m, m.picks[1]) : null
+                },
+                ["points"] = Points(m), ["cardsLeft"] = left, ["extras"] = new JArray(), ["energy"] = Energy(m)
+            });
+            m.picks.Clear();
+            m.epoch++;
+            m.turn = valid ? player : other;
+            if (left == 0)
+            {
+                int a = m.points[m.human], b = m.points[m.bot];
+                Finish(m, "END-OF-GAME", "", a > b ? m.human : a < b ? m.bot : "");
+            }
+            else m.waitingNext = true;
+        }
+
+        int EnergyGain(Match m, string player, int value)
+        {
+            int level = player == m.human ? Math.Max(1, players[m.human].cards[(int)m.world["id"]][value].level) : 1;
+            JToken[] gains = ((JArray)Config("gameplay.turn-based.energy-gain-values")).OrderBy(g => (int)g["level"]).ToArray();
+            return (int)(gains.FirstOrDefault(g => (int)g["level"] == level) ?? gains.Last())["amount"];
+        }
+
+        // ---- the computer player: it remembers some of the cards it has seen ----
+
+        void BotReveal(Match m)
+        {
+            Pick(m, BotChoice(m));
+            Later(m, (int)MatchData["botDelayMs"], () =>
+            {
+                Pick(m, BotChoice(m));
+                EndTurn(m);
+            });
+        }
+
+        int BotChoice(Match m)
+        {
+            var known = m.botMemory.Where(kv => CanPick(m, kv.Key, true)).ToList();
+            if (m.picks.Count == 1)
+            {
+                int first = m.picks[0];
+                foreach (var kv in known) if (kv.Value == m.values[first]) return kv.Key;
+            }
+            else
+                foreach (var kv in known)
+                    if (known.Any(o => o.Key != kv.Key && o.Value == kv.Value)) return kv.Key;
+            List<int> free = Enumerable.Range(0, m.values.Length).Where(i => CanPick(m, i, true)).ToList();
+            if (free.Count == 0) free = Enumerable.Range(0, m.values.Length).Where(i => CanPick(m, i, false)).ToList();
+            List<int> unknown = free.Where(i => !m.botMemory.ContainsKey(i)).ToList();
+            List<int> from = unknown.Count > 0 ? unknown : free;
+            return from[rnd.Next(from.Count)];
+        }
+
+        // ---- boosters ----
+
+        void UseBooster(Match m, string code, int index)
+        {
+            Player p = players[m.human];
+            BoosterCount owned = p.booster.FirstOrDefault(b => b.type == code);
+            JToken cost = ((JArray)Config("gameplay.turn-based.booster-energy-cost")).FirstOrDefault(c => (string)c["type"] == code);
+            string error = m.turn != m.human || m.waitingNext ? "6143" : m.usedThisTurn.Contains(code) ? "6144"
+                : cost == null || m.energy[m.human] < (int)cost["amount"] ? "6142" : !m.boosters.Contains(code) || owned == null || owned.amount <= 0 ? "6145" : null;
+            if (error != null)
+            {
+                Send(m, "error", new JObject { ["code"] = error, ["message"] = "booster cannot be used", ["payload"] = new JObject { ["index"] = index } });
+                return;
+            }
+            m.energy[m.human] -= (int)cost["amount"];
+            m.usedThisTurn.Add(code);
+            m.boosters.Remove(code);
+            owned.amount--;
+            List<int> hidden = Enumerable.Range(0, m.values.Length).Where(i => CanPick(m, i, false)).ToList();
+            JToken result;
+            if (code == "tip")
+            {
+                int a = hidden.FirstOrDefault(i => hidden.Any(j => j != i && m.values[j] == m.values[i]), -1);
+                result = a < 0 ? new JArray() : new JArray(a, hidden.First(j => j != a && m.values[j] == m.values[a]));
+            }
+            else if (code == "freeze")
+            {
+                List<int> chosen = hidden.OrderBy(i => rnd.Next()).Take((int)MatchData["freezeCount"]).ToList();
+                foreach (int i in chosen) m.frozen[i] = true;
+                result = new JArray(chosen);
+            }
+            else
+            {
+                List<int> to = hidden.OrderBy(i => rnd.Next()).ToList();
+                int[] values = (int[])m.values.Clone();
+                bool[] frozen = (bool[])m.frozen.Clone();
+                var moves = new JArray();
+                for (int k = 0; k < hidden.Count; k++)
+                {
+                    int from = hidden[k], dest = to[k];
+                    values[dest] = m.values[from];
+                    frozen[dest] = m.frozen[from];
+                    m.botMemory.Remove(from);
+                    var mods = m.frozen[from] ? new JArray(new JObject { ["playerId"] = m.human, ["code"] = "freeze" }) : new JArray();
+                    moves.Add(new JObject { ["source"] = from, ["destination"] = dest, ["modificators"] = mods });
+                }
+                m.values = values;
+                m.frozen = frozen;
+                result = moves;
+            }
+            Send(m, "booster", new JObject { ["code"] = code, ["player"] = m.human, ["run"] = true, ["status"] = "OK", ["index"] = index, ["data"] = result });
+        }
+
+        // ---- the end: winner, xp, coins, a victory chest into a free slot, a memories puzzle ----
+
+        void Finish(Match m, string reason, string reasonPlayer, string winner)
+        {
+            m.over = true;
+            m.epoch++;
+            matches.Remove(m.id);
+            Player p = players[m.human];
+            string outcome = winner == "" ? "draw" : winner == m.human ? "victory" : "defeat";
+            int xp = (int)MatchData["xp"][outcome];
+            var progression = new JObject
+            {
+                ["xp"] = xp, ["level"] = AddXp(p, xp),
+                ["xps"] = new JArray(new JObject { ["name"] = outcome, ["value"] = xp }),
+                ["box"] = new JArray(), ["coin"] = 0, ["coins"] = new JArray(), ["diamond"] = 0, ["puzzle"] = 0
+            };
+            if (outcome == "draw") p.coins += m.fee;
+            else progression["coins"] = new JArray(new JObject { ["type"] = "coins", ["name"] = "entry-fee", ["value"] = -m.fee });
+            if (outcome == "victory")
+            {
+                p.victory++;
+                p.mmr += 10;
+                int prize = 2 * (int)m.world["entryfee"];
+                p.coins += prize;
+                progression["coin"] = prize;
+                ((JArray)progression["coins"]).Add(new JObject { ["type"] = "coins", ["name"] = "victory", ["value"] = prize });
+                if (p.box.slots.Count < SlotCount)
+                {
+                    Box chest = NewBox(p, "victory", (JObject)MatchData["victoryChest"]);
+                    p.box.slots.Add(chest);
+                    ((JArray)progression["box"]).Add(JObject.FromObject(chest));
+                }
+                if (p.box.memories.puzzles < (int)Config("lobby.memories-box.puzzle-goal"))
+                {
+                    p.box.memories.puzzles++;
+                    progression["puzzle"] = 1;
+                }
+            }
+            else if (outcome == "draw") p.draw++;
+            else { p.defeat++; p.mmr = Math.Max(0, p.mmr - 10); }
+            Send(m, "finish", new JObject
+            {
+                ["reason"] = reason, ["reasonPlayer"] = reasonPlayer, ["points"] = Points(m), ["winner"] = winner,
+                ["interactions"] = m.interactions, ["progression"] = progression
+            });
+        }
+    }
+}

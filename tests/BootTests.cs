@@ -1,0 +1,45 @@
+using System;
+using System.IO;
+using System.Linq;
+using Host;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // The boot job through the host's scene building and the game's own code, on a fresh data folder each.
+    [Collection("engine")]
+    public class BootTests : IDisposable
+    {
+        readonly string dataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        readonly StringWriter output = new StringWriter();
+
+        public BootTests() { Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir); }
+
+        public void Dispose() { Directory.Delete(dataDir, true); }
+
+        [Fact]
+        public void NewPlayerBootsIntoTheTutorial()
+        {
+            using (var stage = new Stage(output))
+            {
+                stage.Boot();
+                for (int i = 0; i < 30 && UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != "TutorialScene"; i++) stage.Run(1f);
+                Assert.Equal("TutorialScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            }
+        }
+
+        [Fact]
+        public void MaintenanceShowsItsPopupAndGoesNoFurther()
+        {
+            using (var stage = new Stage(output))
+            {
+                stage.Server.Maintenance = true;
+                stage.Boot();
+                stage.Run(10f);
+                Assert.Equal("LoginScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+                Assert.Contains(NativePopupBoard.Open, p => p.title == "Info");
+            }
+        }
+    }
+}
