@@ -2,6 +2,8 @@
 // object), and a short table of scene data that code needs and that a plain object of the field's type can't give.
 using System;
 using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
 
 namespace Host
 {
@@ -13,7 +15,7 @@ namespace Host
                 "AssetBundleActions", "AudioMgr", "PopupManager", "DeltaDnaController", "StarterPackController", "LocalNotifications+NotificationController",
                 "AdMobController", "UnityAdsController", "AdsController", "CorrutineHelper", "WorldsManager", "DontDestroy" },
             ["LoginScene"] = new[] { "LoginSceneLoader+CheckInternetConnection", "PanelControls", "InitializeGUI", "DeviceSettings",
-                "PrivacyPolicyChecker", "ErrorNotification", "HideBlur", "BlurUI" },
+                "PrivacyPolicyChecker", "ErrorNotification+Text", "HideBlur", "BlurUI" },
             ["WelcomeScene"] = new[] { "WelcomeUIReferences", "WelcomeSceneLoad", "WelcomeScreenNavigation", "WelcomePanelController",
                 "WelcomeHeaderController", "WelcomeSceneMaskController", "WorldLoader+WorldUI", "WorldPanelScroll", "MainButtonsWelcomeScene",
                 "BottomUIBarController", "BottomPanelScript", "InfoPanelController", "SettingsPanelUI", "UIBuilder", "CardCollectionPopup",
@@ -38,8 +40,15 @@ namespace Host
         };
 
         // "Type.field" → the value Unity's scene or prefab would give it.
-        static readonly Dictionary<string, Func<Stage, object>> Table = new Dictionary<string, Func<Stage, object>>
+        static readonly Dictionary<string, Func<Stage, Component, object>> Table = new Dictionary<string, Func<Stage, Component, object>>
         {
+            ["LoginSceneLoader.loader"] = (s, o) => s.Ui(o, "loader", new[] { typeof(Image) }),
+            ["BlurUI.TimeOutPopup"] = (s, o) => s.Prefab("TimeOutPopup", "PopupSetup"),
+            ["LoginSceneLoader.coinPrefab"] = (s, o) => s.Prefab("coin", "GainReward", "Animator").GetComponent("GainReward"),
+            ["LoginSceneLoader.diamondPrefab"] = (s, o) => s.Prefab("diamond", "GainReward", "Animator").GetComponent("GainReward"),
+            ["LoginSceneLoader.energyPrefab"] = (s, o) => s.Prefab("energy", "GainReward", "Animator").GetComponent("GainReward"),
+            ["LoginSceneLoader.keyPrefab"] = (s, o) => s.Prefab("key", "GainReward", "Animator").GetComponent("GainReward"),
+            ["BlurUI.blurPanel"] = (s, o) => s.Ui(o, "blurPanel", new[] { typeof(Image), typeof(Animator) }, s.Ui(null, "loadingIcon", new[] { typeof(Image) })),
         };
     }
 }

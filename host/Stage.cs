@@ -28,6 +28,7 @@ namespace Host
             server = GameServer.Server.Start();
             Environment.SetEnvironmentVariable("GAME_SERVER", "127.0.0.1:" + server.Port);
             Engine.Reset();
+            NativePopupBoard.Open.Clear();
             PlayerPrefs.Reload();
             Engine.SceneBuilder = Build;
         }
@@ -77,7 +78,8 @@ namespace Host
 
         Type GameType(string name)
         {
-            return game.GetType(name) ?? typeof(Object).Assembly.GetType(name) ?? game.GetTypes().FirstOrDefault(t => t.Name == name);
+            return game.GetType(name) ?? game.GetTypes().FirstOrDefault(t => t.Name == name)
+                ?? typeof(Object).Assembly.GetTypes().FirstOrDefault(t => t.Name == name && typeof(Component).IsAssignableFrom(t));
         }
 
         // Unity's deserializer: each object field that is still null gets an object of its type (the scene's instance of
@@ -90,8 +92,8 @@ namespace Host
             for (Type t = type; t != null && t.Assembly != typeof(Object).Assembly && t != typeof(object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true)) || f.IsInitOnly) continue;
-                    if (Table.TryGetValue(type.Name + "." + f.Name, out Func<Stage, object> make)) { f.SetValue(target, make(this)); continue; }
+                    if ((f.Attributes & FieldAttributes.NotSerialized) != 0 || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true)) || f.IsInitOnly) continue;
+                    if (Table.TryGetValue(type.Name + "." + f.Name, out Func<Stage, Component, object> make)) { f.SetValue(target, make(this, target as Component)); continue; }
                     object value = f.GetValue(target);
                     if (value != null && !(value is Object o && o == null)) { if (f.FieldType.IsDefined(typeof(SerializableAttribute), false) && !f.FieldType.IsValueType && !(value is Object)) Fill(value, depth + 1); continue; }
                     value = Make(f.FieldType, f.Name, target as Component, depth);
@@ -123,7 +125,7 @@ namespace Host
             }
             if (typeof(Object).IsAssignableFrom(type) && !type.IsAbstract)
             {
-                var o = (Object)Activator.CreateInstance(type, true);
+                var o = (Object)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
                 o.name = name;
                 return o;
             }
@@ -141,6 +143,15 @@ namespace Host
             var go = new GameObject(name);
             if (owner != null) go.transform.SetParent(owner.transform, false);
             return go.transform;
+        }
+
+        /// <summary>A scene object under the owner carrying the given components (filled), with the given children.</summary>
+        public Transform Ui(Component owner, string name, Type[] components, params Transform[] children)
+        {
+            Transform t = Child(owner, name);
+            foreach (Type c in components) Fill(t.gameObject.GetComponent(c) ?? t.gameObject.AddComponent(c), 1);
+            foreach (Transform child in children) child.SetParent(t, false);
+            return t;
         }
 
         /// <summary>A prefab (asset, not in the scene) carrying the given components, filled like scene data.</summary>
@@ -166,6 +177,8 @@ namespace Host
             for (int i = 0; i < frames && !Engine.quitRequested; i++)
             {
                 Engine.Frame();
+                // Game time waits for the network: while a request or socket connect is under way, no frame runs.
+                for (int waited = 0; WebSettings.InFlight > 0 && waited < 10000; waited++) System.Threading.Thread.Sleep(1);
                 Report();
             }
             if (Engine.quitRequested) quit = true;

@@ -34,7 +34,7 @@ namespace Game.Tests
         {
             using (var stage = new Stage(output))
             {
-                stage.Server.Maintenance = true;
+                stage.Server.Maintenance = "Back soon";
                 stage.Boot();
                 stage.Run(10f);
                 Assert.Equal("LoginScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);

@@ -67,12 +67,12 @@ namespace GameServer
 
         // ---- profiles ----
 
-        JToken GetProfile(string id, ref int status)
+        JToken GetProfile(string id)
         {
             Player p = Find(id);
-            if (p != null) return Ok(Profile(p));
-            status = 404;
-            return Err("404", "profile not found");
+            // An unknown player is an ERR body in a plain 200 answer: the client's success path reads it and sends
+            // the player on to the tutorial, while its failure path would stop the boot.
+            return p != null ? Ok(Profile(p)) : Err("404", "profile not found");
         }
 
         JToken CreateProfile(string id, string name)

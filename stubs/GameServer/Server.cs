@@ -118,7 +118,7 @@ namespace GameServer
                 if (Is(r, "leaderboard/victory/*", out a)) return Leaderboard(a[0]);
                 if (Is(r, "profile/facebook/*", out a)) return FacebookProfile(a[0], ref status);
                 if (Is(r, "profile/*/friends", out a)) return Ok(new JArray());
-                if (Is(r, "profile/*", out a)) return GetProfile(a[0], ref status);
+                if (Is(r, "profile/*", out a)) return GetProfile(a[0]);
                 if (Is(r, "*/gifts-history", out a)) return WithPlayer(a[0], p => Ok(new JArray(p.history)));
             }
             else if (method == "POST")

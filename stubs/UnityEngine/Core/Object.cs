@@ -137,7 +137,7 @@ namespace UnityEngine
             {
                 if (typeof(Delegate).IsAssignableFrom(f.FieldType)) return false;
                 if (f.DeclaringType.Assembly == typeof(Object).Assembly) return true;
-                if (f.IsNotSerialized) return false;
+                if ((f.Attributes & FieldAttributes.NotSerialized) != 0) return false;
                 if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(Dictionary<,>)) return false;
                 return f.IsPublic || f.IsDefined(typeof(SerializeField), true);
             }
