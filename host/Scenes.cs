@@ -16,31 +16,27 @@ namespace Host
                 "AdMobController", "UnityAdsController", "AdsController", "CorrutineHelper", "WorldsManager", "DontDestroy" },
             ["LoginScene"] = new[] { "LoginSceneLoader+CheckInternetConnection", "PanelControls", "InitializeGUI", "DeviceSettings",
                 "PrivacyPolicyChecker", "ErrorNotification+Text", "HideBlur", "BlurUI" },
-            ["WelcomeScene"] = new[] { "WelcomeUIReferences", "WelcomeSceneLoad", "WelcomeScreenNavigation", "WelcomePanelController",
-                "WelcomeHeaderController", "WelcomeSceneMaskController", "WorldLoader+WorldUI", "WorldPanelScroll", "MainButtonsWelcomeScene",
-                "BottomUIBarController", "BottomPanelScript", "InfoPanelController", "SettingsPanelUI", "UIBuilder", "CardCollectionPopup",
-                "ShopUI", "ShopContentScroller", "ShopController", "IAPController", "CurrencyPanel", "NotEnoughCoinsPanel",
-                "NotEnoughDiamondsPanel", "RewardUI", "GiftBoxPopup", "OpenVictoryBoxButton", "GiftSlotController",
-                "WelcomeScreenGiftBoxComponent", "ChestPopupRewardController", "FirstChestPanelController", "AdditionalRewardPopupController",
-                "ProfilePanelUI", "AvatarController", "LeaderBoardsUI", "LeaderBoardController", "FriendController", "FriendsUI", "Login",
-                "FacebookConnectionPopup", "OpenFacebookPanel", "RateUsPopupManager", "LanguagesUI", "PlayButtonController", "SearchPanel",
-                "TutorialClickHere", "BoosterPurchasePopupUI", "BlurUI" },
-            ["GameplayScene"] = new[] { "GameplayUIReferences", "GameplayController", "MatchmakingSocketConnection", "ServerConnection",
-                "GridUI+GridGeneratorV2+GridController", "TimerUI", "TimerController", "ScoreUI", "PlayersUI", "YourTurnUI", "EndTurnCounter",
-                "AfkWarningUI", "OpponentLeftInfo", "GameFinishedInfo", "StartButtonController", "CancelSearchButonController", "ChatUI",
-                "GameplaySound", "WowEffectsUI", "NotificationUI", "FloatingText", "LoadingScreenScript", "IntroScript", "ServerTimeout",
-                "GamePlaySceneLoad", "OnTouchDown", "BoosterSelectionController", "BoosterUsageController", "BoostersManager",
-                "SlotSpinnerController", "CustomizationUI", "CustomizationClock", "CoinDeductionUI", "BoostersSelectionUI", "BoosterPanelUI",
-                "TutorialBoosterUI", "GameOverScreen", "BgController", "InternetController", "AI", "BlurUI" },
-            ["TutorialScene"] = new[] { "TutorialUIReferences", "Tutorial", "TutorialController", "TutorialGameplay", "TutorialBot",
-                "TutorialBubble", "TutorialCanvasClickTracker", "TutorialStartButtonUI", "GameplayController", "GridUI+GridGeneratorV2",
-                "TimerUI", "ScoreUI", "PlayersUI", "YourTurnUI", "GamePlaySceneLoad", "OnTouchDown", "SlotSpinnerController", "BlurUI" },
-            ["SummaryScene"] = new[] { "SummaryUIReferences", "SummaryInit", "ScoreController", "SummaryUI", "SummaryScreenLoad",
-                "SummaryScreenSound", "SummarySceneCanvasFixer", "LoserCheer", "EnlargeRewardPopupController", "GoToWelcomeButtonController", "BlurUI" },
+            ["WelcomeScene"] = WelcomeRoots,
+            ["GameplayScene"] = GameplayRoots,
+            ["TutorialScene"] = TutorialRoots,
+            ["SummaryScene"] = SummaryRoots,
         };
 
-        // "Type.field" → the value Unity's scene or prefab would give it.
-        static readonly Dictionary<string, Func<Stage, Component, object>> Table = new Dictionary<string, Func<Stage, Component, object>>
+        static Dictionary<string, Func<Stage, Component, object>> table;
+        // "Type.field" → the value Unity's scene or prefab would give it; one table a scene (host/Tables).
+        static Dictionary<string, Func<Stage, Component, object>> Table
+        {
+            get
+            {
+                if (table != null) return table;
+                table = new Dictionary<string, Func<Stage, Component, object>>();
+                foreach (var part in new[] { LoginTable, TutorialTable, WelcomeTable, GameplayTable, SummaryTable })
+                    foreach (var pair in part) table[pair.Key] = pair.Value;
+                return table;
+            }
+        }
+
+        static readonly Dictionary<string, Func<Stage, Component, object>> LoginTable = new Dictionary<string, Func<Stage, Component, object>>
         {
             ["LoginSceneLoader.loader"] = (s, o) => s.Ui(o, "loader", new[] { typeof(Image) }),
             ["BlurUI.TimeOutPopup"] = (s, o) => s.Prefab("TimeOutPopup", "PopupSetup"),
