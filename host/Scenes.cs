@@ -30,7 +30,7 @@ namespace Host
             {
                 if (table != null) return table;
                 table = new Dictionary<string, Func<Stage, Component, object>>();
-                foreach (var part in new[] { LoginTable, TutorialTable, WelcomeTable, GameplayTable, SummaryTable })
+                foreach (var part in new[] { LoginTable, TutorialTable, WelcomeTable, WelcomeShopTable, GameplayTable, SummaryTable })
                     foreach (var pair in part) table[pair.Key] = pair.Value;
                 return table;
             }

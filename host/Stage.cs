@@ -28,12 +28,38 @@ namespace Host
             server = GameServer.Server.Start();
             Environment.SetEnvironmentVariable("GAME_SERVER", "127.0.0.1:" + server.Port);
             Engine.Reset();
+            ResetGameStatics();
             NativePopupBoard.Open.Clear();
             PlayerPrefs.Reload();
             Engine.SceneBuilder = Build;
         }
 
         public GameServer.Server Server { get { return server; } }
+
+        static Dictionary<FieldInfo, object> statics;
+
+        // Unity starts each run with the scripts' static fields as their initializers left them; a second Stage in the
+        // same process (a test after another) gets them back from the first Stage's snapshot.
+        void ResetGameStatics()
+        {
+            var fields = game.GetTypes().Where(t => !t.ContainsGenericParameters)
+                .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                .Where(f => !f.IsLiteral);
+            if (statics == null) { statics = fields.ToDictionary(f => f, f => Copy(f.GetValue(null))); return; }
+            foreach (var pair in statics)
+            {
+                if (!pair.Key.IsInitOnly) pair.Key.SetValue(null, Copy(pair.Value));
+                else if (pair.Key.GetValue(null) is IList list && pair.Value is IList saved) { list.Clear(); foreach (object o in saved) list.Add(o); }
+                else if (pair.Key.GetValue(null) is IDictionary dict && pair.Value is IDictionary savedDict) { dict.Clear(); foreach (DictionaryEntry e in savedDict) dict[e.Key] = e.Value; }
+            }
+        }
+
+        static object Copy(object value)
+        {
+            if (value is Array array) return array.Clone();
+            if (!(value is IEnumerable) || value is string) return value;
+            try { return Activator.CreateInstance(value.GetType(), value); } catch (MissingMethodException) { return value; }
+        }
 
         public void Boot()
         {

@@ -45,10 +45,21 @@ namespace Host
             foreach (NativePopupBoard.Entry popup in NativePopupBoard.Open) output.WriteLine("  [popup] " + Describe(popup));
         }
 
+        /// <summary>A tap on a tile (a world object on layer 8) of the board on screen, by name, through the game's own
+        /// input path: Input and Physics.Raycast report a press at it.</summary>
+        public static bool TapTile(string name)
+        {
+            GameObject[] tiles = Object.FindObjectOfType<GridUI>()?.GetGrid();
+            GameObject tile = tiles == null ? null : System.Array.Find(tiles, t => t != null && t.name == name);
+            if (tile == null) return false;
+            Input.SimulatePress(tile);
+            return true;
+        }
+
         /// <summary>A tap on the named object: a native popup's button, a Button, a pointer handler.</summary>
         public bool Click(string name)
         {
-            if (NativePopupBoard.Choose(name)) return true;
+            if (NativePopupBoard.Choose(name) || TapTile(name)) return true;
             GameObject go = GameObject.Find(name);
             if (go == null) return false;
             Button button = go.GetComponent<Button>();

@@ -1,12 +1,11 @@
 using System;
-using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
 /// <summary>
 /// The ads hub, kept across scenes. It shows each ad through the first AdProvider that has one
-/// ready; when the provider reports the ad watched, it asks the server for the reward (routes under
-/// profile/{id}/ads/) and hands it to the screen that shows it.
+/// ready; when the provider reports the ad watched, it hands the reward to the game's own code for
+/// it: the chest speed-up to the gift box unlock, the summary bonus to the summary's coins.
 /// </summary>
 public class AdsController : MonoBehaviour
 {
@@ -15,7 +14,6 @@ public class AdsController : MonoBehaviour
     private string adPoint = string.Empty;
     private string adProvider = string.Empty;
     private string adSystem = string.Empty;
-    private Transform currencyButton;
     private string freeCardItemID;
     private int freeCardAmount;
 
@@ -70,7 +68,6 @@ public class AdsController : MonoBehaviour
 
     public void ShowFreeCurrencyVideoAd(AdsButton button, CurrencyType currency)
     {
-        currencyButton = button.transform;
         ShowVideoAd("free_" + currency, provider => provider.ShowFreeCurrencyVideoAd(currency));
     }
 
@@ -139,120 +136,57 @@ public class AdsController : MonoBehaviour
         SceneManager.LoadScene("WelcomeScene");
     }
 
+    /// <summary>
+    /// The ad was watched to its end: the notification that the next ad is ready is scheduled.
+    /// </summary>
     public void OnAdClosed()
     {
         AnalyticsEvent.FinishWatchingAd(adPoint, adProvider, adSystem);
+        LocalNotifications.Instance.OnAdWatched();
     }
 
     public void RequestFreeCoinsReward()
     {
-        RequestReward("coins", ShowCurrencyReward);
+        NoRoute("free coins");
     }
 
     public void RequestFreeDiamondsReward()
     {
-        RequestReward("diamonds", ShowCurrencyReward);
+        NoRoute("free diamonds");
     }
 
     /// <summary>
-    /// Speeds up the box whose popup was open; the server answers with the box and the seconds
-    /// left, and the countdown goes on from there.
+    /// Asks again to unlock the box whose popup was open, through the game's own unlock request; its answer (the box
+    /// with the seconds left) restarts the countdown from there.
     /// </summary>
     public void RequestChestSpeedup()
     {
-        string path = string.Format("profile/{0}/ads/giftbox/{1}/speedup", CognitoIdManager.Instance.GetCognitoId(), GiftController.Instance.GetCurrentlySelectedGiftBoxId());
-        HttpHelper.Instance.Request(Method.post, path, response =>
-        {
-            GiftBoxUpdateResult result = JsonConvert.DeserializeObject<GiftBoxUpdateResult>(response);
-            if (result.error != null)
-            {
-                Debug.LogError(result.error.message);
-                return;
-            }
-            GiftBox box = result.data;
-            box.date = TimeHelper.GetCurrentUtcTimeStamp() + box.timer;
-            ProfileController.Instance.UpdateGiftboxInfo(result);
-            GiftController.Instance.ownedGiftBoxes[box.index] = box;
-            GiftController.Instance.timer.EnableTimer(box.id);
-            WelcomeUIReferences.Instance.rewardUI.RefreshSlotGiftBoxButtons();
-        }, OnRequestFailed);
+        GiftController.Instance.SendStartGiftBoxTimeoutRequest(GiftController.Instance.GetCurrentlySelectedGiftBoxId());
     }
 
     /// <summary>
-    /// The summary bonus: the server adds its share of the match coins, which then fly in.
+    /// The summary bonus: its share of the match's victory coins flies in on the summary screen.
     /// </summary>
     public void RequestUpgradeReward()
     {
-        RequestReward("summary-bonus", result => SummaryUIReferences.Instance.summaryUI.SpawnCoins(SumAmounts(result.gifts)));
+        SummaryUIReferences.Instance.summaryUI.SpawnCoins(ProfileController.Instance.progressResult.coin * AdsMonetizationConfig.percentageBonusOnSummaryScreen / 100);
     }
 
     public void RequestAdditionalVictoryChestReward()
     {
-        RequestReward(string.Format("gifts-history/{0}/additional", GiftController.Instance.GetCurrentChestHistoryUuid()), result =>
-        {
-            WelcomeUIReferences.Instance.rewardUI.SetGiftsToShow(new System.Collections.Generic.List<Gift>(result.gifts));
-            WelcomeUIReferences.Instance.rewardUI.DisplayContent(RewardUI.ADDITIONAL);
-        });
+        NoRoute("an additional gift for the chest " + GiftController.Instance.GetCurrentChestHistoryUuid());
     }
 
-    /// <summary>
-    /// The shop card offer set by SetFreeCardParams, given for the ad instead of its price.
-    /// </summary>
     public void RequestFreeCard()
     {
-        string path = string.Format("card/{0}/{1}", freeCardItemID, freeCardAmount);
-        RequestReward(path, result =>
-        {
-            NotificationCenter.Instance.OnCardBought();
-            WelcomeUIReferences.Instance.shopUI.PlayAdequateAnimation(new ReceivedItemsResponse { data = result }, PopupType.simple, freeCardItemID);
-        });
-    }
-
-    private void ShowCurrencyReward(OpenBoxResult result)
-    {
-        if (currencyButton != null)
-        {
-            NotificationCenter.Instance.OnFloatingText(currencyButton, "+" + Localization.GetLocalizedNumber(SumAmounts(result.gifts)));
-        }
+        NoRoute(string.Format("the free card {0} x{1}", freeCardItemID, freeCardAmount));
     }
 
     /// <summary>
-    /// Asks for an ad reward. Like every gift, it is recorded in the gifts history; as it is shown
-    /// here, the entry is marked seen and deleted, and the profile is fetched for the new totals.
+    /// The game names no server request for this reward, so it is not given.
     /// </summary>
-    private void RequestReward(string route, Action<OpenBoxResult> onReward)
+    private void NoRoute(string reward)
     {
-        string path = string.Format("profile/{0}/ads/{1}", CognitoIdManager.Instance.GetCognitoId(), route);
-        HttpHelper.Instance.Request(Method.post, path, response =>
-        {
-            OpenBoxResponse reward = JsonConvert.DeserializeObject<OpenBoxResponse>(response);
-            if (reward.error != null)
-            {
-                Debug.LogError(reward.error.message);
-                return;
-            }
-            if (!string.IsNullOrEmpty(reward.data.historyUuid))
-            {
-                PlayerPrefs.SetInt(reward.data.historyUuid, 1);
-                HttpHelper.Instance.Request(Method.delete, string.Format("{0}/gifts-history/{1}", CognitoIdManager.Instance.GetCognitoId(), reward.data.historyUuid), s => { }, s => { }, false);
-            }
-            ProfileController.Instance.GetProfile(false);
-            onReward(reward.data);
-        }, OnRequestFailed);
-    }
-
-    private static int SumAmounts(Gift[] gifts)
-    {
-        int sum = 0;
-        foreach (Gift gift in gifts)
-        {
-            sum += gift.amount;
-        }
-        return sum;
-    }
-
-    private void OnRequestFailed(string message)
-    {
-        Debug.LogError("[Ads] reward request failed: " + message);
+        Debug.LogWarning("[Ads] no request gives " + reward);
     }
 }

@@ -1,6 +1,9 @@
 // Scene data of GameplayScene that code needs (see Stage.Table).
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using SocketIO;
+using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -11,13 +14,65 @@ namespace Host
         static string[] GameplayRoots => new[] { "GameplayUIReferences", "GameplayController", "MatchmakingSocketConnection", "ServerConnection",
                 "GridUI+GridGeneratorV2+GridController", "TimerUI", "TimerController", "ScoreUI", "PlayersUI", "YourTurnUI", "EndTurnCounter",
                 "AfkWarningUI", "OpponentLeftInfo", "GameFinishedInfo", "StartButtonController", "CancelSearchButonController", "ChatUI",
-                "GameplaySound", "WowEffectsUI", "NotificationUI", "FloatingText", "LoadingScreenScript", "IntroScript", "ServerTimeout",
+                "GameplaySound", "WowEffectsUI", "NotificationUI", "FloatingText", "LoadingScreenScript+Animator", "IntroScript", "ServerTimeout",
                 "GamePlaySceneLoad", "OnTouchDown", "BoosterSelectionController", "BoosterUsageController", "BoostersManager",
                 "SlotSpinnerController", "CustomizationUI", "CustomizationClock", "CoinDeductionUI", "BoostersSelectionUI", "BoosterPanelUI",
                 "TutorialBoosterUI", "GameOverScreen", "BgController", "InternetController", "AI", "BlurUI" };
 
+        // The game's sockets speak to the stand-in server's port.
+        GameObject Socket(string name)
+        {
+            GameObject go = Prefab(name, typeof(SocketIOComponent));
+            go.GetComponent<SocketIOComponent>().url = "ws://127.0.0.1:" + server.Port + "/socket.io/";
+            return go;
+        }
+
+        // An Animator whose controller holds the named clips (1 s each), for code that reads clip lengths.
+        static Transform Clips(Transform t, params string[] clips)
+        {
+            t.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController
+            {
+                animationClips = Array.ConvertAll(clips, c => new AnimationClip { name = c, length = 1f })
+            };
+            return t;
+        }
+
+        // An object the scene holds inactive: its Awake and OnEnable wait for its first activation, as in Unity.
+        static T Hidden<T>(Component o, T value) { o.gameObject.SetActive(false); return value; }
+
+        TextMeshProUGUI Tmp(Component owner, string name) { return Ui(owner, name, new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>(); }
+
+        static AnimationCurve Ramp(float from, float to) { return new AnimationCurve(new Keyframe(0f, from), new Keyframe(1f, to)); }
+
         static readonly Dictionary<string, Func<Stage, Component, object>> GameplayTable = new Dictionary<string, Func<Stage, Component, object>>
         {
+            ["MatchmakingSocketConnection.socketPrefab"] = (s, o) => s.Socket("MatchmakingSocket"),
+            ["ServerConnection.socketPrefab"] = (s, o) => s.Socket("GameSocket"),
+            // The opponent search: three avatar images spin in the slot; curves run 0 to 1 (the stop keeps its speed).
+            ["SlotSpinnerController.images"] = (s, o) => new[] { "avatar0", "avatar1", "avatar2" }.Select(n => s.Ui(o.transform.Find("slotRect") ?? o.transform, n, new[] { typeof(Image) }).GetComponent<Image>()).ToArray(),
+            ["SlotSpinnerController.accelerationCurve"] = (s, o) => Ramp(0f, 1f),
+            ["SlotSpinnerController.decelerationCurve"] = (s, o) => Ramp(0f, 1f),
+            ["SlotSpinnerController.stopCurve"] = (s, o) => Ramp(0f, 0f),
+            // Chat options: an emoji (EmojiComponent + Button) and a text line (ChatTextComponent + Button).
+            ["ChatUI.emojiPrefab"] = (s, o) => s.Prefab("Emoji", typeof(EmojiComponent), typeof(Button)).transform,
+            ["ChatUI.textPrefab"] = (s, o) => s.Prefab("ChatText", typeof(ChatTextComponent), typeof(Button)).transform,
+            // Seconds to choose boosters before the match starts by itself.
+            ["CustomizationClock.maxTime"] = (s, o) => 10,
+            // Three booster slots: in the match panel, and chosen before it for each player.
+            ["BoosterPanelUI.boosterButtons"] = (s, o) => s.Many<BoosterButtonUI>(o, "booster", 3),
+            ["BoosterButtonUI.boosterButton"] = (s, o) => s.Ui(o, "useB" + o.name.Substring(1), new[] { typeof(Button) }).GetComponent<Button>(),
+            ["ChosenBoostersPanelUI.boosterSlots"] = (s, o) => s.Many<ChosenBoosterUI>(o, "boosterSlot", 3).ToList(),
+            // The end-of-turn countdown: the clock shrinks, each number shrinks, the counter grows back.
+            ["EndTurnCounter.scaleDownAnimation"] = (s, o) => Ramp(1f, 0f),
+            ["EndTurnCounter.scaleUpAnimation"] = (s, o) => Ramp(0f, 1f),
+            ["EndTurnCounter.scaleDownNumAnim"] = (s, o) => Ramp(1f, 0f),
+            ["PlayersUI.avatarDisappearCurve"] = (s, o) => Ramp(1f, 0f),
+            // Shown only when called for: the AFK warning, the opponent-left note, the match-finished banner.
+            ["AfkWarningUI.closeButton"] = (s, o) => Hidden(o, s.Tmp(o, "closeButton")),
+            ["OpponentLeftInfo.textComponent"] = (s, o) => Hidden(o, s.Tmp(o, "textComponent")),
+            ["GameFinishedInfo.container"] = (s, o) => { Transform c = s.Ui(o, "container", new Type[0]); return Hidden(c, c.gameObject); },
+            ["GameFinishedInfo.text"] = (s, o) => s.Tmp(o.transform.Find("container"), "text"),
+            ["TimerController.yourTurn"] = (s, o) => Clips(s.Ui(o, "yourTurn", new[] { typeof(Animator) }), "PopUpYourTurn"),
         };
     }
 }

@@ -3,16 +3,41 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using Object = UnityEngine.Object;
 
 namespace Host
 {
     public sealed partial class Stage
     {
-        static string[] SummaryRoots => new[] { "SummaryUIReferences", "SummaryInit", "ScoreController", "SummaryUI", "SummaryScreenLoad",
+        static string[] SummaryRoots => new[] { "SummaryUIReferences", "SummaryInit", "ScoreController+Image", "SummaryUI", "SummaryScreenLoad",
                 "SummaryScreenSound", "SummarySceneCanvasFixer", "LoserCheer", "EnlargeRewardPopupController", "GoToWelcomeButtonController", "BlurUI" };
+
+        // A reward shown on the summary: its panel type on a prefab, transform-typed as SummaryUI holds it.
+        Transform Reward(string name, Type component) { return Prefab(name, component).transform; }
 
         static readonly Dictionary<string, Func<Stage, Component, object>> SummaryTable = new Dictionary<string, Func<Stage, Component, object>>
         {
+            // The xp bar is the ScoreController's Image; the blur animates.
+            ["SummaryInit.progressBar"] = (s, o) => Object.FindObjectOfType<ScoreController>().transform,
+            ["SummaryInit.blur"] = (s, o) => s.Ui(o, "blur", new[] { typeof(Animator) }),
+            ["ScoreController.star"] = (s, o) => s.Ui(o, "star", new[] { typeof(Animator) }),
+            // Each reward sits in an empty panel (Animator + Image) in a scrolling row.
+            ["SummaryUI.content"] = (s, o) => s.Ui(o, "content", new[] { typeof(ScrollRect) }),
+            ["SummaryUI.emptyPanelPrefab"] = (s, o) => s.Prefab("RewardPanel", typeof(Animator), typeof(Image)).transform,
+            ["SummaryUI.coinsWinnerPrefab"] = (s, o) => s.Reward("CoinsWinner", typeof(CoinGiftBoxComponent)),
+            ["SummaryUI.coinsLoserPrefab"] = (s, o) => s.Reward("CoinsLoser", typeof(CoinGiftBoxComponent)),
+            ["SummaryUI.diamondsPrefab"] = (s, o) => s.Reward("Diamonds", typeof(GiftBoxComponent)),
+            ["SummaryUI.puzzlePrefab"] = (s, o) => s.Reward("Puzzle", typeof(GiftBoxComponent)),
+            ["SummaryUI.puzzleTimeoutPrefab"] = (s, o) => s.Reward("PuzzleTimeout", typeof(GiftBoxComponent)),
+            ["SummaryUI.puzzleFullPrefab"] = (s, o) => s.Reward("PuzzleFull", typeof(GiftBoxComponent)),
+            ["SummaryUI.victoryPrefab"] = (s, o) => s.Reward("VictoryChest", typeof(GiftBoxComponent)),
+            ["SummaryUI.fullPrefab"] = (s, o) => s.Reward("SlotsFull", typeof(GiftBoxComponent)),
+            ["SummaryUI.levelupPrefab"] = (s, o) => s.Reward("LevelUpChest", typeof(GiftBoxComponent)),
+            ["SummaryUI.tutorialPrefab"] = (s, o) => s.Reward("TutorialChest", typeof(GiftBoxComponent)),
+            // Shown only when the rewards are in: the ad offer to enlarge them, then the OK button back to the welcome scene.
+            ["EnlargeRewardPopupController.watchAdButtonText"] = (s, o) => Hidden(o, s.Tmp(o, "watchAdButtonText")),
+            ["GoToWelcomeButtonController.buttonText"] = (s, o) => Hidden(o, s.Tmp(o, "buttonText")),
+            ["LoserCheer.cheerTexts"] = (s, o) => new[] { "So close!", "Next time!" },
         };
     }
 }

@@ -1,25 +1,168 @@
 // Scene data of WelcomeScene that code needs (see Stage.Table).
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using TMPro;
+using UI.Pagination;
 using UnityEngine;
 using UnityEngine.UI;
+using Object = UnityEngine.Object;
 
 namespace Host
 {
     public sealed partial class Stage
     {
         static string[] WelcomeRoots => new[] { "WelcomeUIReferences", "WelcomeSceneLoad", "WelcomeScreenNavigation", "WelcomePanelController",
-                "WelcomeHeaderController", "WelcomeSceneMaskController", "WorldLoader+WorldUI", "WorldPanelScroll", "MainButtonsWelcomeScene",
-                "BottomUIBarController", "BottomPanelScript", "InfoPanelController", "SettingsPanelUI", "UIBuilder", "CardCollectionPopup",
+                "WelcomeHeaderController+InitializeGUI", "WelcomeSceneMaskController", "WorldLoader+WorldUI", "WorldPanelScroll", "MainButtonsWelcomeScene",
+                "BottomUIBarController", "BottomPanelScript", "InfoPanelController", "SettingsPanelUI", "UIBuilder+Canvas",
                 "ShopUI", "ShopContentScroller", "ShopController", "IAPController", "CurrencyPanel", "NotEnoughCoinsPanel",
-                "NotEnoughDiamondsPanel", "RewardUI", "GiftBoxPopup", "OpenVictoryBoxButton", "GiftSlotController",
-                "WelcomeScreenGiftBoxComponent", "ChestPopupRewardController", "FirstChestPanelController", "AdditionalRewardPopupController",
+                "NotEnoughDiamondsPanel", "RewardUI", "GiftBoxPopup",
+                "ChestPopupRewardController", "FirstChestPanelController", "AdditionalRewardPopupController",
                 "ProfilePanelUI", "AvatarController", "LeaderBoardsUI", "LeaderBoardController", "FriendController", "FriendsUI", "Login",
                 "FacebookConnectionPopup", "OpenFacebookPanel", "RateUsPopupManager", "LanguagesUI", "PlayButtonController", "SearchPanel",
-                "TutorialClickHere", "BoosterPurchasePopupUI", "BlurUI" };
+                "TutorialClickHere", "BoosterPurchasePopupUI", "BlurUI+Image" };
 
-        static readonly Dictionary<string, Func<Stage, Component, object>> WelcomeTable = new Dictionary<string, Func<Stage, Component, object>>
+        // A prefab (asset): a root with the given components ("A+B"), and children made by `children` under it.
+        GameObject Asset(string name, string components, Action<Transform> children = null)
         {
-        };
+            return Engine.BuildAsset(() =>
+            {
+                GameObject go = Prefab(name, components.Split('+'));
+                children?.Invoke(go.transform);
+                return go;
+            });
+        }
+
+        // The profile popup's panel (under ProfilePanelUI), made once, closed.
+        Transform ProfilePanel()
+        {
+            Component owner = Object.FindObjectOfType<ProfilePanelUI>();
+            return owner.transform.Find("profilePanel") ?? Off(Ui(owner, "profilePanel", new[] { typeof(Animator) })).transform;
+        }
+
+        // The leaderboard, inside the profile popup.
+        LeaderBoardsUI Board()
+        {
+            Transform panel = ProfilePanel();
+            Transform board = panel.Find("LeaderBoardsUI") ?? Object.FindObjectOfType<LeaderBoardsUI>().transform;
+            board.SetParent(panel, false);
+            return board.GetComponent<LeaderBoardsUI>();
+        }
+
+        // A text of the profile popup (in the scene that has one), else of the owner.
+        TextMeshProUGUI ProfileText(Component owner, string name)
+        {
+            return Text(Object.FindObjectOfType<ProfilePanelUI>() != null ? ProfilePanel() : owner.transform, name);
+        }
+
+        TextMeshProUGUI Text(Component owner, string name) { return Ui(owner, name, new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>(); }
+
+        Button ButtonPart(Component owner, string name)
+        {
+            Transform t = Part(owner, name);
+            return t.GetComponent<Button>() ?? t.gameObject.AddComponent<Button>();
+        }
+
+        // The owner's child of that name, made once.
+        Transform Part(Component owner, string name) { return owner.transform.Find(name) ?? Ui(owner, name, new Type[0]); }
+
+        T[] Many<T>(Component owner, string name, int count) where T : Component
+        {
+            var all = new T[count];
+            for (int i = 0; i < count; i++) all[i] = Ui(owner, name + i, new[] { typeof(T) }).GetComponent<T>();
+            return all;
+        }
+
+        // Texts that sit inside a panel: the profile popup's (the leaderboard's loader and column titles show by turns) and
+        // those of the Facebook popup's choice of saves.
+        static Dictionary<string, Func<Stage, Component, object>> WithPanelTexts(Dictionary<string, Func<Stage, Component, object>> table)
+        {
+            foreach (string f in new[] { "titleText", "statsPanelTitleText", "statsPanelPlayerLevelText", "statsPanelWonText", "statsPanelWinRatioText" })
+                table["ProfilePanelUI." + f] = (s, o) => s.ProfileText(o, f);
+            table["ProfilePanelUI.loaderText"] = (s, o) => s.Text(s.Part(s.Board(), "loader"), "loaderText");
+            foreach (string f in new[] { "SelectTitle", "SelectDescription", "SelectLocalButtonText", "SelectFBButtonText", "localLevel", "faceLevel" })
+                table["FacebookConnectionPopup." + f] = (s, o) => s.Text(s.Part(o, "selectSavePanel"), f);
+            foreach (string f in new[] { "descriptionRankText", "descriptionPlalersText", "descriptionWonText" })
+                table["ProfilePanelUI." + f] = (s, o) => s.Text(s.Part(s.Board(), "descriptions"), f);
+            table["LeaderBoardsUI.loader"] = (s, o) => s.Part(o, "loader").gameObject;
+            table["LeaderBoardsUI.descriptions"] = (s, o) => s.Part(o, "descriptions").gameObject;
+            return table;
+        }
+
+        static readonly Dictionary<string, Func<Stage, Component, object>> WelcomeTable = WithPanelTexts(new Dictionary<string, Func<Stage, Component, object>>
+        {
+            // The header (InitializeGUI also fetches the profile in LoginScene): its xp bar is an Image.
+            ["InitializeGUI.xpBar"] = (s, o) => s.Ui(o, "xpBar", new[] { typeof(Image) }),
+            // Persistent AudioMgr: both pools hold sources (code reads [0]).
+            ["AudioMgr.musicSources"] = (s, o) => s.Many<AudioSource>(o, "music", 2),
+            ["AudioMgr.sfxSources"] = (s, o) => s.Many<AudioSource>(o, "sfx", 4),
+            // Panel slides take 1/swapSpeed s.
+            ["WelcomeScreenNavigation.swapSpeed"] = (s, o) => 3f,
+            // Worlds: one page per world from WorldLoader.prefab (WrapperController, its wrapperContent the WorldComponent).
+            ["WorldLoader.prefab"] = (s, o) => s.Asset("World", "WrapperController").transform,
+            ["WorldLoader.panel"] = (s, o) => s.Ui(o, "worldsPanel", new[] { typeof(HorizontalLayoutGroup) }),
+            ["WrapperController.wrapperContent"] = (s, o) => s.Ui(o, "WorldButton", new[] { typeof(Button), typeof(WorldComponent) }).gameObject,
+            ["WorldComponent.bonusAmount"] = (s, o) => new[] { "50", "1", "5" },
+            ["WorldComponent.eventPass"] = (s, o) => s.Ui(o, "eventPass", new[] { typeof(PassThroughDragEvents) }).GetComponent<PassThroughDragEvents>(),
+            ["WorldPanelScroll.canvas"] = (s, o) => s.Ui(o, "canvas", new[] { typeof(Canvas), typeof(CanvasScaler) }),
+            ["WorldPanelScroll.content"] = (s, o) => s.Ui(o, "content", new[] { typeof(ScrollRect) }),
+            ["WorldPanelScroll.movementCurve"] = (s, o) => new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1)),
+            ["WorldPanelScroll.panel"] = (s, o) => s.Ui(o, "panel", new[] { typeof(HorizontalLayoutGroup) }),
+            // Profile popup (closed until opened): its Animator; the player's stats (InitializeGUI) and the leaderboard inside it.
+            ["ProfilePanelUI.profilePanel"] = (s, o) => s.ProfilePanel(),
+            ["ProfilePanelUI.leaderboard"] = (s, o) => s.Board(),
+            ["InitializeGUI.PopUpLevel"] = (s, o) => s.ProfileText(o, "PopUpLevel"),
+            ["InitializeGUI.PopUpWins"] = (s, o) => s.ProfileText(o, "PopUpWins"),
+            ["InitializeGUI.PopUpRatio"] = (s, o) => s.ProfileText(o, "PopUpRatio"),
+            ["LeaderBoardsUI.prefab"] = (s, o) => s.Asset("LeaderBoardRow", "LeaderBoardComponent").transform,
+            ["LeaderBoardsUI.morePrefab"] = (s, o) => s.Asset("More", "Button").transform,
+            ["LeaderBoardsUI.panel"] = (s, o) => s.Ui(o, "leaderboardPanel", new[] { typeof(VerticalLayoutGroup) }),
+            ["LeaderBoardsUI.max"] = (s, o) => 10,
+            // Friends: a row per friend, legacy Texts.
+            ["FriendsUI.prefab"] = (s, o) => s.Asset("FriendRow", "Friend").transform,
+            ["Friend.namePanel"] = (s, o) => s.Ui(o, "friendName", new[] { typeof(Text) }),
+            ["Friend.levelPanel"] = (s, o) => s.Ui(o, "friendLevel", new[] { typeof(Text) }),
+            // Settings (closed until opened): each sound toggle has its own Toggle and icon.
+            ["SettingsPanelUI.helpshiftButton"] = (s, o) => Hide(o, s.Ui(o, "helpshiftButton", new[] { typeof(Button) }).gameObject),
+            ["SettingsPanelUI.musicToggle"] = (s, o) => s.Ui(o, "musicToggle", new[] { typeof(ToggleUI) }).GetComponent<ToggleUI>(),
+            ["SettingsPanelUI.sfxToggle"] = (s, o) => s.Ui(o, "sfxToggle", new[] { typeof(ToggleUI) }).GetComponent<ToggleUI>(),
+            ["SettingsPanelUI.musicUILoader"] = (s, o) => s.Ui(o, "musicIcon", new[] { typeof(Image), typeof(UILoader) }).GetComponent<UILoader>(),
+            ["SettingsPanelUI.sfxUILoader"] = (s, o) => s.Ui(o, "sfxIcon", new[] { typeof(Image), typeof(UILoader) }).GetComponent<UILoader>(),
+            // The Facebook popup (closed until opened): a connect and a disconnect button with their labels; the choice of saves, closed.
+            ["FacebookConnectionPopup.connectButton"] = (s, o) => Hide(o, s.ButtonPart(o, "connectButton")),
+            ["FacebookConnectionPopup.disconnectButton"] = (s, o) => s.ButtonPart(o, "disconnectButton"),
+            ["FacebookConnectionPopup.ConnectButtonText"] = (s, o) => s.Text(s.Part(o, "connectButton"), "ConnectButtonText"),
+            ["FacebookConnectionPopup.DisconnectButtonText"] = (s, o) => s.Text(s.Part(o, "disconnectButton"), "DisconnectButtonText"),
+            ["FacebookConnectionPopup.selectSavePanel"] = (s, o) => Off(s.Part(o, "selectSavePanel")).transform,
+            ["FacebookConnectionPopup.selectLocalSaveButton"] = (s, o) => s.ButtonPart(s.Part(o, "selectSavePanel"), "selectLocalSaveButton"),
+            ["FacebookConnectionPopup.selectFaceSaveButton"] = (s, o) => s.ButtonPart(s.Part(o, "selectSavePanel"), "selectFaceSaveButton"),
+            // Reward particles (LoginSceneLoader's prefabs) fly along a curve.
+            ["GainReward.moveCurve"] = (s, o) => new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1)),
+            // The languages list: a button per language.
+            ["LanguagesUI.content"] = (s, o) => s.Ui(o, "content", new[] { typeof(VerticalLayoutGroup) }),
+            ["LanguagesUI.languageButtonPrefab"] = (s, o) => s.Asset("LanguageButton", "Button+LanguageButton"),
+            // Collection: UIBuilder's page (Page + CollectionUI) under the welcome canvas; its content sits in a scroll view with
+            // PassThroughDragEvents (one Targets slot) whose child(0).child(0) is the content (ContentSizeFitter, VerticalLayoutGroup).
+            ["UIBuilder.collectionPanelPrefab"] = (s, o) => s.Asset("CollectionPanel", "Page+CollectionUI"),
+            ["CollectionUI.collectionContent"] = (s, o) =>
+            {
+                Transform content = s.Ui(null, "collectionContent", new[] { typeof(ContentSizeFitter), typeof(VerticalLayoutGroup) });
+                s.Ui(o, "collectionScroll", new[] { typeof(ScrollRect), typeof(PassThroughDragEvents) }, s.Ui(null, "viewport", new Type[0], content))
+                    .GetComponent<PassThroughDragEvents>().Targets.Add(null);
+                return content;
+            },
+            ["CollectionUI.config"] = (s, o) => new CollectionUIConfig { itemsPerRow = 4, screenWidth = 1080 },
+            ["CollectionUI.availableBoosters"] = (s, o) => new[] { "tip", "freeze", "shuffle" }.Select(t => new BoosterDataResult { type = t }).ToArray(),
+            ["CollectionUI.labelPrefab"] = (s, o) => s.Asset("Label", "RectTransform", root => s.Ui(root, "labelText", new[] { typeof(TextMeshProUGUI) })),
+            ["CollectionUI.boosterSegmentPrefab"] = (s, o) => s.Asset("BoostersSegment", "CollectionBoostersSegment+GridLayoutGroup"),
+            ["CollectionUI.boosterPrefab"] = (s, o) => s.Asset("Booster", "Button+CollectionBoosterUI"),
+            ["CollectionUI.boosterPopupPrefab"] = (s, o) => s.Asset("BoosterPopup", "CollectionBoosterPopup"),
+            ["CollectionUI.deckSegmentPrefab"] = (s, o) => s.Asset("DecksSegment", "CollectionDecksSegment"),
+            ["CollectionUI.deckPrefab"] = (s, o) => s.Asset("Deck", "CollectionDeck"),
+            ["CollectionDeck.cardsPanel"] = (s, o) => s.Ui(o, "cardsPanel", new[] { typeof(GridLayoutGroup) }),
+            ["CollectionDeck.transitionDuration"] = (s, o) => 0.3f,
+            ["CollectionUI.deckCardPrefab"] = (s, o) => s.Asset("DeckCard", "CollectionDeckCard+Button+CanvasGroup"),
+            ["CollectionUI.upgradePopupPrefab"] = (s, o) => s.Asset("UpgradePopup", "CardCollectionPopup"),
+        });
     }
 }

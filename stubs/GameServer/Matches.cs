@@ -65,6 +65,13 @@ namespace GameServer
 
         JObject MatchData { get { return (JObject)data["match"]; } }
 
+        /// <summary>The card values, by tile, of the player's match in play (what a player who remembers every card
+        /// knows; for tests); null when there is none.</summary>
+        public int[] Cards(string playerId)
+        {
+            lock (gate) return matches.Values.FirstOrDefault(m => m.human == Key(playerId) && m.dealt)?.values.ToArray();
+        }
+
         async Task Socket(HttpContext ctx)
         {
             var c = new Conn(await ctx.WebSockets.AcceptWebSocketAsync(), ctx.Connection.LocalIpAddress.ToString());

@@ -297,13 +297,33 @@ namespace GameServer
             return new Box { id = type + "-" + Guid.NewGuid().ToString("N").Substring(0, 8), index = index, type = type, timer = (int)spec["timer"], content = content };
         }
 
+        /// <summary>Test hook: the player gets the victory chest a won match gives, when a slot is free.</summary>
+        public void GiveVictoryChest(string playerId)
+        {
+            lock (gate)
+            {
+                Player p = Find(playerId);
+                if (p != null && p.box.slots.Count < SlotCount) p.box.slots.Add(NewBox(p, "victory", (JObject)MatchData["victoryChest"]));
+            }
+        }
+
         JToken UnlockBox(Player p, string boxId)
         {
             Box box = p.box.slots.FirstOrDefault(b => b.id == boxId);
             if (box == null) return Err("404", "gift box not found");
             if (p.box.slots.Any(b => b != box && b.date > Now)) return Err("409", "another gift box is unlocking");
+            JObject ads = (JObject)Config("ads.monetization");
             if (box.date == 0) box.date = Now + box.timer;
-            return Ok(JObject.FromObject(box));
+            // Asked again while it unlocks (the client does so after a watched ad): the speed-up of ads.monetization.
+            else if (box.date > Now && box.speedUp < (int)ads["standardGiftBoxSpeedUpLimit"])
+            {
+                box.date -= Math.Min(box.date - Now, Math.Max((int)ads["standardGiftBoxMinimumSpeedUpTimeInSec"], (box.date - Now) * (int)ads["standardGiftBoxTimePercentageSpeedUp"] / 100));
+                box.speedUp++;
+            }
+            // The client counts down from its own clock by the answer's timer: the seconds left.
+            JObject answer = JObject.FromObject(box);
+            answer["timer"] = Math.Max(0, box.date - Now);
+            return Ok(answer);
         }
 
         JToken OpenBox(Player p, string boxId, bool payDiamonds)
@@ -362,7 +382,7 @@ namespace GameServer
                     {
                         ["id"] = "card_w" + w["id"] + "_" + i, ["title"] = spec["title"], ["titleKey"] = spec["titleKey"],
                         ["imageID"] = "w" + w["id"] + "-" + i, ["type"] = "cards", ["quantity"] = 1, ["price"] = price,
-                        ["currency"] = spec["currency"], ["limit"] = 0, ["settings"] = new JObject { ["giftboxType"] = "", ["index"] = i, ["world"] = w["id"] }
+                        ["currency"] = spec["currency"], ["limit"] = -1, ["settings"] = new JObject { ["giftboxType"] = "", ["index"] = i, ["world"] = w["id"] }
                     });
             return segments;
         }

@@ -50,6 +50,7 @@ namespace GameServer
 
         public static Server Start()
         {
+            ClockSkew = 0;
             var server = new Server();
             server.app.StartAsync().GetAwaiter().GetResult();
             server.Port = new Uri(server.app.Urls.First()).Port;
@@ -68,7 +69,10 @@ namespace GameServer
             app.DisposeAsync().AsTask().GetAwaiter().GetResult();
         }
 
-        static int Now { get { return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
+        /// <summary>Test hook: seconds the server's clock runs ahead of the wall clock (time passing).</summary>
+        public static int ClockSkew;
+
+        static int Now { get { return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() + ClockSkew; } }
 
         async Task Handle(HttpContext ctx)
         {

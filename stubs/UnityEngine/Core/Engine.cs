@@ -243,7 +243,10 @@ namespace UnityEngine
         /// <summary>Forgets every object and resets the clock (a fresh start for tests).</summary>
         public static void Reset()
         {
-            foreach (GameObject go in objects.ToList()) if (go.transform.parent == null) DestroyNow(go);
+            // An OnDestroy that reaches a lazy singleton (NotificationCenter.Instance) makes a new object: destroy it too,
+            // or it outlives the reset, untracked, with the old run's subscribers.
+            for (int pass = 0; pass < 5 && objects.Any(g => !g.destroyed); pass++)
+                foreach (GameObject go in objects.ToList()) if (!go.destroyed && go.transform.parent == null) DestroyNow(go);
             objects.Clear(); tracked.Clear(); toDestroy.Clear(); timedDestroy.Clear(); pendingAwake.Clear();
             pendingScene = null; activeScene = ""; quitRequested = false;
             Time.Reset();

@@ -60,7 +60,7 @@ namespace UnityEngine
             else asset = (Object)Activator.CreateInstance(t, true);
             asset.name = name;
             if (asset is SpriteAtlas atlas && entry?["sprites"] is JArray sprites)
-                foreach (JToken s in sprites) atlas.GetSprite((string)s);
+                foreach (JToken s in sprites) atlas.Declare((string)s);
             return loaded[name] = asset;
         }
 

@@ -1,0 +1,133 @@
+// Scene data of WelcomeScene's shop, gift boxes and cards that code needs (see Stage.Table).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
+
+namespace Host
+{
+    public sealed partial class Stage
+    {
+        static readonly Dictionary<string, Func<Stage, Component, object>> WelcomeShopTable = WithShopPopups(new Dictionary<string, Func<Stage, Component, object>>
+        {
+            // The shop's items panel is the scroller's object; popups go under its root.
+            ["ShopUI.itemsPanel"] = (s, o) => Object.FindObjectOfType<ShopContentScroller>().transform,
+            ["ShopUI.segmentPrefab"] = (s, o) => s.Asset("Segment", "ShopItemSegment"),
+            ["ShopItemSegment.contentPanel"] = (s, o) => s.Ui(o, "grid", new[] { typeof(GridLayoutGroup) }),
+            // A segment's clock is off until a timed offer turns it on.
+            ["ShopItemSegment.timer"] = (s, o) => { ((Behaviour)o).enabled = false; return s.Ui(o, "timer", new Type[0]).gameObject; },
+            ["ShopUI.itemSmallPrefab"] = (s, o) => s.Asset("Item", "ShopItem+Button"),
+            ["ShopUI.itemBigPrefab"] = (s, o) => s.Asset("Item", "ShopItem+Button"),
+            ["ShopItem.newCardInfo"] = (s, o) => Off(s.Ui(o, "newCardInfo", new Type[0])),
+            ["ShopItem.newCardText"] = (s, o) => s.Text(o.transform.Find("newCardInfo"), "newCardText"),
+            // A text with an icon (price, amount) shows its text under its own name.
+            ["TextNIcon.text"] = (s, o) => s.Text(o, o.name),
+            ["ShopUI.simplePopupPrefab"] = (s, o) => s.Asset("SimplePopup", "ShopPopup+CanvasGroup"),
+            ["ShopUI.boosterPopupPrefab"] = (s, o) => s.Asset("BoosterPopup", "ShopPopup+CanvasGroup"),
+            ["ShopUI.chestRandomCardsPopupPrefab"] = (s, o) => s.Asset("RandomCardsPopup", "ShopRandomCardsPopup+CanvasGroup"),
+            ["ShopUI.chestPopupPrefab"] = (s, o) => s.Asset("ChestPopup", "ShopChestPopup"),
+            // The chest popup's buy button is its price button (see WithShopPopups).
+            ["ShopChestPopup.purchaseButton"] = (s, o) => s.PriceButton(o).GetComponent<Button>(),
+            ["ShopPriceButton.buttonComponent"] = (s, o) => o.GetComponent<Button>(),
+            // A bought item flies to its place along a straight curve.
+            ["ShopItemContainer.moveCurve"] = (s, o) => new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f)),
+            ["BoosterPurchasePopupUI.animatedObjectPrefab"] = (s, o) => s.Asset("AnimatedObject", "ShopItemContainer"),
+            ["BoosterPurchasePopupUI.buyButton"] = (s, o) => Hide(o, s.PriceButton(o).GetComponent<ShopPriceButton>()),
+            // The store products the game sells (the shop's "iap" items).
+            ["IAPController.availableProducts"] = (s, o) => new[] { Product("diamonds_small"), Product("diamonds_big") },
+
+            // Popups of gifts that arrived while away (GiftController.UpdateUnseenTransactions).
+            ["WelcomeUIReferences.RecivedWindowSimplePopupPrefab"] = (s, o) => s.Asset("RecivedWindowSimplePopup", "PopupSetup"),
+            ["WelcomeUIReferences.RecivedWindowShopPopupPrefab"] = (s, o) => s.Asset("RecivedWindowShopPopup", "ShopPopup+CanvasGroup"),
+
+            // Gift boxes: four victory slots, each a box (with the Button that opens it) over its slot.
+            ["RewardUI.giftSlots"] = (s, o) => s.Slots<GiftSlotController>(o, "VictorySlot"),
+            ["RewardUI.slotGiftBoxes"] = (s, o) => s.Slots<WelcomeScreenGiftBoxComponent>(o, "GiftBox", typeof(Button)),
+            ["WelcomeScreenGiftBoxComponent.openNow"] = (s, o) => s.Ui(o, "openNow", new Type[0], s.Ui(null, "openNowText", new[] { typeof(TextMeshProUGUI) })).gameObject,
+            ["WelcomeScreenGiftBoxComponent.title"] = (s, o) => s.Ui(o, "title", new[] { typeof(TextMeshProUGUI) }).gameObject,
+            ["WelcomeScreenGiftBoxComponent.ready"] = (s, o) => s.Ui(o, "ready", new[] { typeof(TextMeshProUGUI) }).gameObject,
+            // The box popup's open button shows its own view; the speed-up text is on its button, the note on another
+            // unlock in the unlock info.
+            ["GiftBoxPopup.openButton"] = (s, o) => s.Ui(o, "OpenBoxButton", new[] { typeof(Button), typeof(OpenVictoryBoxButton) }).GetComponent<Button>(),
+            ["GiftBoxPopup.openVictoryBoxButton"] = (s, o) => o.transform.Find("OpenBoxButton").GetComponent<OpenVictoryBoxButton>(),
+            ["GiftBoxPopup.adsSpeedUpButtonText"] = (s, o) => s.Text(o.transform.Find("speedupButton"), "adsSpeedUpButtonText"),
+            ["GiftBoxPopup.AnotherUnlockText"] = (s, o) => s.Text(o.transform.Find("unlockInfo"), "AnotherUnlockText"),
+            // A victory box lists coins by tier and items; the tutorial box and shop chests list coins, cards and boosters.
+            ["GiftBoxPopup.rewardPanelController"] = (s, o) => s.Ui(o, "rewards", new[] { typeof(RewardsPanelItems) }).GetComponent<RewardsPanelItems>(),
+            ["GiftBoxPopup.tutorialRewardPanelController"] = (s, o) => s.Ui(o, "tutorialRewards", new[] { typeof(RewardsPanelBoosters) }).GetComponent<RewardsPanelBoosters>(),
+            ["ShopChestPopup.rewardPanelController"] = (s, o) => s.Ui(o, "rewards", new[] { typeof(RewardsPanelBoosters) }).GetComponent<RewardsPanelBoosters>(),
+            // A gift card of the chest: the bonus line (title, counter, icon) in its container, the duplicates bar in its
+            // own; the NEW marker and the upgrade note show only when they apply.
+            ["ChestCardComponent.bonusTitle"] = (s, o) => s.Text(o.transform.Find("bonusContainer"), "bonusTitle"),
+            ["ChestCardComponent.bonusAmount"] = (s, o) => s.Ui(o.transform.Find("bonusContainer"), "bonusAmount", new[] { typeof(CounterController) }).GetComponent<CounterController>(),
+            ["ChestCardComponent.duplicatesBar"] = (s, o) => s.Ui(s.Ui(o, "duplicates", new Type[0]), "duplicatesBar", new Type[0]),
+            ["ChestCardComponent.newCardIndicator"] = (s, o) => Off(s.Ui(o, "newCardIndicator", new Type[0])),
+            ["ChestCardComponent.newCardText"] = (s, o) => s.Text(o.transform.Find("newCardIndicator"), "newCardText"),
+            ["ChestCardComponent.upgradeAvailable"] = (s, o) => Off(s.Ui(o, "upgradeAvailable", new[] { typeof(TextMeshProUGUI) })).GetComponent<TextMeshProUGUI>(),
+            // The card popup: its energy bonus line has its label as second child; the top level shows on the legendary badge.
+            ["CardCollectionPopup.maxedOutEnergyBonus"] = (s, o) => s.Ui(o, "maxedOutEnergyBonus", new[] { typeof(TextMeshProUGUI) },
+                s.Ui(null, "icon", new[] { typeof(Image) }), s.Ui(null, "energyLabel", new[] { typeof(TextMeshProUGUI) })).GetComponent<TextMeshProUGUI>(),
+            ["CardCollectionPopup.maxUpgradeLegendaryText"] = (s, o) => s.Text(o.transform.Find("legendaryBadge"), "maxUpgradeLegendaryText"),
+            ["CardCollectionPopup.maxUpgradeLevelText"] = (s, o) => s.Text(o.transform.Find("legendaryBadge"), "maxUpgradeLevelText"),
+            // Popups are closed in the scene until opened.
+            ["GiftBoxPopup.contentRect"] = (s, o) => Hide(o, s.Ui(o, "contentRect", new Type[0])),
+            ["ChestPopupRewardController.receivedCards"] = (s, o) => Hide(o, s.Ui(o, "receivedCards", new Type[0])),
+            ["ChestPopupRewardController.counterText"] = (s, o) => s.Text(o.transform.Find("counter"), "counterText"),
+            ["FirstChestPanelController.firstChestText"] = (s, o) => Hide(o, s.Text(o, "firstChestText")),
+            ["AdditionalRewardPopupController.titleText"] = (s, o) => Hide(o, s.Text(o, "titleText")),
+            ["NotEnoughCoinsPanel.blurAnimation"] = (s, o) => Hide(o, (AnimationClip)null),
+            ["NotEnoughDiamondsPanel.blurAnimation"] = (s, o) => Hide(o, (AnimationClip)null),
+        });
+
+        // A shop popup (and the random cards one, a ShopPopup too): its buy button is its price button; the claim text,
+        // the ad and OK buttons show only when used; a pack shows up to three cards.
+        static Dictionary<string, Func<Stage, Component, object>> WithShopPopups(Dictionary<string, Func<Stage, Component, object>> table)
+        {
+            foreach (string p in new[] { "ShopPopup.", "ShopRandomCardsPopup." })
+            {
+                table[p + "button"] = (s, o) => s.PriceButton(o).GetComponent<Button>();
+                table[p + "claimRewardText"] = (s, o) => Off(s.Ui(o, "claimRewardText", new[] { typeof(TextMeshProUGUI) })).GetComponent<TextMeshProUGUI>();
+                table[p + "wchatAdButtonText"] = (s, o) => s.Text(o.transform.Find("AdButton"), "wchatAdButtonText");
+                table[p + "okButtonText"] = (s, o) => s.Text(o.transform.Find("OKButton"), "okButtonText");
+                table[p + "newCardText"] = (s, o) => s.Text(o.transform.Find("singleCardObject"), "newCardText");
+                table[p + "animatedObjectPrefab"] = (s, o) => s.Asset("AnimatedObject", "ShopItemContainer");
+                foreach (string f in new[] { "multipleCardsImages", "multipleFramesImages", "multipleLevelBgImages" })
+                    table[p + f] = (s, o) => s.Many<Image>(o.transform.Find("multipleCardObject"), f, 3);
+            }
+            return table;
+        }
+
+        static ProductScriptableObject Product(string id)
+        {
+            return new ProductScriptableObject { name = id, productID = id, availableOnAndroid = true, type = UnityEngine.Purchasing.ProductType.Consumable };
+        }
+
+        T[] Slots<T>(Component owner, string name, params Type[] more) where T : Component
+        {
+            var slots = new T[4];
+            for (int i = 0; i < 4; i++) slots[i] = Ui(owner, name + (i + 1), new[] { typeof(T) }.Concat(more).ToArray()).GetComponent<T>();
+            return slots;
+        }
+
+        /// <summary>A price button that is itself the Button pressed to buy.</summary>
+        Transform PriceButton(Component owner)
+        {
+            return Ui(owner, "BuyButton", new[] { typeof(Button), typeof(ShopPriceButton) });
+        }
+
+        static GameObject Off(Transform t)
+        {
+            t.gameObject.SetActive(false);
+            return t.gameObject;
+        }
+
+        static T Hide<T>(Component o, T value)
+        {
+            o.gameObject.SetActive(false);
+            return value;
+        }
+    }
+}

@@ -1,0 +1,128 @@
+using System;
+using System.IO;
+using System.Linq;
+using Host;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace Game.Tests
+{
+    // WelcomeScene's gift boxes (tutorial, daily, a victory box on its timer) and the ad speed-up; a fresh data folder each.
+    [Collection("engine")]
+    public class GiftTests : IDisposable
+    {
+        readonly string dataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+
+        public GiftTests() { Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir); }
+
+        public void Dispose() { Directory.Delete(dataDir, true); }
+
+        // Each click on the open chest shows the next gift; the click after the last closes it.
+        static void OpenChest(Stage stage)
+        {
+            for (int i = 0; i < 12 && WelcomeUIReferences.Instance.chestPopupRewardController.gameObject.activeSelf; i++)
+                stage.Call("ChestPopupRewardController.OnChestClicked", new string[0]);
+            stage.Run(2f);
+        }
+
+        [Fact]
+        public void TheTutorialBoxOpensAtOnceAndGivesItsGifts()
+        {
+            using (var stage = new Stage(TextWriter.Null))
+            {
+                string id = Player.Back(stage);
+                Assert.Equal("OPEN", Player.Text(stage, "ready"));
+                Player.Click(stage, "GiftBox1");
+                stage.Run(2f);
+                Assert.Equal("4", Player.Text(stage, "counterText"));
+                Assert.Equal("Open your special reward!", Player.Text(stage, "firstChestText"));
+                OpenChest(stage);
+                JObject profile = Player.Profile(stage, id);
+                Assert.Empty(profile["box"]["slots"]);
+                Assert.Equal(600, (int)profile["coins"]);
+                Assert.Equal("600", Player.Text(stage, "coins"));
+            }
+        }
+
+        [Fact]
+        public void TheDailyBoxOpensOnceADay()
+        {
+            using (var stage = new Stage(TextWriter.Null))
+            {
+                string id = Player.Back(stage);
+                stage.Call("RewardUI.OpenDailyGiftBoxButton", new string[0]);
+                stage.Run(2f);
+                OpenChest(stage);
+                stage.Call("RewardUI.OpenDailyGiftBoxButton", new string[0]);
+                stage.Run(2f);
+                Assert.False(WelcomeUIReferences.Instance.chestPopupRewardController.gameObject.activeSelf);
+                Assert.Equal("540", Player.Text(stage, "coins"));
+                Assert.Equal("52", Player.Text(stage, "diamonds"));
+                Assert.Equal(540, (int)Player.Profile(stage, id)["coins"]);
+            }
+        }
+
+        [Fact]
+        public void AVictoryBoxUnlocksOnItsTimerThenOpens()
+        {
+            using (var stage = new Stage(TextWriter.Null))
+            {
+                string id = Player.Back(stage, key => stage.Server.GiveVictoryChest(key));
+                Assert.Equal("30m", Player.Text(stage, "timeText").Trim());
+                Player.Click(stage, "GiftBox2");
+                Player.Click(stage, "OpenBoxButton");
+                stage.Run(2f);
+                Assert.Equal("OPEN NOW!", Player.Text(stage, "openNowText"));
+                Assert.NotEqual(0, (int)Player.Profile(stage, id)["box"]["slots"].First(b => (string)b["type"] == "victory")["date"]);
+                Player.Later(1800);
+                stage.Run(2f);
+                Assert.Equal(2, stage.Texts().Count(t => t.Key == "ready" && t.Value == "OPEN"));
+                Player.Click(stage, "GiftBox2");
+                stage.Run(2f);
+                OpenChest(stage);
+                JObject profile = Player.Profile(stage, id);
+                Assert.Single(profile["box"]["slots"]);
+                Assert.Equal(560, (int)profile["coins"]);
+            }
+        }
+
+        [Fact]
+        public void AnUnlockingBoxOpensNowForItsDiamondsPrice()
+        {
+            using (var stage = new Stage(TextWriter.Null))
+            {
+                string id = Player.Back(stage, key => stage.Server.GiveVictoryChest(key));
+                Player.Click(stage, "GiftBox2");
+                Player.Click(stage, "OpenBoxButton");
+                stage.Run(2f);
+                Player.Click(stage, "GiftBox2");
+                Assert.Equal("3", Player.Text(stage, "priceText"));
+                Player.Click(stage, "OpenBoxButton");
+                stage.Run(2f);
+                OpenChest(stage);
+                JObject profile = Player.Profile(stage, id);
+                Assert.Equal(47, (int)profile["diamonds"]);
+                Assert.Single(profile["box"]["slots"]);
+            }
+        }
+
+        [Fact]
+        public void AWatchedAdSpeedsUpAnUnlockingBox()
+        {
+            using (var stage = new Stage(TextWriter.Null))
+            {
+                string id = Player.Back(stage, key => stage.Server.GiveVictoryChest(key));
+                Player.Click(stage, "GiftBox2");
+                Player.Click(stage, "OpenBoxButton");
+                stage.Run(2f);
+                Player.Click(stage, "GiftBox2");
+                Assert.Equal("Speed-up", Player.Text(stage, "adsSpeedUpButtonText"));
+                stage.Call("GiftBoxPopup.OnSpeedupButtonClick", new string[0]);
+                stage.Run(3f);
+                Assert.StartsWith("22m", Player.Text(stage, "countdownTimeText"));
+                JObject box = (JObject)Player.Profile(stage, id)["box"]["slots"].First(b => (string)b["type"] == "victory");
+                Assert.Equal(1, (int)box["speedUp"]);
+            }
+        }
+    }
+}

@@ -1,0 +1,161 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Host;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    // A match through the host and the game's own code: the player taps tiles, the stand-in server plays the opponent.
+    // The server's timers run on real time, so waits here run frames until a condition holds or real seconds pass.
+    // The player knows the board (the server's dealt cards), as one who remembers every card would.
+    [Collection("engine")]
+    public class MatchTests : IDisposable
+    {
+        readonly string dataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        readonly StringWriter output = new StringWriter();
+        Stage stage;
+        string id;
+
+        public MatchTests()
+        {
+            Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
+            ServerSelector.serverSet = false;
+            ProfileConfig.userProfile = ProfileConfig.previousProfile = null;
+        }
+
+        public void Dispose()
+        {
+            stage?.Dispose();
+            Directory.Delete(dataDir, true);
+        }
+
+        void Until(Func<bool> condition, string what, double seconds = 20)
+        {
+            var clock = Stopwatch.StartNew();
+            while (!condition())
+            {
+                Assert.True(clock.Elapsed.TotalSeconds < seconds, "waited for " + what + "\n" + output);
+                stage.Run(0.1f);
+                Thread.Sleep(5);
+            }
+        }
+
+        static bool Active<T>() where T : Component { return UnityEngine.Object.FindObjectOfType<T>() != null; }
+
+        static GameObject[] Grid { get { return GameplayUIReferences.Instance.gridUI.GetGrid(); } }
+
+        static bool MyTurn
+        {
+            get
+            {
+                return GameplayModel.Instance.canTap && MainConfig.Instance.gameplayConf.gameplayState == GameplayState.PlayerTurn
+                    && GameplayModel.Instance.numberOfCardsCurrentlyRevealed == 0 && !GameplayUIReferences.Instance.gridUI.ActiveRunningAnimations();
+            }
+        }
+
+        string Text(string name) { return stage.Texts().Where(t => t.Key == name).Select(t => t.Value).FirstOrDefault(); }
+
+        // A returning player taps Play and the first world, closes the booster tutorial a first match opens with, picks
+        // the given boosters while the opponent is found, and taps Start; returns the dealt cards.
+        int[] StartMatch(params BoosterType[] boosters)
+        {
+            stage = new Stage(output);
+            id = (string)WelcomeTests.ReturningPlayer(stage)["id"];
+            stage.Command("call PlayButtonController.PlayButtonClick");
+            stage.Run(1f);
+            stage.Command("click WorldButton");
+            Until(Active<TutorialBoosterUI>, "the booster tutorial");
+            stage.Command("call TutorialBoosterUI.CloseTutorialWindow");
+            Until(() => Active<StartButtonController>() && Text("p2Name") == "Charlie", "an opponent and the Start button");
+            foreach (BoosterType type in boosters)
+                GameplayUIReferences.Instance.boosterSelectionUI.boosterSelectionPanel.GetBoosterOFType(type).GetComponentInChildren<Button>().onClick.Invoke();
+            stage.Command("call StartButtonController.OnStartButtonClicked");
+            int[] cards = null;
+            Until(() => (cards = stage.Server.Cards(id)) != null, "the deal");
+            return cards;
+        }
+
+        void Tap(int tile)
+        {
+            Input.SimulatePress(Grid[tile]);
+            stage.Run(0.1f);
+        }
+
+        // One turn: two taps, then the server's judgement.
+        void Turn(int a, int b)
+        {
+            Until(() => MyTurn, "the player's turn");
+            Tap(a);
+            Until(() => GameplayModel.Instance.lastCardResult != null && GameplayModel.Instance.lastCardResult.index == a, "card " + a);
+            Tap(b);
+            Until(() => LastTurnResult.turnResult != null && LastTurnResult.turnResult.cards.secondCard?.index == b, "the turn of " + a + "," + b);
+        }
+
+        static int[] Pair(int[] cards, params int[] taken)
+        {
+            int a = Enumerable.Range(0, cards.Length).First(i => !taken.Contains(i));
+            return new[] { a, Enumerable.Range(a + 1, cards.Length - a - 1).First(i => cards[i] == cards[a]) };
+        }
+
+        [Fact]
+        public void AWholeMatchFromTheSearchToTheSummaryAndBack()
+        {
+            int[] cards = StartMatch();
+            for (int[] taken = new int[0]; taken.Length < cards.Length; )
+            {
+                int[] pair = Pair(cards, taken);
+                Turn(pair[0], pair[1]);
+                taken = taken.Concat(pair).ToArray();
+            }
+            Until(() => SceneManager.GetActiveScene().name == "SummaryScene", "the summary");
+            Until(() => Active<GoToWelcomeButtonController>() || Active<EnlargeRewardPopupController>(), "the rewards");
+            Assert.Equal("Gameplay/victory", Text("winnerText"));
+            Assert.Equal("100", Text("mainText"));
+            if (Active<EnlargeRewardPopupController>()) stage.Command("call EnlargeRewardPopupController.ClosePopup");
+            stage.Command("call GoToWelcomeButtonController.GoToWelcomeScene");
+            Until(() => SceneManager.GetActiveScene().name == "WelcomeScene" && Text("coins") == "550", "the welcome scene with 500 - 50 + 100 coins");
+        }
+
+        [Fact]
+        public void AMatchingPairScoresAndThePlayerGoesAgainWhileAMissPassesTheTurn()
+        {
+            int[] cards = StartMatch();
+            int[] pair = Pair(cards);
+            Turn(pair[0], pair[1]);
+            Until(() => MyTurn, "the player's turn again");
+            // The score text waits for the tile's destroy clip to call CardAnimationEvents.UpdatePoints (no clips play here).
+            Assert.Equal(1, MainConfig.Instance.gameplayConf.playerPoints);
+            int miss = Enumerable.Range(0, cards.Length).First(i => !pair.Contains(i) && cards[i] != cards[Pair(cards, pair)[0]]);
+            Turn(Pair(cards, pair)[0], miss);
+            Until(() => MainConfig.Instance.gameplayConf.gameplayState == GameplayState.OpponentTurn, "the opponent's turn");
+            Assert.Equal(1, MainConfig.Instance.gameplayConf.playerPoints);
+        }
+
+        [Fact]
+        public void ATipBoughtWithEnergyShowsAPair()
+        {
+            int[] cards = StartMatch(BoosterType.tip);
+            int[] taken = new int[0];
+            // Each pair of level-1 cards gives 10 energy; the tip costs 25.
+            for (int i = 0; i < 3; i++)
+            {
+                int[] pair = Pair(cards, taken);
+                Turn(pair[0], pair[1]);
+                taken = taken.Concat(pair).ToArray();
+            }
+            Until(() => MyTurn, "the player's turn again");
+            stage.Command("click useBooster0");
+            Func<int[]> bounced = () => Enumerable.Range(0, Grid.Length).Where(i => Grid[i].GetComponent<TileScripts>().cubeAnimator.triggerLog.Contains("Bounce")).ToArray();
+            Until(() => bounced().Length == 2, "two tiles shown");
+            int[] shown = bounced();
+            Assert.Equal(cards[shown[0]], cards[shown[1]]);
+            Assert.DoesNotContain(shown[0], taken);
+        }
+    }
+}

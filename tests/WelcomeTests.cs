@@ -1,0 +1,237 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using Host;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    // WelcomeScene's jobs for a player who finished the tutorial, through the host and the game's own code; a fresh data
+    // folder each.
+    [Collection("engine")]
+    public class WelcomeTests : IDisposable
+    {
+        readonly string dataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        readonly StringWriter output = new StringWriter();
+        static readonly HttpClient http = new HttpClient();
+
+        public WelcomeTests()
+        {
+            Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
+            Fresh();
+        }
+
+        public void Dispose()
+        {
+            Fresh();
+            Directory.Delete(dataDir, true);
+        }
+
+        // The game's static state as a fresh process has it: no server chosen, no profile (tests share one process).
+        static void Fresh()
+        {
+            ServerSelector.serverSet = false;
+            ProfileConfig.userProfile = ProfileConfig.previousProfile = null;
+        }
+
+        // A player who finished the tutorial, made through the server's routes as the client makes one (POST profile,
+        // tutorial complete) under the identity the Cognito stand-in keeps; `before` may use more routes with the
+        // player's id. Then the boot, which takes them to WelcomeScene. Returns the profile the server holds.
+        internal static JObject ReturningPlayer(Stage stage, string name = "Alice", Action<string> before = null)
+        {
+            string id = "eu-west-1:" + Guid.NewGuid();
+            PlayerPrefs.SetString("CognitoIdentity:eu-west-1:IDENTITY_POOL_ID", id);
+            PlayerPrefs.Save();
+            id = id.Replace(':', '-');
+            Post(stage, "profile", new JObject { ["id"] = id, ["name"] = name });
+            Post(stage, id + "/tutorial/main/complete");
+            before?.Invoke(id);
+            stage.Boot();
+            for (int i = 0; i < 30 && SceneManager.GetActiveScene().name != "WelcomeScene"; i++) stage.Run(1f);
+            Assert.Equal("WelcomeScene", SceneManager.GetActiveScene().name);
+            stage.Run(2f);
+            JObject profile = Profile(stage, id);
+            profile["id"] = id;
+            return profile;
+        }
+
+        static JObject Profile(Stage stage, string id) { return (JObject)JObject.Parse(http.GetStringAsync(Url(stage, "profile/" + id)).Result)["data"]; }
+
+        static JObject Post(Stage stage, string route, JObject body = null)
+        {
+            var content = new StringContent(body == null ? "" : body.ToString(), Encoding.UTF8, "application/json");
+            return JObject.Parse(http.PostAsync(Url(stage, route), content).Result.Content.ReadAsStringAsync().Result);
+        }
+
+        static string Url(Stage stage, string route) { return "http://127.0.0.1:" + stage.Server.Port + "/" + Application.version + "/gs/0.1/" + route; }
+
+        static string[] Texts(Stage stage, string name) { return stage.Texts().Where(t => t.Key == name).Select(t => t.Value).ToArray(); }
+
+        static string Text(Stage stage, string name) { return Texts(stage, name).FirstOrDefault(); }
+
+        // A tap on a world's page in the worlds list.
+        static void TapWorld(Stage stage, int world)
+        {
+            UnityEngine.Object.FindObjectsOfType<WorldComponent>().First(w => w.GetModel().index == world).GetComponent<Button>().onClick.Invoke();
+            stage.Run(0.1f);
+        }
+
+        [Fact]
+        public void AReturningPlayerSeesTheirCoinsDiamondsAndLevel()
+        {
+            using (var stage = new Stage(output))
+            {
+                JObject profile = ReturningPlayer(stage);
+                Assert.Equal((string)profile["coins"], Text(stage, "coins"));
+                Assert.Equal((string)profile["diamonds"], Text(stage, "diamonds"));
+                Assert.Equal((string)profile["level"], Text(stage, "level"));
+            }
+        }
+
+        [Fact]
+        public void PlayThenTappingTheFirstWorldStartsItsGame()
+        {
+            using (var stage = new Stage(output))
+            {
+                ReturningPlayer(stage);
+                stage.Command("call PlayButtonController.PlayButtonClick");
+                stage.Run(1f);
+                stage.Command("click WorldButton");
+                Assert.Equal("GameplayScene", SceneManager.GetActiveScene().name);
+                Assert.Equal(1, PreferencesConfig.preferences.world);
+                Assert.Equal("world1", PreferencesConfig.preferences.assetbundle);
+            }
+        }
+
+        [Fact]
+        public void TheWorldsListShowsEachWorldAndALockedWorldCannotBePlayed()
+        {
+            using (var stage = new Stage(output))
+            {
+                ReturningPlayer(stage);
+                Assert.Equal(new[] { "Forest", "Ocean", "Space" }, Texts(stage, "nameText").OrderBy(n => n));
+                Assert.Contains("100", Texts(stage, "feeText"));
+                // Ocean still needs its 12 cards.
+                Assert.Contains("12", Texts(stage, "requiredCardsText"));
+                TapWorld(stage, 2);
+                Assert.Equal("WelcomeScene", SceneManager.GetActiveScene().name);
+            }
+        }
+
+        [Fact]
+        public void WithoutCoinsForTheEntryFeeTheNotEnoughCoinsPanelOpens()
+        {
+            using (var stage = new Stage(output))
+            {
+                // Five new cards at 100 coins spend the 500 a new player has.
+                JObject profile = ReturningPlayer(stage, before: id =>
+                {
+                    for (int i = 0; i < 5; i++) Post(stage, "shop/" + id + "/purchase/card_w2_" + i + "/1");
+                });
+                Assert.Equal(0, (int)profile["coins"]);
+                Assert.Null(UnityEngine.Object.FindObjectOfType<NotEnoughCoinsPanel>());
+                TapWorld(stage, 1);
+                Assert.Equal("WelcomeScene", SceneManager.GetActiveScene().name);
+                Assert.NotNull(UnityEngine.Object.FindObjectOfType<NotEnoughCoinsPanel>());
+            }
+        }
+
+        [Fact]
+        public void TheProfileShowsTheLevelAndTheLeaderboardWithThePlayersRowHighlighted()
+        {
+            using (var stage = new Stage(output))
+            {
+                JObject profile = ReturningPlayer(stage, "Bob", id => Post(stage, "profile", new JObject { ["id"] = "eu-west-1-other", ["name"] = "Ann" }));
+                Assert.Null(Text(stage, "PopUpLevel"));
+                stage.Command("call WelcomePanelController.OnAvatarClicked");
+                stage.Run(2f);
+                Assert.Equal((string)profile["level"], Text(stage, "PopUpLevel"));
+                Assert.Equal("N/A", Text(stage, "PopUpRatio"));
+                // Ranked by victories, then by name.
+                LeaderBoardComponent[] rows = UnityEngine.Object.FindObjectsOfType<LeaderBoardComponent>().OrderBy(r => r.positionPanel.text).ToArray();
+                Assert.Equal(new[] { "Ann", "Bob" }, rows.Select(r => r.namePanel.text));
+                Assert.Equal(Color.yellow, rows[1].img.color);
+                Assert.NotEqual(Color.yellow, rows[0].img.color);
+            }
+        }
+
+        [Fact]
+        public void MusicTurnedOffInTheSettingsStaysOff()
+        {
+            using (var stage = new Stage(output))
+            {
+                ReturningPlayer(stage);
+                stage.Command("call MainButtonsWelcomeScene.OnSettingsButtonClicked");
+                Assert.Equal("Settings", Text(stage, "settingsTitleText"));
+                stage.Command("call SettingsPanelUI.OnToggleMusic False");
+                stage.Command("call SettingsPanelUI.Close");
+                Assert.Null(Text(stage, "settingsTitleText"));
+                stage.Command("call MainButtonsWelcomeScene.OnSettingsButtonClicked");
+                Assert.False(AudioMgr.instance.isMusicEnabled);
+                Assert.False(PrefsMgr.IsMusicEnabled);
+                Assert.False(GameObject.Find("musicToggle").GetComponentInChildren<Toggle>().isOn);
+            }
+        }
+
+        [Fact]
+        public void ChoosingALanguageSetsIt()
+        {
+            using (var stage = new Stage(output))
+            {
+                ReturningPlayer(stage);
+                LanguageButton german = UnityEngine.Object.FindObjectsOfType<LanguageButton>().First(b => b.GetComponentInChildren<TMPro.TMP_Text>().text == "Deutsch");
+                german.setGlobalLanguage();
+                Assert.Equal("de", I2.Loc.LocalizationManager.CurrentLanguageCode);
+                UnityEngine.Object.FindObjectsOfType<LanguageButton>().First(b => b.GetComponentInChildren<TMPro.TMP_Text>().text == "English").setGlobalLanguage();
+            }
+        }
+
+        [Fact]
+        public void LoggingInWithFacebookConnectsTheProfileAndPaysItsReward()
+        {
+            using (var stage = new Stage(output))
+            {
+                JObject before = ReturningPlayer(stage);
+                stage.Command("call OpenFacebookPanel.Open");
+                Assert.Equal("DISCONNECTED", Text(stage, "ConnectButtonText"));
+                stage.Command("call FacebookConnectionPopup.Connect");
+                stage.Run(3f);
+                JObject after = Profile(stage, (string)before["id"]);
+                Assert.Equal("100000000000001", (string)after["facebookID"]);
+                Assert.Equal((int)before["diamonds"] + 20, (int)after["diamonds"]);
+                Assert.Equal(((int)after["diamonds"]).ToString(), Text(stage, "diamonds"));
+                Assert.Equal("CONNECTED", Text(stage, "DisconnectButtonText"));
+                Assert.Null(Text(stage, "ConnectButtonText"));
+            }
+        }
+
+        [Fact]
+        public void APlayerWithoutVictoriesIsNotAskedToRate()
+        {
+            using (var stage = new Stage(output))
+            {
+                ReturningPlayer(stage);
+                Assert.Empty(NativePopupBoard.Open);
+            }
+        }
+
+        [Fact]
+        public void TheCollectionShowsEachWorldsDeckWithTheCardsCollected()
+        {
+            using (var stage = new Stage(output))
+            {
+                ReturningPlayer(stage);
+                Assert.Equal(new[] { "Forest", "Ocean", "Space" }, Texts(stage, "deckNameText"));
+                Assert.Equal(new[] { "0/12", "0/12", "12/12" }, Texts(stage, "countText").OrderBy(t => t));
+                // The boosters a new player has: two tips, a freeze and a shuffle.
+                Assert.Equal(new[] { "<size=40>x</size>1", "<size=40>x</size>1", "<size=40>x</size>2" }, Texts(stage, "amountText").Where(t => t.StartsWith("<size")).OrderBy(t => t));
+            }
+        }
+    }
+}
