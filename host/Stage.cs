@@ -17,7 +17,7 @@ namespace Host
         readonly TextWriter output;
         readonly Assembly game = Assembly.Load("Game");
         readonly GameServer.Server server;
-        readonly Dictionary<string, string> shownTexts = new Dictionary<string, string>();
+        readonly Dictionary<Component, string> shownTexts = new Dictionary<Component, string>();
         readonly HashSet<object> shownPopups = new HashSet<object>();
         bool persistentBuilt;
         public bool quit;

@@ -10,24 +10,30 @@ namespace Host
 {
     public sealed partial class Stage
     {
+        /// <summary>Active texts on screen: the text component and what it shows.</summary>
+        public List<KeyValuePair<Component, string>> TextObjects()
+        {
+            var texts = new List<KeyValuePair<Component, string>>();
+            foreach (TMPro.TMP_Text t in Object.FindObjectsOfType<TMPro.TMP_Text>())
+                if (!string.IsNullOrEmpty(t.text)) texts.Add(new KeyValuePair<Component, string>(t, t.text));
+            foreach (Text t in Object.FindObjectsOfType<Text>())
+                if (!string.IsNullOrEmpty(t.text)) texts.Add(new KeyValuePair<Component, string>(t, t.text));
+            return texts;
+        }
+
         /// <summary>Active texts on screen, by object name.</summary>
         public List<KeyValuePair<string, string>> Texts()
         {
-            var texts = new List<KeyValuePair<string, string>>();
-            foreach (TMPro.TMP_Text t in Object.FindObjectsOfType<TMPro.TMP_Text>())
-                if (!string.IsNullOrEmpty(t.text)) texts.Add(new KeyValuePair<string, string>(t.name, t.text));
-            foreach (Text t in Object.FindObjectsOfType<Text>())
-                if (!string.IsNullOrEmpty(t.text)) texts.Add(new KeyValuePair<string, string>(t.name, t.text));
-            return texts;
+            return TextObjects().Select(p => new KeyValuePair<string, string>(p.Key.name, p.Value)).ToList();
         }
 
         void Report()
         {
-            foreach (var pair in Texts())
+            foreach (var pair in TextObjects())
                 if (!shownTexts.TryGetValue(pair.Key, out string old) || old != pair.Value)
                 {
                     shownTexts[pair.Key] = pair.Value;
-                    output.WriteLine("  " + pair.Key + ": " + pair.Value);
+                    output.WriteLine("  " + pair.Key.name + ": " + pair.Value);
                 }
             foreach (NativePopupBoard.Entry popup in NativePopupBoard.Open.ToList())
                 if (shownPopups.Add(popup)) output.WriteLine("  [popup] " + Describe(popup));
@@ -61,6 +67,9 @@ namespace Host
         {
             if (NativePopupBoard.Choose(name) || TapTile(name)) return true;
             GameObject go = GameObject.Find(name);
+            // No object of that name: the tap lands on the text a person reads, and goes up to its button.
+            Component text = go == null ? TextObjects().FirstOrDefault(p => p.Value == name).Key : null;
+            if (text != null) go = text.GetComponentInParent<Button>()?.gameObject;
             if (go == null) return false;
             Button button = go.GetComponent<Button>();
             if (button != null && button.interactable) { button.onClick.Invoke(); return true; }
