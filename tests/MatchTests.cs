@@ -22,12 +22,7 @@ namespace Game.Tests
         Stage stage;
         string id;
 
-        public MatchTests()
-        {
-            Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
-            ServerSelector.serverSet = false;
-            ProfileConfig.userProfile = ProfileConfig.previousProfile = null;
-        }
+        public MatchTests() { Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir); }
 
         public void Dispose()
         {

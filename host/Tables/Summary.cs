@@ -12,7 +12,7 @@ namespace Host
         static string[] SummaryRoots => new[] { "SummaryUIReferences", "SummaryInit", "ScoreController+Image", "SummaryUI", "SummaryScreenLoad",
                 "SummaryScreenSound", "SummarySceneCanvasFixer", "LoserCheer", "EnlargeRewardPopupController", "GoToWelcomeButtonController", "BlurUI" };
 
-        // A reward shown on the summary: its panel type on a prefab, transform-typed as SummaryUI holds it.
+        // A reward shown on the summary: a prefab with its panel component, held by SummaryUI as a Transform.
         Transform Reward(string name, Type component) { return Prefab(name, component).transform; }
 
         static readonly Dictionary<string, Func<Stage, Component, object>> SummaryTable = new Dictionary<string, Func<Stage, Component, object>>
@@ -30,13 +30,15 @@ namespace Host
             ["SummaryUI.puzzlePrefab"] = (s, o) => s.Reward("Puzzle", typeof(GiftBoxComponent)),
             ["SummaryUI.puzzleTimeoutPrefab"] = (s, o) => s.Reward("PuzzleTimeout", typeof(GiftBoxComponent)),
             ["SummaryUI.puzzleFullPrefab"] = (s, o) => s.Reward("PuzzleFull", typeof(GiftBoxComponent)),
-            ["SummaryUI.victoryPrefab"] = (s, o) => s.Reward("VictoryChest", typeof(GiftBoxComponent)),
-            ["SummaryUI.fullPrefab"] = (s, o) => s.Reward("SlotsFull", typeof(GiftBoxComponent)),
-            ["SummaryUI.levelupPrefab"] = (s, o) => s.Reward("LevelUpChest", typeof(GiftBoxComponent)),
-            ["SummaryUI.tutorialPrefab"] = (s, o) => s.Reward("TutorialChest", typeof(GiftBoxComponent)),
-            // Shown only when the rewards are in: the ad offer to enlarge them, then the OK button back to the welcome scene.
+            ["SummaryUI.victoryPrefab"] = (s, o) => s.Reward("VictoryChest", typeof(Image)),
+            ["SummaryUI.fullPrefab"] = (s, o) => s.Reward("SlotsFull", typeof(Image)),
+            ["SummaryUI.levelupPrefab"] = (s, o) => s.Reward("LevelUpChest", typeof(Image)),
+            ["SummaryUI.tutorialPrefab"] = (s, o) => s.Reward("TutorialChest", typeof(Image)),
+            // Shown only when the rewards are in: the ad offer to enlarge them, then the OK button back to the welcome scene;
+            // a cheer when there are none.
             ["EnlargeRewardPopupController.watchAdButtonText"] = (s, o) => Hidden(o, s.Tmp(o, "watchAdButtonText")),
             ["GoToWelcomeButtonController.buttonText"] = (s, o) => Hidden(o, s.Tmp(o, "buttonText")),
+            ["LoserCheer.cheerText"] = (s, o) => Hidden(o, s.Tmp(o, "cheerText")),
             ["LoserCheer.cheerTexts"] = (s, o) => new[] { "So close!", "Next time!" },
         };
     }
