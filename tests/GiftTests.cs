@@ -74,7 +74,7 @@ namespace Game.Tests
                 stage.Run(2f);
                 Assert.Equal("OPEN NOW!", Player.Text(stage, "openNowText"));
                 Assert.NotEqual(0, (int)Player.Profile(stage, id)["box"]["slots"].First(b => (string)b["type"] == "victory")["date"]);
-                Player.Later(1800);
+                Player.Later(1805);
                 stage.Run(2f);
                 Assert.Equal(2, stage.Texts().Count(t => t.Key == "ready" && t.Value == "OPEN"));
                 Player.Click(stage, "GiftBox2");

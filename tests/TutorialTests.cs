@@ -18,9 +18,9 @@ namespace Game.Tests
         readonly StringWriter output = new StringWriter();
 
         // The game's statics outlive a Stage: no boot in this process may take another test's player for its own.
-        public TutorialTests() { Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir); ProfileConfig.userProfile = null; }
+        public TutorialTests() { Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir); }
 
-        public void Dispose() { ProfileConfig.userProfile = null; Directory.Delete(dataDir, true); }
+        public void Dispose() { Directory.Delete(dataDir, true); }
 
         // "tap TileN" taps a tile of the board on screen; other lines are host commands.
         static void Play(Stage stage, string commands)

@@ -24,20 +24,11 @@ namespace Game.Tests
         public WelcomeTests()
         {
             Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
-            Fresh();
         }
 
         public void Dispose()
         {
-            Fresh();
             Directory.Delete(dataDir, true);
-        }
-
-        // The game's static state as a fresh process has it: no server chosen, no profile (tests share one process).
-        static void Fresh()
-        {
-            ServerSelector.serverSet = false;
-            ProfileConfig.userProfile = ProfileConfig.previousProfile = null;
         }
 
         // A player who finished the tutorial, made through the server's routes as the client makes one (POST profile,
