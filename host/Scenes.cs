@@ -14,7 +14,7 @@ namespace Host
             ["Persistent"] = new[] { "CognitoIdManager", "ProfileController", "MainSettingsLoader", "MainConfig",
                 "AssetBundleActions", "AudioMgr", "PopupManager", "DeltaDnaController", "StarterPackController", "LocalNotifications+NotificationController",
                 "AdMobController", "UnityAdsController", "AdsController", "CorrutineHelper", "WorldsManager", "DontDestroy" },
-            ["LoginScene"] = new[] { "LoginSceneLoader+CheckInternetConnection", "PanelControls", "InitializeGUI", "DeviceSettings",
+            ["LoginScene"] = new[] { "LoginSceneLoader+CheckInternetConnection", "PanelControls", "DeviceSettings",
                 "PrivacyPolicyChecker", "ErrorNotification+Text", "HideBlur", "BlurUI" },
             ["WelcomeScene"] = WelcomeRoots,
             ["GameplayScene"] = GameplayRoots,
