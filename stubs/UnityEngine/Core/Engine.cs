@@ -224,7 +224,7 @@ namespace UnityEngine
             BuildScene(() => SceneBuilder?.Invoke(name));
             var ops = pendingSceneOps.ToList();
             pendingSceneOps.Clear();
-            foreach (AsyncOperation op in ops) op.Complete();
+            foreach (AsyncOperation op in ops) op.done = true;
             SceneManagement.SceneManager.RaiseLoaded(name);
         }
 
