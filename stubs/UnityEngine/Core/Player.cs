@@ -96,9 +96,8 @@ namespace UnityEngine
     public static class Debug
     {
         public static Logger unityLogger { get; } = new Logger();
-        /// <summary>Where log lines go (the console's error stream unless the host says otherwise).</summary>
-        public static TextWriter output = Console.Error;
-        static void Write(string kind, object message) { if (unityLogger.logEnabled) output.WriteLine(kind + message); }
+        // Log lines go to the console's error stream, so that standard output holds what a person would see.
+        static void Write(string kind, object message) { if (unityLogger.logEnabled) Console.Error.WriteLine(kind + message); }
         public static void Log(object message) { Write("", message); }
         public static void Log(object message, Object context) { Write("", message); }
         public static void LogWarning(object message) { Write("Warning: ", message); }
