@@ -1,12 +1,34 @@
-// Stand-in for the I2 Localization library (I2.Loc; its language sources are not here): keeps the current language
-// code; with no translations loaded, every term reads back null, so callers fall back to their own default text.
+// Stand-in for the I2 Localization library (I2.Loc): keeps the current language code and reads the game's language
+// source (I2Languages.csv beside the program: a Key column, then one column a language code); a term with no text in
+// the current language reads back null, so callers fall back to their own default text.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
 namespace I2.Loc
 {
     public static class LocalizationManager
     {
         public static string CurrentLanguageCode { get; set; } = "en";
 
-        public static string GetTranslation(string term) { return null; }
+        static Dictionary<string, string> source;
+
+        public static string GetTranslation(string term)
+        {
+            if (source == null)
+            {
+                source = new Dictionary<string, string>();
+                string path = Path.Combine(AppContext.BaseDirectory, "I2Languages.csv");
+                string[] lines = File.Exists(path) ? File.ReadAllLines(path) : new string[0];
+                string[] codes = lines.Length > 0 ? lines[0].Split(',') : new string[0];
+                for (int i = 1; i < lines.Length; i++)
+                {
+                    string[] cells = lines[i].Split(',');
+                    for (int c = 1; c < cells.Length && c < codes.Length; c++) source[codes[c] + "|" + cells[0]] = cells[c];
+                }
+            }
+            return term != null && source.TryGetValue(CurrentLanguageCode + "|" + term, out string text) ? text : null;
+        }
     }
 
     public struct LocalizedString
