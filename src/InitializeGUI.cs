@@ -135,6 +135,7 @@ public class InitializeGUI : MonoBehaviour
     private void SetUIData()
     {
         profile = ProfileConfig.userProfile;
+        SetName();
         SetCoins();
         SetDiamonds();
         SetLevel();
