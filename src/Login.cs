@@ -190,8 +190,8 @@ public class Login : MonoBehaviour
 	
 	void SelectLocalSave(ProfileConnectResultProfileInfo[] profiles){
 		useLocalSave = true;
-		// this.name is the GameObject's name, not the player's.
-		ProfileController.Instance.SetFacebookData(CognitoIdManager.Instance.GetCognitoId(), this.name, string.Empty, OnConnectedToFacebook, OnDisconnectedFromFacebook);
+		// The local save keeps the local profile's name (the entry of this device's identity).
+		ProfileController.Instance.SetFacebookData(CognitoIdManager.Instance.GetCognitoId(), profiles.First(p => CognitoIdManager.Instance.IsPlayerCognito(p.id)).name, string.Empty, OnConnectedToFacebook, OnDisconnectedFromFacebook);
 	}
 
 	void SelectFacebookSave(ProfileConnectResultProfileInfo[] profiles){

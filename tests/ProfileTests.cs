@@ -33,5 +33,26 @@ namespace Game.Tests
                 Assert.Equal("Local Player", Player.Text(stage, "username"));
             }
         }
+
+        [Fact]
+        public void ChoosingTheLocalSaveOnAFacebookConnectKeepsItsName()
+        {
+            using (var stage = new Stage(output))
+            {
+                // The Facebook user already plays on another profile: the connect asks which save to keep.
+                string id = Player.Back(stage, key =>
+                {
+                    Player.Post(stage, "profile", new JObject { ["id"] = "eu-west-1-fb", ["name"] = "Other" });
+                    Player.Post(stage, "profile/connect/eu-west-1-fb/facebook/100000000000001");
+                });
+                stage.Command("call OpenFacebookPanel.Open");
+                stage.Command("call FacebookConnectionPopup.Connect");
+                stage.Run(2f);
+                Player.Click(stage, "selectLocalSaveButton");
+                stage.Run(3f);
+                Assert.Equal("Shopper", (string)Player.Profile(stage, id)["name"]);
+                Assert.Equal("Shopper", Player.Text(stage, "username"));
+            }
+        }
     }
 }
