@@ -23,6 +23,7 @@ namespace GameServer
         public int victory, draw, defeat;
         public Vote vote = new Vote();
         public bool noInterstitialAds;
+        [JsonIgnore] public bool facebookRewarded;
         [JsonIgnore] public Dictionary<int, Card[]> cards = new Dictionary<int, Card[]>();
         [JsonIgnore] public List<JObject> history = new List<JObject>();
     }
@@ -141,7 +142,8 @@ namespace GameServer
             if (other != null) profiles.Add(Summary(other));
             else if (p.facebookID != fbId)
             {
-                if (p.facebookID == "") p.diamonds += (int)Config("lobby.facebook.diamonds_reward");
+                if (!p.facebookRewarded) p.diamonds += (int)Config("lobby.facebook.diamonds_reward");
+                p.facebookRewarded = true;
                 p.facebookID = fbId;
             }
             return Ok(new JObject { ["status"] = other == null ? "CONNECTED" : "CONFLICT", ["profiles"] = profiles });
