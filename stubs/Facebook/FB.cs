@@ -1,6 +1,7 @@
 // Stand-in for the Facebook SDK for Unity (Facebook.Unity; service not available here): signs in one local user,
 // whose id and name come from the settings FB_USER_ID / FB_USER_NAME; the graph answers "me" from that user and a
-// "/<id>/picture" request with a blank texture. Callbacks are called at once.
+// "/<id>/picture" request with a blank texture; an app request is sent at once (a new request id, the recipients asked
+// for). Callbacks are called at once.
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
@@ -43,6 +44,8 @@ namespace Facebook.Unity
         static string UserId { get { return Environment.GetEnvironmentVariable("FB_USER_ID") ?? "100000000000001"; } }
         static string UserName { get { return Environment.GetEnvironmentVariable("FB_USER_NAME") ?? "Local Player"; } }
 
+        static long requests = 1000000000000000;
+
         public static bool IsInitialized { get; private set; }
         public static bool IsLoggedIn { get { return AccessToken.CurrentAccessToken != null; } }
 
@@ -81,9 +84,9 @@ namespace Facebook.Unity
             IEnumerable<string> excludeIds = null, int? maxRecipients = null, string data = "", string title = "",
             FacebookDelegate<IAppRequestResult> callback = null)
         {
-            // No friends to ask here: the request dialog closes as cancelled.
+            // The request dialog sends at once: a new request id and the recipients asked for.
             Debug.Log("[Facebook] app request: " + message);
-            callback?.Invoke(new Result { ResultDictionary = { ["cancelled"] = true } });
+            callback?.Invoke(new Result { ResultDictionary = { ["request"] = (++requests).ToString(), ["to"] = new List<string>(to ?? new string[0]) } });
         }
     }
 }
