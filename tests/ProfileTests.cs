@@ -54,5 +54,27 @@ namespace Game.Tests
                 Assert.Equal("Shopper", Player.Text(stage, "username"));
             }
         }
+
+        [Fact]
+        public void TheFriendsButtonShowsARowPerFriendWhoPlays()
+        {
+            using (var stage = new Stage(output))
+            {
+                // The player's Facebook user has two friends; one of them plays.
+                Player.Back(stage, key =>
+                {
+                    Player.Post(stage, "profile/connect/" + key + "/facebook/100000000000001");
+                    Player.Post(stage, "profile", new JObject { ["id"] = "eu-west-1-friend", ["name"] = "Mia" });
+                    Player.Post(stage, "profile/connect/eu-west-1-friend/facebook/100000000000002");
+                    Player.Post(stage, "profile", new JObject { ["id"] = "eu-west-1-stranger", ["name"] = "Zed" });
+                    Player.Post(stage, "profile/connect/eu-west-1-stranger/facebook/100000000000009");
+                });
+                Assert.Null(Player.Text(stage, "friendName"));
+                Player.Click(stage, "friendsButton");
+                stage.Run(1f);
+                Assert.Equal(new[] { "Mia" }, stage.Texts().Where(t => t.Key == "friendName").Select(t => t.Value));
+                Assert.Equal("Level: 1", Player.Text(stage, "friendLevel"));
+            }
+        }
     }
 }

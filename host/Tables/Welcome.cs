@@ -118,7 +118,13 @@ namespace Host
             ["LeaderBoardsUI.morePrefab"] = (s, o) => s.Asset("More", "Button").transform,
             ["LeaderBoardsUI.panel"] = (s, o) => s.Ui(o, "leaderboardPanel", new[] { typeof(VerticalLayoutGroup) }),
             ["LeaderBoardsUI.max"] = (s, o) => 10,
-            // Friends: a row per friend, legacy Texts.
+            // Friends: a button that asks for the list (wired to FriendController.GetFriends), the panel of rows, a row per
+            // friend with legacy Texts.
+            ["FriendsUI.panel"] = (s, o) =>
+            {
+                s.ButtonPart(o, "friendsButton").onClick.AddPersistentListener(Object.FindObjectOfType<FriendController>(), "GetFriends");
+                return s.Ui(o, "friendsPanel", new[] { typeof(VerticalLayoutGroup) });
+            },
             ["FriendsUI.prefab"] = (s, o) => s.Asset("FriendRow", "Friend").transform,
             ["Friend.namePanel"] = (s, o) => s.Ui(o, "friendName", new[] { typeof(Text) }),
             ["Friend.levelPanel"] = (s, o) => s.Ui(o, "friendLevel", new[] { typeof(Text) }),

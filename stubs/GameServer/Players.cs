@@ -1,4 +1,4 @@
-// Stand-in for the game's backend, players part: profiles, currencies, cards, gift boxes, shop and leaderboard,
+// Stand-in for the game's backend, players part: profiles, currencies, cards, gift boxes, shop, leaderboard and friends,
 // kept in memory and shaped as the client's response classes (ProfileDataResult, GiftBox, Gift, ...).
 using System;
 using System.Collections.Generic;
@@ -147,6 +147,15 @@ namespace GameServer
                 p.facebookID = fbId;
             }
             return Ok(new JObject { ["status"] = other == null ? "CONNECTED" : "CONFLICT", ["profiles"] = profiles });
+        }
+
+        // The players whose Facebook users are friends of this player's (data.json's facebookFriends, either way round).
+        JToken Friends(Player p)
+        {
+            var graph = (JObject)data["facebookFriends"];
+            Func<string, string, bool> knows = (a, b) => graph[a] != null && graph[a].Values<string>().Contains(b);
+            return Ok(new JArray(players.Values.Where(f => f != p && f.facebookID != "" && p.facebookID != "" && (knows(p.facebookID, f.facebookID) || knows(f.facebookID, p.facebookID)))
+                .Select(f => new JObject { ["cognitoId"] = f.id, ["name"] = f.name, ["level"] = f.level, ["icon"] = int.TryParse(f.avatar, out int icon) ? icon : 0 })));
         }
 
         static JObject Summary(Player p)

@@ -1,6 +1,6 @@
 // Stand-in for the game's backend (the real service cannot be had here): an in-process HTTP and WebSocket server on
 // 127.0.0.1 that keeps players in memory and answers the routes and socket events of shared/PROTOCOL.md. Its data
-// (worlds, configs, shop, levels, card upgrades, bundles) is data.json beside the assembly.
+// (worlds, configs, shop, levels, card upgrades, bundles, Facebook friends) is data.json beside the assembly.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -121,7 +121,7 @@ namespace GameServer
                 if (Is(r, "shop/items", out a)) return Ok(ShopItems());
                 if (Is(r, "leaderboard/victory/*", out a)) return Leaderboard(a[0]);
                 if (Is(r, "profile/facebook/*", out a)) return FacebookProfile(a[0], ref status);
-                if (Is(r, "profile/*/friends", out a)) return Ok(new JArray());
+                if (Is(r, "profile/*/friends", out a)) return WithPlayer(a[0], Friends);
                 if (Is(r, "profile/*", out a)) return GetProfile(a[0]);
                 if (Is(r, "*/gifts-history", out a)) return WithPlayer(a[0], p => Ok(new JArray(p.history)));
             }
