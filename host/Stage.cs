@@ -221,7 +221,9 @@ namespace Host
                 case "click": output.WriteLine(Click(string.Join(" ", parts.Skip(1))) ? "clicked " + string.Join(" ", parts.Skip(1)) : "! nothing to click named " + string.Join(" ", parts.Skip(1))); Run(Engine.step); break;
                 case "show": Show(); break;
                 case "quit": quit = true; break;
-                default: output.WriteLine("! commands: run SECONDS | call Type.Method [args] | click NAME | show | quit"); break;
+                // The app goes to the background and back: Unity calls OnApplicationPause(true/false) on every script.
+                case "pause": case "resume": Engine.Broadcast("OnApplicationPause", parts[0] == "pause"); Run(Engine.step); break;
+                default: output.WriteLine("! commands: run SECONDS | call Type.Method [args] | click NAME | show | pause | resume | quit"); break;
             }
         }
 

@@ -76,5 +76,27 @@ namespace Game.Tests
                 Assert.Equal("Level: 1", Player.Text(stage, "friendLevel"));
             }
         }
+
+        [Fact]
+        public void PausingSchedulesTheNotificationsWithTheirTextsAndResumingCancelsThem()
+        {
+            using (var stage = new Stage(output))
+            {
+                Player.Back(stage);
+                var device = new StringWriter();
+                TextWriter console = Console.Out;
+                Console.SetOut(device);
+                try
+                {
+                    stage.Command("pause");
+                    Assert.Contains("Your cards miss you! Come back for a match.", device.ToString());
+                    Assert.Contains("It has been a while! Come back and play.", device.ToString());
+                    device.GetStringBuilder().Clear();
+                    stage.Command("resume");
+                    Assert.Equal("[Notification] all cancelled", device.ToString().Trim());
+                }
+                finally { Console.SetOut(console); }
+            }
+        }
     }
 }

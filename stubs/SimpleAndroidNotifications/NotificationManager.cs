@@ -1,5 +1,6 @@
 // Stand-in for the Simple Android Notifications plug-in (Assets.SimpleAndroidNotifications; no Android here): prints
-// what would be scheduled or cancelled. The plug-in's NotificationCallback stays in src/.
+// what would be scheduled or cancelled on the console (what the device would show, whether Debug logging is on or
+// not). The plug-in's NotificationCallback stays in src/.
 using System;
 using UnityEngine;
 
@@ -24,9 +25,9 @@ namespace Assets.SimpleAndroidNotifications
     {
         public static void SendCustom(NotificationParams p)
         {
-            Debug.Log("[Notification] #" + p.Id + " in " + p.Delay + ": " + p.Title + ": " + p.Message);
+            Console.WriteLine("[Notification] #" + p.Id + " in " + p.Delay + ": " + p.Title + ": " + p.Message);
         }
 
-        public static void CancelAll() { Debug.Log("[Notification] all cancelled"); }
+        public static void CancelAll() { Console.WriteLine("[Notification] all cancelled"); }
     }
 }
