@@ -1,11 +1,15 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
+using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
 /// <summary>
 /// The ads hub, kept across scenes. It shows each ad through the first AdProvider that has one
 /// ready; when the provider reports the ad watched, it hands the reward to the game's own code for
-/// it: the chest speed-up to the gift box unlock, the summary bonus to the summary's coins.
+/// it: the chest speed-up to the gift box unlock; the others are asked of the server in one ad
+/// reward request, and what it grants is shown where the game shows it.
 /// </summary>
 public class AdsController : MonoBehaviour
 {
@@ -145,14 +149,17 @@ public class AdsController : MonoBehaviour
         LocalNotifications.Instance.OnAdWatched();
     }
 
+    /// <summary>
+    /// The free currency of the shop's ad segment; the header shows the new totals.
+    /// </summary>
     public void RequestFreeCoinsReward()
     {
-        NoRoute("free coins");
+        RequestAdReward("coins", null, result => ProfileController.Instance.GetProfile());
     }
 
     public void RequestFreeDiamondsReward()
     {
-        NoRoute("free diamonds");
+        RequestAdReward("diamonds", null, result => ProfileController.Instance.GetProfile());
     }
 
     /// <summary>
@@ -165,28 +172,64 @@ public class AdsController : MonoBehaviour
     }
 
     /// <summary>
-    /// The summary bonus: its share of the match's victory coins flies in on the summary screen.
+    /// The summary bonus: its share of the match's victory coins is granted, the profile's coins
+    /// take the new total, then the coins fly in on the summary screen and its counter climbs to it.
     /// </summary>
     public void RequestUpgradeReward()
     {
-        SummaryUIReferences.Instance.summaryUI.SpawnCoins(ProfileController.Instance.progressResult.coin * AdsMonetizationConfig.percentageBonusOnSummaryScreen / 100);
-    }
-
-    public void RequestAdditionalVictoryChestReward()
-    {
-        NoRoute("an additional gift for the chest " + GiftController.Instance.GetCurrentChestHistoryUuid());
-    }
-
-    public void RequestFreeCard()
-    {
-        NoRoute(string.Format("the free card {0} x{1}", freeCardItemID, freeCardAmount));
+        RequestAdReward("summary-bonus", null, result =>
+        {
+            ProfileController.Instance.playerProfile.coins = result.profile.coins;
+            SummaryUIReferences.Instance.summaryUI.SpawnCoins(ProfileController.Instance.progressResult.coin * AdsMonetizationConfig.percentageBonusOnSummaryScreen / 100);
+        });
     }
 
     /// <summary>
-    /// The game names no server request for this reward, so it is not given.
+    /// One more gift for the victory chest just opened, shown in the chest screen.
     /// </summary>
-    private void NoRoute(string reward)
+    public void RequestAdditionalVictoryChestReward()
     {
-        Debug.LogWarning("[Ads] no request gives " + reward);
+        Hashtable hash = new Hashtable();
+        hash["historyUuid"] = GiftController.Instance.GetCurrentChestHistoryUuid();
+        RequestAdReward("additional-gift", hash, result =>
+        {
+            WelcomeUIReferences.Instance.rewardUI.SetGiftsToShow(new List<Gift>(result.gifts));
+            WelcomeUIReferences.Instance.rewardUI.DisplayContent(RewardUI.ADDITIONAL);
+        });
+    }
+
+    /// <summary>
+    /// The duplicate offer's cards, free; its popup plays the purchase as for bought cards.
+    /// </summary>
+    public void RequestFreeCard()
+    {
+        Hashtable hash = new Hashtable();
+        hash["itemId"] = freeCardItemID;
+        hash["quantity"] = freeCardAmount;
+        RequestAdReward("card", hash, result =>
+        {
+            ProfileController.Instance.GetProfile();
+            WelcomeUIReferences.Instance.shopUI.PlaySimplePopupAnimation();
+        });
+    }
+
+    /// <summary>
+    /// Asks the server for an ad's reward; its answer has the gifts, the profile after them and
+    /// their history entry, which is cleared as for the other gifts. A refusal grants nothing.
+    /// </summary>
+    private void RequestAdReward(string reward, Hashtable hash, Action<OpenBoxResult> onGranted)
+    {
+        HttpHelper.Instance.Request(Method.post, string.Format("profile/{0}/ad-reward/{1}", CognitoIdManager.Instance.GetCognitoId(), reward), response =>
+        {
+            OpenBoxResponse openBoxResponse = JsonConvert.DeserializeObject<OpenBoxResponse>(response);
+            if (openBoxResponse == null || openBoxResponse.error != null)
+            {
+                Debug.LogError("[Ads] " + reward + " not granted: " + response);
+                return;
+            }
+            HttpHelper.Instance.Request(Method.delete, string.Format("{0}/gifts-history/{1}", CurrentPlayer.Instance.GetCognitoId(), openBoxResponse.data.historyUuid), s => { }, s => { }, false);
+            PlayerPrefs.SetInt(openBoxResponse.data.historyUuid, 1);
+            onGranted(openBoxResponse.data);
+        }, failure => Debug.LogError("[Ads] " + reward + " request failed: " + failure), true, hash);
     }
 }

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TMPro;
+using UI.Pagination;
 using UnityEngine;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
@@ -29,6 +30,19 @@ namespace Host
             ["ShopUI.boosterPopupPrefab"] = (s, o) => s.Asset("BoosterPopup", "ShopPopup+CanvasGroup"),
             ["ShopUI.chestRandomCardsPopupPrefab"] = (s, o) => s.Asset("RandomCardsPopup", "ShopRandomCardsPopup+CanvasGroup"),
             ["ShopUI.chestPopupPrefab"] = (s, o) => s.Asset("ChestPopup", "ShopChestPopup"),
+            // The ads segment: the remove-ads item, the free diamonds item (its AdsButton) and the claimed item shown in its
+            // place until the cooldown ends; each item's texts sit on it.
+            ["ShopUI.shopAdsSegmentPrefab"] = (s, o) => s.Asset("AdsSegment", "ShopAdsSegment"),
+            ["ShopAdsSegment.removeAdItem"] = (s, o) => s.AdsItem(o, "removeAdItem", "PurchaseAdBlock", typeof(ShopItem)),
+            ["ShopAdsSegment.getDiamondsItem"] = (s, o) => s.AdsItem(o, "getDiamondsItem", "WatchAdsForDiamonds", typeof(AdsButton)),
+            ["ShopAdsSegment.diamondsClaimedItem"] = (s, o) => Off(s.AdsItem(o, "diamondsClaimedItem", null, typeof(ShopItem))).transform,
+            ["AdsButton.currencyType"] = (s, o) => CurrencyType.diamonds,
+            ["ShopAdsSegment.removeAdsScriptable"] = (s, o) => Product("remove_ads"),
+            ["ShopAdsSegment.removeAdsText"] = (s, o) => s.Text(o.transform.Find("removeAdItem"), "removeAdsText"),
+            ["ShopAdsSegment.getFreeDiamondsText"] = (s, o) => s.Text(o.transform.Find("getDiamondsItem"), "getFreeDiamondsText"),
+            ["ShopAdsSegment.watchAdText"] = (s, o) => s.Text(o.transform.Find("getDiamondsItem"), "watchAdText"),
+            ["ShopAdsSegment.alreadyClaimedText"] = (s, o) => s.Text(o.transform.Find("diamondsClaimedItem"), "alreadyClaimedText"),
+            ["ShopAdsSegment.comeBackInText"] = (s, o) => s.Text(o.transform.Find("diamondsClaimedItem"), "comeBackInText"),
             // The chest popup's buy button is its price button (see WithShopPopups).
             ["ShopChestPopup.purchaseButton"] = (s, o) => s.PriceButton(o).GetComponent<Button>(),
             ["ShopPriceButton.buttonComponent"] = (s, o) => o.GetComponent<Button>(),
@@ -103,6 +117,14 @@ namespace Host
         static ProductScriptableObject Product(string id)
         {
             return new ProductScriptableObject { name = id, productID = id, availableOnAndroid = true, type = UnityEngine.Purchasing.ProductType.Consumable };
+        }
+
+        /// <summary>An item of the shop's ads segment: a Button wired in the prefab to the segment's method (when given).</summary>
+        Transform AdsItem(Component segment, string name, string method, Type component)
+        {
+            Transform item = Ui(segment, name, new[] { typeof(PassThroughDragEvents), typeof(Button), component });
+            if (method != null) item.GetComponent<Button>().onClick.AddPersistentListener(segment, method);
+            return item;
         }
 
         T[] Slots<T>(Component owner, string name, params Type[] more) where T : Component

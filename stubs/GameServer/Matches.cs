@@ -497,6 +497,8 @@ namespace GameServer
             }
             else if (outcome == "draw") p.draw++;
             else { p.defeat++; p.mmr = Math.Max(0, p.mmr - 10); }
+            // The summary's ad bonus is a share of these victory coins (AdRewards).
+            Ads(p).matchCoins = (int)progression["coin"];
             Send(m, "finish", new JObject
             {
                 ["reason"] = reason, ["reasonPlayer"] = reasonPlayer, ["points"] = Points(m), ["winner"] = winner,

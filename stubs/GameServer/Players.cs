@@ -341,7 +341,10 @@ namespace GameServer
             p.box.slots.Remove(box);
             List<JObject> gifts = ContentGifts(p, box.content);
             Grant(p, gifts);
-            return Opened(p, gifts, Record(p, "slot", box.id, gifts), box.type);
+            string uuid = Record(p, "slot", box.id, gifts);
+            // A watched ad may add one gift to an opened victory chest (AdRewards).
+            if (box.type == "victory") Ads(p).openedChests.Add(uuid);
+            return Opened(p, gifts, uuid, box.type);
         }
 
         JToken OpenDaily(Player p)

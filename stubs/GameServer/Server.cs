@@ -134,6 +134,7 @@ namespace GameServer
                 if (Is(r, "profile/*/giftbox/*/open", out a)) return WithPlayer(a[0], p => OpenBox(p, a[1], false));
                 if (Is(r, "profile/*/daily-box/open", out a)) return WithPlayer(a[0], OpenDaily);
                 if (Is(r, "profile/*/memories-box/open", out a)) return WithPlayer(a[0], OpenMemories);
+                if (Is(r, "profile/*/ad-reward/*", out a)) return WithPlayer(a[0], p => AdReward(p, a[1], json));
                 if (Is(r, "profile/*/vote/*/*", out a))
                     return WithPlayer(a[0], p => { p.vote = new Vote { status = a[1], count = int.Parse(a[2]) }; return Ok(JObject.FromObject(p.vote)); });
                 if (Is(r, "*/tutorial/*/complete", out a)) return WithPlayer(a[0], p => CompleteTutorial(p, a[1]));
