@@ -1,6 +1,9 @@
 using System;
 using System.IO;
+using System.Linq;
 using Host;
+using Newtonsoft.Json.Linq;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -30,6 +33,89 @@ namespace Game.Tests
                 Assert.Equal("ALREADY CLAIMED!", Player.Text(stage, "alreadyClaimedText"));
                 Assert.Null(Player.Text(stage, "watchAdText"));
             }
+        }
+
+        [Fact]
+        public void TheCooldownRefusesASecondFreeDiamondsReward()
+        {
+            using (var stage = new Stage(TextWriter.Null))
+            {
+                string id = Player.Back(stage);
+                for (int i = 0; i < 2; i++)
+                {
+                    AdsController.Instance.RequestFreeDiamondsReward();
+                    stage.Run(2f);
+                }
+                Assert.Equal(55, (int)Player.Profile(stage, id)["diamonds"]);
+                Player.Later(301);
+                AdsController.Instance.RequestFreeDiamondsReward();
+                stage.Run(2f);
+                Assert.Equal("60", Player.Text(stage, "diamonds"));
+            }
+        }
+
+        [Fact]
+        public void FreeCoinsAreGrantedAndShownInTheHeader()
+        {
+            using (var stage = new Stage(TextWriter.Null))
+            {
+                string id = Player.Back(stage);
+                AdsController.Instance.ShowFreeCurrencyVideoAd(null, CurrencyType.coins);
+                stage.Run(2f);
+                Assert.Equal("600", Player.Text(stage, "coins"));
+                Assert.Equal(600, (int)Player.Profile(stage, id)["coins"]);
+            }
+        }
+
+        [Fact]
+        public void ADuplicateOffersItsCardsFreeForAnAd()
+        {
+            using (var stage = new Stage(TextWriter.Null))
+            {
+                string id = Player.Back(stage);
+                ShopItem offer = UnityEngine.Object.FindObjectsOfType<ShopItem>().First(i => i.config != null && i.config.type == "cards" && !i.config.isNew);
+                offer.GetComponent<Button>().onClick.Invoke();
+                stage.Run(1f);
+                Assert.Equal("1/3", Player.Text(stage, "amountProgressText"));
+                Player.Click(stage, "AdButton");
+                stage.Run(2f);
+                Assert.Equal("2/3", Player.Text(stage, "amountProgressText"));
+                JToken world = Player.Profile(stage, id)["world"][offer.config.settings.world - 1];
+                Assert.Equal(2, (int)world["cards"].First(c => (int)c["value"] == offer.config.settings.index)["quantity"]);
+            }
+        }
+
+        [Fact]
+        public void AnOpenedVictoryChestGivesOneMoreGiftForAnAd()
+        {
+            using (var stage = new Stage(TextWriter.Null))
+            {
+                string id = Player.Back(stage, key => stage.Server.GiveVictoryChest(key));
+                Player.Click(stage, "GiftBox2");
+                Player.Click(stage, "OpenBoxButton");
+                stage.Run(2f);
+                Player.Click(stage, "GiftBox2");
+                Player.Click(stage, "OpenBoxButton");
+                stage.Run(2f);
+                OpenChest(stage);
+                Assert.Equal("Get a free Reward!", Player.Text(stage, "titleText"));
+                Player.Click(stage, "watchButton");
+                stage.Run(2f);
+                ChestPopupRewardController chest = WelcomeUIReferences.Instance.chestPopupRewardController;
+                Assert.True(chest.Victory_chest.gameObject.activeSelf);
+                Assert.Equal("3", Player.Text(stage, "counterText"));
+                OpenChest(stage);
+                Assert.Equal(590, (int)Player.Profile(stage, id)["coins"]);
+                Assert.Equal("590", Player.Text(stage, "coins"));
+                Assert.False(WelcomeUIReferences.Instance.additionalRewardPopup.gameObject.activeSelf);
+            }
+        }
+
+        static void OpenChest(Stage stage)
+        {
+            for (int i = 0; i < 12 && WelcomeUIReferences.Instance.chestPopupRewardController.gameObject.activeSelf; i++)
+                stage.Call("ChestPopupRewardController.OnChestClicked", new string[0]);
+            stage.Run(2f);
         }
     }
 }

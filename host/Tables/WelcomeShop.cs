@@ -43,6 +43,9 @@ namespace Host
             ["ShopAdsSegment.watchAdText"] = (s, o) => s.Text(o.transform.Find("getDiamondsItem"), "watchAdText"),
             ["ShopAdsSegment.alreadyClaimedText"] = (s, o) => s.Text(o.transform.Find("diamondsClaimedItem"), "alreadyClaimedText"),
             ["ShopAdsSegment.comeBackInText"] = (s, o) => s.Text(o.transform.Find("diamondsClaimedItem"), "comeBackInText"),
+            // A duplicate card's popup offers its cards for an ad; the chest's extra gift popup has its watch button.
+            ["ShopPopup.AdButton"] = (s, o) => s.Wired(o, "AdButton", "OnFreeCardadButton").GetComponent<Button>(),
+            ["AdditionalRewardPopupController.watchButtonText"] = (s, o) => s.Text(s.Wired(o, "watchButton", "OnAdditionalRewardButton"), "watchButtonText"),
             // The chest popup's buy button is its price button (see WithShopPopups).
             ["ShopChestPopup.purchaseButton"] = (s, o) => s.PriceButton(o).GetComponent<Button>(),
             ["ShopPriceButton.buttonComponent"] = (s, o) => o.GetComponent<Button>(),
@@ -122,9 +125,15 @@ namespace Host
         /// <summary>An item of the shop's ads segment: a Button wired in the prefab to the segment's method (when given).</summary>
         Transform AdsItem(Component segment, string name, string method, Type component)
         {
-            Transform item = Ui(segment, name, new[] { typeof(PassThroughDragEvents), typeof(Button), component });
-            if (method != null) item.GetComponent<Button>().onClick.AddPersistentListener(segment, method);
-            return item;
+            return Wired(segment, name, method, typeof(PassThroughDragEvents), component);
+        }
+
+        /// <summary>The owner's Button of that name (made once, with more components), wired in the inspector to the owner's method.</summary>
+        Transform Wired(Component owner, string name, string method, params Type[] more)
+        {
+            Transform t = owner.transform.Find(name) ?? Ui(owner, name, new[] { typeof(Button) }.Concat(more).ToArray());
+            if (method != null) t.GetComponent<Button>().onClick.AddPersistentListener(owner, method);
+            return t;
         }
 
         T[] Slots<T>(Component owner, string name, params Type[] more) where T : Component
