@@ -1,8 +1,12 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using Host;
 using Newtonsoft.Json.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -108,6 +112,60 @@ namespace Game.Tests
                 Assert.Equal(590, (int)Player.Profile(stage, id)["coins"]);
                 Assert.Equal("590", Player.Text(stage, "coins"));
                 Assert.False(WelcomeUIReferences.Instance.additionalRewardPopup.gameObject.activeSelf);
+            }
+        }
+
+        [Fact]
+        public void TheSummaryBonusIsGrantedThenItsCoinsFly()
+        {
+            using (var stage = new Stage(TextWriter.Null))
+            {
+                string id = Player.Back(stage);
+                WinAMatch(stage, id);
+                Until(stage, () => UnityEngine.Object.FindObjectOfType<EnlargeRewardPopupController>() != null, "the bonus offer");
+                Assert.Equal("+50%", Player.Text(stage, "amountText"));
+                Player.Click(stage, "watchAdButton");
+                stage.Run(4f);
+                Assert.Equal(600, (int)Player.Profile(stage, id)["coins"]);
+                Assert.Equal("600", Player.Text(stage, "coinText"));
+            }
+        }
+
+        // The player taps Play and the first world, then Start, and takes every pair (knowing the server's deal).
+        static void WinAMatch(Stage stage, string id)
+        {
+            stage.Command("call PlayButtonController.PlayButtonClick");
+            stage.Run(1f);
+            stage.Command("click WorldButton");
+            Until(stage, () => UnityEngine.Object.FindObjectOfType<TutorialBoosterUI>() != null, "the booster tutorial");
+            stage.Command("call TutorialBoosterUI.CloseTutorialWindow");
+            Until(stage, () => UnityEngine.Object.FindObjectOfType<StartButtonController>() != null && Player.Text(stage, "p2Name") == "Charlie", "an opponent");
+            stage.Command("call StartButtonController.OnStartButtonClicked");
+            int[] cards = null;
+            Until(stage, () => (cards = stage.Server.Cards(id)) != null, "the deal");
+            foreach (int a in Enumerable.Range(0, cards.Length))
+            {
+                int b = Array.IndexOf(cards, cards[a], a + 1);
+                if (b < 0 || cards.Take(a).Contains(cards[a])) continue;
+                Until(stage, () => GameplayModel.Instance.canTap && MainConfig.Instance.gameplayConf.gameplayState == GameplayState.PlayerTurn
+                    && GameplayModel.Instance.numberOfCardsCurrentlyRevealed == 0 && !GameplayUIReferences.Instance.gridUI.ActiveRunningAnimations(), "the turn");
+                Input.SimulatePress(GameplayUIReferences.Instance.gridUI.GetGrid()[a]);
+                Until(stage, () => GameplayModel.Instance.lastCardResult != null && GameplayModel.Instance.lastCardResult.index == a, "card " + a);
+                Input.SimulatePress(GameplayUIReferences.Instance.gridUI.GetGrid()[b]);
+                Until(stage, () => LastTurnResult.turnResult != null && LastTurnResult.turnResult.cards.secondCard?.index == b, "pair " + a);
+            }
+            Until(stage, () => SceneManager.GetActiveScene().name == "SummaryScene", "the summary");
+        }
+
+        // The server's timers run on real time: frames run until the condition holds or real seconds pass.
+        static void Until(Stage stage, Func<bool> condition, string what)
+        {
+            var clock = Stopwatch.StartNew();
+            while (!condition())
+            {
+                Assert.True(clock.Elapsed.TotalSeconds < 20, "waited for " + what);
+                stage.Run(0.1f);
+                Thread.Sleep(5);
             }
         }
 
