@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TMPro;
+using UI.Pagination;
 using UnityEngine;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
@@ -29,6 +30,22 @@ namespace Host
             ["ShopUI.boosterPopupPrefab"] = (s, o) => s.Asset("BoosterPopup", "ShopPopup+CanvasGroup"),
             ["ShopUI.chestRandomCardsPopupPrefab"] = (s, o) => s.Asset("RandomCardsPopup", "ShopRandomCardsPopup+CanvasGroup"),
             ["ShopUI.chestPopupPrefab"] = (s, o) => s.Asset("ChestPopup", "ShopChestPopup"),
+            // The ads segment: the remove-ads item, the free diamonds item (its AdsButton) and the claimed item shown in its
+            // place until the cooldown ends; each item's texts sit on it.
+            ["ShopUI.shopAdsSegmentPrefab"] = (s, o) => s.Asset("AdsSegment", "ShopAdsSegment"),
+            ["ShopAdsSegment.removeAdItem"] = (s, o) => s.AdsItem(o, "removeAdItem", "PurchaseAdBlock", typeof(ShopItem)),
+            ["ShopAdsSegment.getDiamondsItem"] = (s, o) => s.AdsItem(o, "getDiamondsItem", "WatchAdsForDiamonds", typeof(AdsButton)),
+            ["ShopAdsSegment.diamondsClaimedItem"] = (s, o) => Off(s.AdsItem(o, "diamondsClaimedItem", null, typeof(ShopItem))).transform,
+            ["AdsButton.currencyType"] = (s, o) => CurrencyType.diamonds,
+            ["ShopAdsSegment.removeAdsScriptable"] = (s, o) => Product("remove_ads"),
+            ["ShopAdsSegment.removeAdsText"] = (s, o) => s.Text(o.transform.Find("removeAdItem"), "removeAdsText"),
+            ["ShopAdsSegment.getFreeDiamondsText"] = (s, o) => s.Text(o.transform.Find("getDiamondsItem"), "getFreeDiamondsText"),
+            ["ShopAdsSegment.watchAdText"] = (s, o) => s.Text(o.transform.Find("getDiamondsItem"), "watchAdText"),
+            ["ShopAdsSegment.alreadyClaimedText"] = (s, o) => s.Text(o.transform.Find("diamondsClaimedItem"), "alreadyClaimedText"),
+            ["ShopAdsSegment.comeBackInText"] = (s, o) => s.Text(o.transform.Find("diamondsClaimedItem"), "comeBackInText"),
+            // A duplicate card's popup offers its cards for an ad; the chest's extra gift popup has its watch button.
+            ["ShopPopup.AdButton"] = (s, o) => s.Wired(o, "AdButton", "OnFreeCardadButton").GetComponent<Button>(),
+            ["AdditionalRewardPopupController.watchButtonText"] = (s, o) => s.Text(s.Wired(o, "watchButton", "OnAdditionalRewardButton"), "watchButtonText"),
             // The chest popup's buy button is its price button (see WithShopPopups).
             ["ShopChestPopup.purchaseButton"] = (s, o) => s.PriceButton(o).GetComponent<Button>(),
             ["ShopPriceButton.buttonComponent"] = (s, o) => o.GetComponent<Button>(),
@@ -103,6 +120,20 @@ namespace Host
         static ProductScriptableObject Product(string id)
         {
             return new ProductScriptableObject { name = id, productID = id, availableOnAndroid = true, type = UnityEngine.Purchasing.ProductType.Consumable };
+        }
+
+        /// <summary>An item of the shop's ads segment: a Button wired in the prefab to the segment's method (when given).</summary>
+        Transform AdsItem(Component segment, string name, string method, Type component)
+        {
+            return Wired(segment, name, method, typeof(PassThroughDragEvents), component);
+        }
+
+        /// <summary>The owner's Button of that name (made once, with more components), wired in the inspector to the owner's method.</summary>
+        Transform Wired(Component owner, string name, string method, params Type[] more)
+        {
+            Transform t = owner.transform.Find(name) ?? Ui(owner, name, new[] { typeof(Button) }.Concat(more).ToArray());
+            if (method != null) t.GetComponent<Button>().onClick.AddPersistentListener(owner, method);
+            return t;
         }
 
         T[] Slots<T>(Component owner, string name, params Type[] more) where T : Component
