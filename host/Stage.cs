@@ -220,8 +220,14 @@ namespace Host
                 case "call": Call(parts[1], parts.Skip(2).ToArray()); Run(Engine.step); break;
                 case "click": output.WriteLine(Click(string.Join(" ", parts.Skip(1))) ? "clicked " + string.Join(" ", parts.Skip(1)) : "! nothing to click named " + string.Join(" ", parts.Skip(1))); Run(Engine.step); break;
                 case "show": Show(); break;
+                case "offline": WebSettings.Offline = true; Run(Engine.step); break;
+                case "online": WebSettings.Offline = false; Run(Engine.step); break;
+                case "opponent":
+                    bool left = server.OpponentLeaves(ServerConnectionConfig.playerId, parts.Length > 1 && parts[1] == "lost");
+                    output.WriteLine(left ? "the opponent leaves" : "! no match in play");
+                    Run(Engine.step); break;
                 case "quit": quit = true; break;
-                default: output.WriteLine("! commands: run SECONDS | call Type.Method [args] | click NAME | show | quit"); break;
+                default: output.WriteLine("! commands: run SECONDS | call Type.Method [args] | click NAME | show | offline | online | opponent left|lost | quit"); break;
             }
         }
 

@@ -68,8 +68,7 @@ namespace Host
             if (NativePopupBoard.Choose(name) || TapTile(name)) return true;
             GameObject go = GameObject.Find(name);
             // No object of that name: the tap lands on the text a person reads, and goes up to its button.
-            Component text = go == null ? TextObjects().FirstOrDefault(p => p.Value == name).Key : null;
-            if (text != null) go = text.GetComponentInParent<Button>()?.gameObject;
+            if (go == null) go = TextObjects().Where(p => p.Value == name).Select(p => p.Key.GetComponentInParent<Button>()).FirstOrDefault(b => b != null)?.gameObject;
             if (go == null) return false;
             Button button = go.GetComponent<Button>();
             if (button != null && button.interactable) { button.onClick.Invoke(); return true; }

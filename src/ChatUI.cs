@@ -116,8 +116,8 @@ public class ChatUI : MonoBehaviour
     {
         Debug.Log(text);
 
-        // "1" is appended to the sender ID; RevealMessage compares the incoming id to p1ID alone.
-        NotificationCenter.Instance.OnSendChatMessage(ServerConnectionConfig.p1ID+"1",text);
+        // The sender ID is p1ID, which RevealMessage compares the incoming id with.
+        NotificationCenter.Instance.OnSendChatMessage(ServerConnectionConfig.p1ID,text);
 
         Show();
     }

@@ -56,6 +56,13 @@ namespace Host
             // Chat options: an emoji (EmojiComponent + Button) and a text line (ChatTextComponent + Button).
             ["ChatUI.emojiPrefab"] = (s, o) => s.Prefab("Emoji", typeof(EmojiComponent), typeof(Button)).transform,
             ["ChatUI.textPrefab"] = (s, o) => s.Prefab("ChatText", typeof(ChatTextComponent), typeof(Button)).transform,
+            // Each player's chat bubble (an Animator revealing it), hidden until a message comes, holds its text and emote.
+            ["ChatUI.p1Bubble"] = (s, o) => { Transform t = s.Ui(o, "p1Bubble", new[] { typeof(Animator) }); return Hidden(t, t); },
+            ["ChatUI.p2Bubble"] = (s, o) => { Transform t = s.Ui(o, "p2Bubble", new[] { typeof(Animator) }); return Hidden(t, t); },
+            ["ChatUI.p1Text"] = (s, o) => s.Tmp(o.transform.Find("p1Bubble"), "p1ChatText"),
+            ["ChatUI.p2Text"] = (s, o) => s.Tmp(o.transform.Find("p2Bubble"), "p2ChatText"),
+            ["ChatUI.p1Img"] = (s, o) => s.Ui(o.transform.Find("p1Bubble"), "p1Img", new[] { typeof(Image) }),
+            ["ChatUI.p2Img"] = (s, o) => s.Ui(o.transform.Find("p2Bubble"), "p2Img", new[] { typeof(Image) }),
             // Seconds to choose boosters before the match starts by itself.
             ["CustomizationClock.maxTime"] = (s, o) => 10,
             // Three booster slots: in the match panel, and chosen before it for each player.

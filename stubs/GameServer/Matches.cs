@@ -55,6 +55,8 @@ namespace GameServer
         public string turn;
         public bool dealt, started, waitingNext, over, interactions;
         public int epoch, afk, fee, turnStarted, gameStarted;
+        public int dropped;
+        public bool botLeft;
     }
 
     public sealed partial class Server
@@ -105,7 +107,7 @@ namespace GameServer
             lock (gate)
             {
                 conns.Remove(c);
-                if (c.match != null && c.match.conn == c) c.match.conn = null;
+                if (c.match != null && c.match.conn == c) { c.match.conn = null; Dropped(c.match); }
             }
             c.outbox.Writer.TryComplete();
             await writing;
@@ -138,7 +140,7 @@ namespace GameServer
                 case Gs + "find": FindOpponent(c, d); return;
                 case Mf + "join":
                 case Mf + "rejoin": Join(c, d); return;
-                case Mf + "chat": c.Send(Mf + "chat", new JObject { ["message"] = d["message"], ["player"] = m == null ? d["player"] : m.human }); return;
+                case Mf + "chat": c.Send(Mf + "chat", new JObject { ["message"] = d["message"], ["player"] = d["player"] }); BotChat(m); return;
             }
             if (m == null || m.over) return;
             switch (ev)
@@ -164,7 +166,7 @@ namespace GameServer
                     BeginTurn(m, m.turn);
                     break;
                 case Mf + "use": UseBooster(m, (string)d["code"], (int?)d["index"] ?? 0); break;
-                case Mf + "quit": Finish(m, "PLAYER-QUIT-GAME", m.human, m.bot); break;
+                case Mf + "quit": Quit(c, m); break;
             }
         }
 
@@ -323,13 +325,13 @@ namespace GameServer
         void Overtime(Match m)
         {
             if (++m.afk >= (int)MatchData["afkMax"]) Finish(m, "PLAYER-AFK-MAX", m.human, m.bot);
-            else EndTurn(m);
+            else { if (m.afk == 1) WarnAfk(m); EndTurn(m); }
         }
 
         // Judges the picks of the turn (fewer than two when the time ran out) and passes the turn on after a miss.
         void EndTurn(Match m)
         {
-            string player = m.turn, other = player == m.human ? m.bot : m.human;
+            string player = m.turn, other = player == m.human && !m.botLeft ? m.bot : m.human;
             bool valid = m.picks.Count == 2 && m.values[m.picks[0]] == m.values[m.picks[1]];
             if (valid)
             {
@@ -362,9 +364,9 @@ namespace GameServer
             if (left == 0)
             {
                 int a = m.points[m.human], b = m.points[m.bot];
-                Finish(m, "END-OF-GAME", "", a > b ? m.human : a < b ? m.bot : "");
+                Finish(m, "END-OF-GAME", "", a > b || m.botLeft ? m.human : a < b ? m.bot : "");
             }
-            else m.waitingNext = true;
+            else { m.waitingNext = true; if (m.conn == null) AwaitReturn(m); }
         }
 
         int EnergyGain(Match m, string player, int value)
@@ -374,7 +376,68 @@ namespace GameServer
             return (int)(gains.FirstOrDefault(g => (int)g["level"] == level) ?? gains.Last())["amount"];
         }
 
+        // The first timeout warns the player: the seconds of their turns left before the match ends for them.
+        void WarnAfk(Match m)
+        {
+            int seconds = ((int)MatchData["afkMax"] - m.afk) * (int)MatchData["turnTime"];
+            Send(m, "warning", new JObject { ["type"] = "player-afk", ["value"] = seconds.ToString(), ["message"] = "You will be disconnected if you stay inactive" });
+        }
+
+        // ---- leaving: a quit ends the match at once, a lost connection after the reconnect window ----
+
+        // The quitter loses and hears nothing back; the opponent gets the match.
+        void Quit(Conn c, Match m)
+        {
+            m.conn = null;
+            c.match = null;
+            Finish(m, "PLAYER-QUIT-GAME", m.human, m.bot);
+        }
+
+        void Dropped(Match m)
+        {
+            m.dropped = Now;
+            AwaitReturn(m);
+        }
+
+        // A player whose connection is still gone after the reconnect window has left the match.
+        void AwaitReturn(Match m)
+        {
+            int window = (int)MatchData["reconnectTime"];
+            Later(m, window * 1000, () => { if (m.dealt && m.conn == null && Now - m.dropped >= window) Finish(m, "PLAYER-CONNECTION-LOST", m.human, m.bot); });
+        }
+
+        /// <summary>Test and host hook: the opponent of the player's match in play leaves it. It leaves the game (a
+        /// warning; the player plays on alone and wins) or its connection is lost (the match ends with no result, the
+        /// entry fee back). False when there is no such match.</summary>
+        public bool OpponentLeaves(string playerId, bool connectionLost)
+        {
+            lock (gate)
+            {
+                Match m = matches.Values.FirstOrDefault(x => x.human == Key(playerId) && x.dealt && !x.over && !x.botLeft);
+                if (m == null) return false;
+                if (!connectionLost)
+                {
+                    m.botLeft = true;
+                    Send(m, "warning", new JObject { ["type"] = "opponent-left-game", ["value"] = "0", ["message"] = m.botName + " left the game" });
+                    return true;
+                }
+                Send(m, "disconnect", new JObject { ["reason"] = "OPPONENT-CONNECTION-LOST" });
+                m.over = true;
+                matches.Remove(m.id);
+                players[m.human].coins += m.fee;
+                return true;
+            }
+        }
+
         // ---- the computer player: it remembers some of the cards it has seen ----
+
+        // Now and then it answers a chat message with one of its chat options.
+        void BotChat(Match m)
+        {
+            var options = (JArray)MatchData["botChat"];
+            if (m != null && !m.over && rnd.NextDouble() < (double)MatchData["botChatChance"])
+                Later(m, (int)MatchData["botDelayMs"], () => Send(m, "chat", new JObject { ["message"] = options[rnd.Next(options.Count)], ["player"] = m.bot }));
+        }
 
         void BotReveal(Match m)
         {

@@ -2,7 +2,9 @@
 // (System.Net.WebSockets) speaking one JSON ["event", data] text message per event. It raises its own "open" and
 // "connect" after connecting, "disconnect" and "close" when the connection ends ("connect_error" and "close" when it
 // cannot connect), and every received event, on the main thread in Update. A url whose host is not loopback goes
-// to GAME_SERVER, path kept.
+// to GAME_SERVER, path kept. A connection that drops (the device offline: it drops at once) is tried again every
+// reconnectDelay seconds of game time, raising "reconnect_attempt", "reconnect_error" and at last "open", "connect",
+// "reconnect", as the library does; Close() ends it for good.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -22,11 +24,14 @@ namespace SocketIO
         public string url = "ws://127.0.0.1:4567/socket.io/?EIO=4&transport=websocket";
         public string sid { get; private set; }
         public bool IsConnected { get; private set; }
+        public float reconnectDelay = 5f;
 
         // Created on first use, so a prefab's clone never shares them with the prefab.
         Dictionary<string, List<Action<SocketIOEvent>>> handlers;
         ConcurrentQueue<SocketIOEvent> inbox;
         Connection conn;
+        int attempts;
+        float retryAt;
 
         class Connection
         {
@@ -35,6 +40,7 @@ namespace SocketIO
             public string url;
             public Task sending;
             public bool opened, closing, ended;
+            public int attempt;
 
             public void Raise(params string[] names)
             {
@@ -49,11 +55,13 @@ namespace SocketIO
             list.Add(callback);
         }
 
-        public void Connect()
+        public void Connect() { Open(0); }
+
+        void Open(int attempt)
         {
             if (conn != null && !conn.ended) return;
             if (inbox == null) inbox = new ConcurrentQueue<SocketIOEvent>();
-            var c = conn = new Connection { inbox = inbox, url = url };
+            var c = conn = new Connection { inbox = inbox, url = url, attempt = attempt };
             try
             {
                 Uri target = WebSettings.Route(url);
@@ -71,7 +79,7 @@ namespace SocketIO
             if (c.ws.State != WebSocketState.Open)
             {
                 Debug.LogError("[SocketIO stand-in] cannot connect to " + c.url + " " + failure);
-                lock (c) { c.ended = true; if (!c.closing) c.Raise("connect_error", "close"); }
+                lock (c) { c.ended = true; if (!c.closing) c.Raise(c.attempt > 0 ? new[] { "reconnect_error" } : new[] { "connect_error", "close" }); }
                 return;
             }
             lock (c)
@@ -79,6 +87,7 @@ namespace SocketIO
                 if (c.closing) { c.ws.Abort(); c.ended = true; return; }
                 c.opened = true;
                 c.Raise("open", "connect");
+                if (c.attempt > 0) c.inbox.Enqueue(Numbered("reconnect", c.attempt));
             }
             var buffer = new byte[8192];
             var message = new MemoryStream();
@@ -98,6 +107,8 @@ namespace SocketIO
             catch (Exception) { }
             lock (c) { if (!c.closing && !c.ended) c.Raise("disconnect", "close"); c.ended = true; }
         }
+
+        static SocketIOEvent Numbered(string name, int n) { return new SocketIOEvent(name, new JSONObject(n.ToString()), n.ToString()); }
 
         static SocketIOEvent Parse(string text)
         {
@@ -142,10 +153,18 @@ namespace SocketIO
 
         void Update()
         {
+            Connection c = conn;
+            if (c != null && WebSettings.Offline && c.opened && !c.ended) c.ws.Abort();
+            else if (c != null && c.ended && (c.opened || c.attempt > 0) && Time.unscaledTime >= retryAt)
+            {
+                retryAt = Time.unscaledTime + reconnectDelay;
+                inbox.Enqueue(Numbered("reconnect_attempt", ++attempts));
+                Open(attempts);
+            }
             if (inbox == null) return;
             while (inbox.TryDequeue(out SocketIOEvent e))
             {
-                if (e.name == "open") { IsConnected = true; sid = Guid.NewGuid().ToString("N"); }
+                if (e.name == "open") { IsConnected = true; sid = Guid.NewGuid().ToString("N"); attempts = 0; }
                 else if (e.name == "close") IsConnected = false;
                 if (handlers == null || !handlers.TryGetValue(e.name, out var list)) continue;
                 foreach (Action<SocketIOEvent> handler in list.ToArray())

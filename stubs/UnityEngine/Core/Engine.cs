@@ -248,7 +248,7 @@ namespace UnityEngine
             for (int pass = 0; pass < 5 && objects.Any(g => !g.destroyed); pass++)
                 foreach (GameObject go in objects.ToList()) if (!go.destroyed && go.transform.parent == null) DestroyNow(go);
             objects.Clear(); tracked.Clear(); toDestroy.Clear(); timedDestroy.Clear(); pendingAwake.Clear();
-            pendingScene = null; activeScene = ""; quitRequested = false;
+            pendingScene = null; activeScene = ""; quitRequested = false; WebSettings.Offline = false;
             Time.Reset();
         }
     }

@@ -1,6 +1,7 @@
 // Stand-ins for Unity's Time, Application, SystemInfo, PlayerPrefs, Debug, Resources, JsonUtility and
 // ScriptableObject (engine not available headless). Time is simulated (Engine.step a frame); PlayerPrefs live in a
-// JSON file under Application.persistentDataPath, chosen by the setting GAME_DATA_DIR.
+// JSON file under Application.persistentDataPath, chosen by the setting GAME_DATA_DIR; reachability follows the
+// host's offline switch (WebSettings.Offline).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -46,7 +47,7 @@ namespace UnityEngine
         public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
         public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
-        public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
+        public static NetworkReachability internetReachability { get { return WebSettings.Offline ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork; } }
         public static int targetFrameRate { get; set; }
         public static bool runInBackground { get; set; }
         public static void Quit() { Debug.Log("Application.Quit"); Engine.quitRequested = true; }

@@ -1,5 +1,6 @@
 // Stand-in for the network layer under Unity's web clients (engine not available headless): one shared HttpClient,
 // and the GAME_SERVER setting (127.0.0.1:PORT) that sends every request for a named host to the stand-in server.
+// The host can take the device offline: then no request or socket connect gets through.
 using System;
 using System.IO;
 using System.Net.Http;
@@ -26,11 +27,15 @@ namespace UnityEngine
             return Task.Run(work).ContinueWith(t => { Interlocked.Decrement(ref inFlight); return t; }).Unwrap();
         }
 
+        /// <summary>Host: the device has no network (reachability NotReachable, every request fails, sockets drop).</summary>
+        public static bool Offline;
+
         internal static readonly HttpClient Http = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 
         // Loopback addresses go as they are; any other host goes to http(s)/ws(s)://GAME_SERVER with path and query kept.
         internal static Uri Route(string url)
         {
+            if (Offline) throw new HttpRequestException("network unreachable (offline)");
             var uri = new Uri(url);
             if (uri.IsLoopback) return uri;
             string server = Environment.GetEnvironmentVariable("GAME_SERVER");

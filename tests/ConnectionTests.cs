@@ -1,0 +1,127 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Threading;
+using Host;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Chat and connection trouble in a match, through the host and the game's own code. The server's timers run on real
+    // time, so waits run frames until a condition holds or real seconds pass.
+    [Collection("engine")]
+    public class ConnectionTests : IDisposable
+    {
+        readonly string dataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        readonly StringWriter output = new StringWriter();
+        Stage stage;
+        string id;
+
+        public ConnectionTests() { Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir); }
+
+        public void Dispose()
+        {
+            stage?.Dispose();
+            Directory.Delete(dataDir, true);
+        }
+
+        void Until(Func<bool> condition, string what, double seconds = 20)
+        {
+            var clock = Stopwatch.StartNew();
+            while (!condition())
+            {
+                Assert.True(clock.Elapsed.TotalSeconds < seconds, "waited for " + what + "\n" + output);
+                stage.Run(0.1f);
+                Thread.Sleep(5);
+            }
+        }
+
+        static bool Active<T>() where T : Component { return UnityEngine.Object.FindObjectOfType<T>() != null; }
+
+        static ChatUI Chat { get { return UnityEngine.Object.FindObjectOfType<ChatUI>(); } }
+
+        // A returning player finds the opponent, closes the booster tutorial and starts the match; on to the first turn.
+        void StartMatch()
+        {
+            stage = new Stage(output);
+            id = (string)WelcomeTests.ReturningPlayer(stage)["id"];
+            stage.Command("call PlayButtonController.PlayButtonClick");
+            stage.Command("click WorldButton");
+            Until(Active<TutorialBoosterUI>, "the booster tutorial");
+            stage.Command("call TutorialBoosterUI.CloseTutorialWindow");
+            Until(Active<StartButtonController>, "the Start button");
+            stage.Command("call StartButtonController.OnStartButtonClicked");
+            Until(() => GameplayModel.Instance.canTap, "the player's turn");
+        }
+
+        int Defeats()
+        {
+            string url = "http://127.0.0.1:" + stage.Server.Port + "/" + Application.version + "/gs/0.1/profile/" + id;
+            using (var http = new HttpClient()) return (int)JObject.Parse(http.GetStringAsync(url).Result)["data"]["defeat"];
+        }
+
+        [Fact]
+        public void AChatMessageReachesItsBubbleAndTheOpponentAnswersNowAndThen()
+        {
+            StartMatch();
+            stage.Command("click Good luck!");
+            Until(() => Chat.p1Bubble.gameObject.activeSelf && Chat.p1Text.text == "Good luck!", "the player's bubble");
+            for (int i = 0; i < 30 && !Chat.p2Bubble.gameObject.activeSelf; i++)
+            {
+                stage.Command("click Nice!");
+                Thread.Sleep(700);
+                stage.Run(0.2f);
+            }
+            Assert.True(Chat.p2Bubble.gameObject.activeSelf, "the opponent's bubble");
+            Assert.True(Chat.p2Text.text != "" || Chat.p2Img.GetComponent<UnityEngine.UI.Image>().sprite != null);
+        }
+
+        [Fact]
+        public void TheFirstTimeoutOpensTheAfkWarning()
+        {
+            StartMatch();
+            Until(Active<AfkWarningUI>, "the AFK warning", 25);
+            Assert.Equal("30", output.ToString().Split('\n').Last(l => l.StartsWith("  timer: ")).Substring(9).Trim());
+        }
+
+        [Fact]
+        public void OfflineThenBackOnlineRejoinsTheMatch()
+        {
+            StartMatch();
+            bool synced = false;
+            NotificationCenter.Instance.SyncMessageEvent += () => synced = true;
+            stage.Command("offline");
+            Until(() => !GameplayController.Instance.serverConnection.IsConnected, "the socket to drop");
+            Assert.Equal(NetworkReachability.NotReachable, Application.internetReachability);
+            stage.Run(3f);
+            stage.Command("online");
+            Until(() => synced, "the rejoin's sync");
+            Assert.True(GameplayController.Instance.serverConnection.IsConnected);
+        }
+
+        [Fact]
+        public void LeavingTheMatchCountsADefeat()
+        {
+            StartMatch();
+            stage.Command("call PopupManager.BackButton");
+            stage.Command("click Leave");
+            Until(() => SceneManager.GetActiveScene().name == "WelcomeScene", "the welcome scene");
+            Until(() => Defeats() == 1, "the defeat after the reconnect window");
+        }
+
+        [Fact]
+        public void AQuitCountsADefeatAndTellsTheQuitterNothing()
+        {
+            StartMatch();
+            stage.Command("call GameplayController.QuitGame");
+            Until(() => Defeats() == 1, "the defeat");
+            stage.Run(2f);
+            Assert.DoesNotContain("opponent has left", output.ToString());
+        }
+    }
+}
