@@ -10,13 +10,14 @@ public class CheckInternetConnection : MonoBehaviour
     bool uncheckedFlag = true;
 
     /// <summary>
-    /// Runs every frame until a retry finds the network again. Nothing here stops it from building
-    /// another popup each frame while offline.
+    /// Runs every frame until a retry finds the network again; while its popup is open it waits for
+    /// the retry, so one popup shows at a time.
     /// </summary>
     void CheckConnection()
     {
         if (Application.internetReachability == NetworkReachability.NotReachable)
         {
+            uncheckedFlag = false;
             string title = Localization.GetLocalizedString("Default/connection_1", "Connection lost");
             string content = Localization.GetLocalizedString("Default/connection_3", "No response from server, check your connection");
             MNPopup popup = new MNPopup(title, content);
@@ -31,6 +32,7 @@ public class CheckInternetConnection : MonoBehaviour
                     SceneManager.LoadScene("LoginScene");
                 }
 
+                uncheckedFlag = Application.internetReachability == NetworkReachability.NotReachable;
                 if (Application.internetReachability != NetworkReachability.NotReachable)
                 {
                     // Stops the per-frame checks once a retry sees the network.

@@ -105,6 +105,34 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void OfflineAtLoginShowsOnePopupAndTryAgainOnlineBootsOn()
+        {
+            stage = new Stage(output);
+            stage.Command("offline");
+            stage.Boot();
+            stage.Run(1f);
+            Assert.Single(NativePopupBoard.Open);
+            stage.Command("online");
+            stage.Command("click Try again");
+            Until(() => SceneManager.GetActiveScene().name == "TutorialScene", "the boot to go on");
+        }
+
+        [Fact]
+        public void WhenTheOpponentLeavesThePlayerPlaysOnAlone()
+        {
+            StartMatch();
+            Assert.True(stage.Server.OpponentLeaves(id, false));
+            int[] cards = stage.Server.Cards(id);
+            int miss = Enumerable.Range(1, cards.Length - 1).First(i => cards[i] != cards[0]);
+            stage.Command("click Tile0");
+            Until(() => GameplayModel.Instance.lastCardResult != null, "the first card");
+            stage.Command("click Tile" + miss);
+            Until(() => LastTurnResult.turnResult?.cards.secondCard?.index == miss, "the missed turn");
+            Assert.Equal(id, LastTurnResult.turnResult.next.player);
+            Until(Active<OpponentLeftInfo>, "the opponent-left note");
+        }
+
+        [Fact]
         public void LeavingTheMatchCountsADefeat()
         {
             StartMatch();

@@ -1,6 +1,8 @@
 // Stand-in for the game's backend, socket part: matchmaking (/gs/0.1/find answered with a computer opponent) and
 // the match (/mf/0.1/*): it deals shuffled pairs, judges reveals and turns, plays the opponent, sends pings and ends
-// the match with the progression paid. One WebSocket per connection, one JSON ["event", data] per text message.
+// the match with the progression paid. Its opponent answers a chat message now and then; the first timeout warns an
+// idle player; a quit, or a connection not back within the reconnect window, ends the match as the leaver's defeat;
+// a hook makes the opponent leave. One WebSocket per connection, one JSON ["event", data] per text message.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -435,7 +437,7 @@ namespace GameServer
         void BotChat(Match m)
         {
             var options = (JArray)MatchData["botChat"];
-            if (m != null && !m.over && rnd.NextDouble() < (double)MatchData["botChatChance"])
+            if (m != null && !m.over && !m.botLeft && rnd.NextDouble() < (double)MatchData["botChatChance"])
                 Later(m, (int)MatchData["botDelayMs"], () => Send(m, "chat", new JObject { ["message"] = options[rnd.Next(options.Count)], ["player"] = m.bot }));
         }
 
