@@ -405,7 +405,7 @@ namespace GameServer
         void AwaitReturn(Match m)
         {
             int window = (int)MatchData["reconnectTime"];
-            Later(m, window * 1000, () => { if (m.dealt && m.conn == null && Now - m.dropped >= window) Finish(m, "PLAYER-CONNECTION-LOST", m.human, m.bot); });
+            Later(m, window * 1000, () => { if (m.conn == null && Now - m.dropped >= window) Finish(m, "PLAYER-CONNECTION-LOST", m.human, m.bot); });
         }
 
         /// <summary>Test and host hook: the opponent of the player's match in play leaves it. It leaves the game (a
