@@ -36,8 +36,8 @@ namespace Host
             ["ShopItemContainer.moveCurve"] = (s, o) => new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f)),
             ["BoosterPurchasePopupUI.animatedObjectPrefab"] = (s, o) => s.Asset("AnimatedObject", "ShopItemContainer"),
             ["BoosterPurchasePopupUI.buyButton"] = (s, o) => Hide(o, s.PriceButton(o).GetComponent<ShopPriceButton>()),
-            // The store products the game sells (the shop's "iap" items).
-            ["IAPController.availableProducts"] = (s, o) => new[] { Product("diamonds_small"), Product("diamonds_big") },
+            // The store products the game sells (the shop's "iap" items and the starter pack).
+            ["IAPController.availableProducts"] = (s, o) => new[] { Product("diamonds_small"), Product("diamonds_big"), Product("starterpack.1") },
 
             // Popups of gifts that arrived while away (GiftController.UpdateUnseenTransactions).
             ["WelcomeUIReferences.RecivedWindowSimplePopupPrefab"] = (s, o) => s.Asset("RecivedWindowSimplePopup", "PopupSetup"),

@@ -1,9 +1,12 @@
 // Stand-in for the deltaDNA analytics SDK (DeltaDNA; service not available here): records the events it is given in
-// DDNA.RecordedEvents (printed when the logging level is DEBUG or INFO); an engagement comes back empty on a later
-// frame, so no image message is ever made.
+// DDNA.RecordedEvents (printed when the logging level is DEBUG or INFO). An engagement is asked of the Engage URL given
+// to StartSDK (a named host, so the stand-in game server answers it from its data): its parameters, and an image
+// message when the answer has an "image", shown as a popup on NativePopupBoard whose buttons raise its actions.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 
 namespace DeltaDNA
@@ -33,9 +36,12 @@ namespace DeltaDNA
 
         public void SetLoggingLevel(Logger.Level level) { this.level = level; }
 
+        string engageURL;
+
         public void StartSDK(string environmentKey, string collectURL, string engageURL)
         {
             UserID = Guid.NewGuid().ToString();
+            this.engageURL = engageURL + "/" + environmentKey;
             HasStarted = true;
         }
 
@@ -47,7 +53,13 @@ namespace DeltaDNA
 
         public void RequestEngagement(Engagement engagement, Action<Engagement> onCompleted, Action<Exception> onError)
         {
-            NextFrame.Run(() => onCompleted(engagement));
+            var body = new Hashtable { ["userID"] = UserID, ["decisionPoint"] = engagement.decisionPoint, ["parameters"] = engagement.parameters };
+            new UnityHTTP.Request("POST", engageURL, body).Send(r =>
+            {
+                if (r.exception != null) { onError(r.exception); return; }
+                engagement.Raw = r.response.Text;
+                onCompleted(engagement);
+            });
         }
     }
 
@@ -112,12 +124,15 @@ namespace DeltaDNA
 
     public class Engagement
     {
-        public Engagement(string decisionPoint) { }
-        public Engagement AddParam(string key, object value) { return this; }
-        public string Raw { get { return "{}"; } }
+        internal readonly string decisionPoint;
+        internal readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
+        public Engagement(string decisionPoint) { this.decisionPoint = decisionPoint; }
+        public Engagement AddParam(string key, object value) { parameters[key] = value; return this; }
+        public string Raw { get; internal set; } = "{}";
     }
 
-    // Engagements come back empty, so Create never finds an image and no message is made.
+    // The answer's "image" (a title, a message and buttons, each with an action of type "dismiss" or "action" and its
+    // value) made into a popup; its "parameters" are the message's.
     public class ImageMessage
     {
         public class EventArgs
@@ -128,11 +143,38 @@ namespace DeltaDNA
         public event Action OnDidReceiveResources;
         public event Action<EventArgs> OnDismiss, OnAction;
 
-        public Dictionary<string, object> Parameters { get; } = new Dictionary<string, object>();
+        public Dictionary<string, object> Parameters { get; private set; } = new Dictionary<string, object>();
 
-        public static ImageMessage Create(Engagement engagement) { return null; }
-        public void FetchResources() { }
-        public void Show() { }
-        public void Close() { }
+        JObject image;
+        NativePopupBoard.Entry shown;
+
+        public static ImageMessage Create(Engagement engagement)
+        {
+            JObject answer = JObject.Parse(engagement.Raw);
+            if (!(answer["image"] is JObject image)) return null;
+            var message = new ImageMessage { image = image };
+            if (answer["parameters"] is JObject parameters) message.Parameters = parameters.ToObject<Dictionary<string, object>>();
+            return message;
+        }
+
+        public void FetchResources() { NextFrame.Run(() => OnDidReceiveResources?.Invoke()); }
+
+        public void Show()
+        {
+            Close();
+            shown = new NativePopupBoard.Entry { title = (string)image["title"], message = (string)image["message"] };
+            foreach (JObject b in image["buttons"] ?? new JArray())
+            {
+                var args = new EventArgs { ID = (string)b["id"], ActionType = (string)b["action"]["type"], ActionValue = (string)b["action"]["value"] };
+                shown.buttons.Add(new KeyValuePair<string, Action>((string)b["label"], () =>
+                {
+                    if (args.ActionType == "dismiss") OnDismiss?.Invoke(args);
+                    else OnAction?.Invoke(args);
+                }));
+            }
+            NativePopupBoard.Show(shown);
+        }
+
+        public void Close() { NativePopupBoard.Open.Remove(shown); }
     }
 }

@@ -412,7 +412,22 @@ namespace GameServer
                 price = CardPrice(p.cards[world][index], quantity);
                 gifts.Add(Gift("cards", index.ToString(), quantity, world));
             }
-            else if (type == "coins" || type == "diamonds") gifts.Add(Gift(type, quantity.ToString(), quantity));
+            else if ((gifts = ItemGifts(p, item, quantity)) == null) return Err("400", "item type not sold here");
+            if (currency == "coins" ? p.coins < price : p.diamonds < price) return Err("402", "not enough " + currency);
+            if (currency == "coins") p.coins -= price; else p.diamonds -= price;
+            if (order == null) p.shop.limitedOrders.Add(order = new Order { id = itemId });
+            order.amount++;
+            Grant(p, gifts);
+            string uuid = Record(p, "shop", itemId, gifts);
+            return Ok(new JObject { ["gifts"] = new JArray(gifts), ["profile"] = Profile(p), ["historyUuid"] = uuid });
+        }
+
+        // What an item other than a card gives: coins, diamonds, a booster or a chest's rewards; null for another type.
+        List<JObject> ItemGifts(Player p, JObject item, int quantity)
+        {
+            var gifts = new List<JObject>();
+            string type = (string)item["type"];
+            if (type == "coins" || type == "diamonds") gifts.Add(Gift(type, quantity.ToString(), quantity));
             else if (type.StartsWith("booster_")) gifts.Add(Gift("booster", type.Substring(8), quantity));
             else if (type.StartsWith("giftbox"))
                 foreach (JObject reward in item["description"]["rewards"])
@@ -423,14 +438,8 @@ namespace GameServer
                     else if (rt == "booster") for (int i = 0; i < n; i++) gifts.Add(Gift("booster", RandomBooster(), 1));
                     else gifts.Add(Gift(rt, n.ToString(), n));
                 }
-            else return Err("400", "item type not sold here");
-            if (currency == "coins" ? p.coins < price : p.diamonds < price) return Err("402", "not enough " + currency);
-            if (currency == "coins") p.coins -= price; else p.diamonds -= price;
-            if (order == null) p.shop.limitedOrders.Add(order = new Order { id = itemId });
-            order.amount++;
-            Grant(p, gifts);
-            string uuid = Record(p, "shop", itemId, gifts);
-            return Ok(new JObject { ["gifts"] = new JArray(gifts), ["profile"] = Profile(p), ["historyUuid"] = uuid });
+            else return null;
+            return gifts;
         }
 
         JToken UpgradeCard(Player p, int world, int value)

@@ -102,6 +102,8 @@ namespace GameServer
             JObject cdn = (JObject)data["cdn"];
             if (seg.Length > 1 && seg[0] == (string)cdn["bucket"])
                 return Manifest(seg[seg.Length - 1], ref status);
+            // deltaDNA's Engage: a POST to {engage URL}/{environment key}.
+            if (method == "POST" && seg.Length == 1) return Engage(JObject.Parse(body));
             int gs = Array.IndexOf(seg, "gs");
             if (gs < 0 || gs + 1 >= seg.Length)
             {
@@ -137,7 +139,7 @@ namespace GameServer
                 if (Is(r, "profile/*/vote/*/*", out a))
                     return WithPlayer(a[0], p => { p.vote = new Vote { status = a[1], count = int.Parse(a[2]) }; return Ok(JObject.FromObject(p.vote)); });
                 if (Is(r, "*/tutorial/*/complete", out a)) return WithPlayer(a[0], p => CompleteTutorial(p, a[1]));
-                if (Is(r, "shop/*/process-payment", out a)) return Err("402", "payment could not be verified");
+                if (Is(r, "shop/*/process-payment", out a)) return WithPlayer(a[0], p => ProcessPayment(p, json));
                 if (Is(r, "shop/*/purchase/*/*", out a)) return WithPlayer(a[0], p => Purchase(p, a[1], int.Parse(a[2])));
                 if (Is(r, "shop/*/purchase/*", out a)) return WithPlayer(a[0], p => Purchase(p, a[1], 0));
                 if (Is(r, "cards/upgrade/*/*/*", out a)) return WithPlayer(a[0], p => UpgradeCard(p, int.Parse(a[1]), int.Parse(a[2])));

@@ -1,6 +1,7 @@
 // Stand-in for Unity IAP (UnityEngine.Purchasing; no store here): initializes with the configured products and
 // answers every purchase unpaid (OnPurchaseFailed, PaymentDeclined) on a later frame. Only a test may set
-// StandInStore.NextPurchasePaid, which lets the next purchase succeed with a stand-in receipt.
+// StandInStore.NextPurchasePaid, which lets the next purchase succeed with a stand-in receipt (store "StandInStore", a
+// new transaction id, the product id in its payload), which the game sends to its server to check.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -137,7 +138,7 @@ namespace UnityEngine.Purchasing
                 else
                 {
                     product.transactionID = Guid.NewGuid().ToString();
-                    product.receipt = JsonConvert.SerializeObject(new UnifiedReceipt { Store = "StandInStore", TransactionID = product.transactionID, Payload = "stand-in" });
+                    product.receipt = JsonConvert.SerializeObject(new UnifiedReceipt { Store = "StandInStore", TransactionID = product.transactionID, Payload = JsonConvert.SerializeObject(new { productId = product.definition.storeSpecificId }) });
                     listener.ProcessPurchase(new PurchaseEventArgs(product));
                 }
             });

@@ -1,0 +1,57 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Host;
+using UnityEngine.Purchasing;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Store payments checked by the server, the starter pack, the random cards offer, card levels and gift cards; a
+    // player back after the tutorial (ShopTests' Player), a fresh data folder each.
+    [Collection("engine")]
+    public class ShopPaymentTests : IDisposable
+    {
+        readonly string dataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+
+        public ShopPaymentTests() { Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir); }
+
+        public void Dispose() { Directory.Delete(dataDir, true); }
+
+        [Fact]
+        public void AStorePurchasePaidThroughTheStoreGivesItsItemOnce()
+        {
+            using (var stage = new Stage(TextWriter.Null))
+            {
+                string id = Player.Back(stage);
+                StandInStore.NextPurchasePaid = true;
+                Assert.True(Player.Tap(stage, "Handful of diamonds"));
+                stage.Run(3f);
+                Assert.Equal(100, (int)Player.Profile(stage, id)["diamonds"]);
+                Assert.Equal("100", Player.Text(stage, "diamonds"));
+                // The store delivers the same purchase again (as after a restart): the server has seen its receipt.
+                var args = (PurchaseEventArgs)Activator.CreateInstance(typeof(PurchaseEventArgs), BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { IAPController.GetProduct("diamonds_small") }, null);
+                ((IStoreListener)typeof(IAPController).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).ProcessPurchase(args);
+                stage.Run(3f);
+                Assert.Equal(100, (int)Player.Profile(stage, id)["diamonds"]);
+            }
+        }
+
+        [Fact]
+        public void TheStarterPackIsOfferedAfterAMatchAndBoughtThroughTheStoreOnce()
+        {
+            using (var stage = new Stage(TextWriter.Null))
+            {
+                string id = Player.Back(stage, key => stage.Server.GiveFinishedMatch(key));
+                Assert.Contains(NativePopupBoard.Open, p => p.title == "STARTER PACK");
+                StandInStore.NextPurchasePaid = true;
+                Player.Click(stage, "BUY");
+                stage.Run(3f);
+                Assert.Equal(1500, (int)Player.Profile(stage, id)["coins"]);
+                Assert.Equal("1500", Player.Text(stage, "coins"));
+                Assert.False(WelcomeUIReferences.Instance.starterPackButton.gameObject.activeSelf);
+            }
+        }
+    }
+}
