@@ -23,6 +23,7 @@ public class ShopRandomCardsPopup : ShopPopup {
 
         button.gameObject.SetActive(true);
         currentPanelAlpha = 1f;
+        if (!cg) cg = GetComponent<CanvasGroup>();
         cg.alpha = currentPanelAlpha;
         // Disabling this component stops its own per-frame updates while the popup is shown at
         // full alpha.

@@ -53,5 +53,20 @@ namespace Game.Tests
                 Assert.False(WelcomeUIReferences.Instance.starterPackButton.gameObject.activeSelf);
             }
         }
+
+        [Fact]
+        public void TheRandomCardsOfferOpensItsPopupAndBuysThreeCards()
+        {
+            using (var stage = new Stage(TextWriter.Null))
+            {
+                string id = Player.Back(stage);
+                Assert.True(Player.Tap(stage, "3 random cards"));
+                Assert.Equal("3 RANDOM CARDS", Player.Text(stage, "descriptionTitle"));
+                Player.Click(stage, "BuyButton");
+                stage.Run(3f);
+                Assert.Equal(35, (int)Player.Profile(stage, id)["diamonds"]);
+                Assert.Equal("3", Player.Text(stage, "counterText"));
+            }
+        }
     }
 }
