@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using Host;
+using Newtonsoft.Json.Linq;
 using UnityEngine.Purchasing;
 using Xunit;
 
@@ -67,6 +68,34 @@ namespace Game.Tests
                 Assert.Equal(35, (int)Player.Profile(stage, id)["diamonds"]);
                 Assert.Equal("3", Player.Text(stage, "counterText"));
             }
+        }
+
+        [Fact]
+        public void ACardUpgradedToTheLastLevelShowsLegendaryAndOffersNoMoreUpgrade()
+        {
+            using (var stage = new Stage(TextWriter.Null))
+            {
+                string id = Player.Back(stage, key =>
+                {
+                    for (int i = 0; i < 5; i++) Player.Post(stage, "shop/" + key + "/purchase/card_w1_0/1");
+                    foreach (JObject gift in Player.Get(stage, key + "/gifts-history")["data"]) Player.Delete(stage, key + "/gifts-history/" + gift["uuid"]);
+                });
+                UnityEngine.Object.FindObjectsOfType<CollectionDeckCard>().First(c => Field<WorldsResponse>(c, "world").id == 1 && Field<CardStatus>(c, "cardStatus").value == 0).DisplayPopup();
+                stage.Run(1f);
+                for (int i = 0; i < 2; i++)
+                {
+                    stage.Call("CardCollectionPopup.UpgradeCard", new string[0]);
+                    stage.Run(3f);
+                }
+                Assert.Equal(3, (int)Player.Profile(stage, id)["world"][0]["cards"][0]["level"]);
+                Assert.Equal("LEGENDARY", Player.Text(stage, "maxUpgradeLegendaryText"));
+                Assert.Null(Player.Text(stage, "buttonText", "UPGRADE"));
+            }
+        }
+
+        static T Field<T>(object o, string name)
+        {
+            return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
         }
     }
 }

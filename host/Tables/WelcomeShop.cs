@@ -72,6 +72,8 @@ namespace Host
                 s.Ui(null, "icon", new[] { typeof(Image) }), s.Ui(null, "energyLabel", new[] { typeof(TextMeshProUGUI) })).GetComponent<TextMeshProUGUI>(),
             ["CardCollectionPopup.maxUpgradeLegendaryText"] = (s, o) => s.Text(o.transform.Find("legendaryBadge"), "maxUpgradeLegendaryText"),
             ["CardCollectionPopup.maxUpgradeLevelText"] = (s, o) => s.Text(o.transform.Find("legendaryBadge"), "maxUpgradeLevelText"),
+            // The upgrade price is the upgrade button's label, hidden with the button.
+            ["CardCollectionPopup.buttonText"] = (s, o) => s.Text(o.GetComponentInChildren<CardUpgradeButtonController>(true), "buttonText"),
             // Popups are closed in the scene until opened.
             ["GiftBoxPopup.contentRect"] = (s, o) => Hide(o, s.Ui(o, "contentRect", new Type[0])),
             ["ChestPopupRewardController.receivedCards"] = (s, o) => Hide(o, s.Ui(o, "receivedCards", new Type[0])),
