@@ -378,6 +378,11 @@ public class ProfileController : MonoBehaviour
         {
             return;
         }
+        // The answer's profile holds the cards after the gifts, which the chest's cards show.
+        if (openBoxResponse.data.profile != null)
+        {
+            playerProfile.world = UpdateWorldsInfo(openBoxResponse.data.profile).world;
+        }
         playerProfile.box = openBoxResponse.data.box;
     }
     public void UpdateGiftboxInfo(GiftBoxUpdateResult giftBoxUpdateResult)

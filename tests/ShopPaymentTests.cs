@@ -93,6 +93,35 @@ namespace Game.Tests
             }
         }
 
+        [Fact]
+        public void AChestsNewCardIsMarkedNewAndItsDuplicatesAreNot()
+        {
+            using (var stage = new Stage(TextWriter.Null))
+            {
+                Player.Back(stage, key => stage.Server.GiveVictoryChest(key));
+                Player.Click(stage, "GiftBox2");
+                Player.Click(stage, "OpenBoxButton");
+                stage.Run(2f);
+                Player.Click(stage, "GiftBox2");
+                Player.Click(stage, "OpenBoxButton");
+                stage.Run(2f);
+                var cards = new System.Collections.Generic.List<string>();
+                for (ChestCardComponent last = null, shown; cards.Count < 3; last = shown)
+                {
+                    stage.Call("ChestPopupRewardController.OnChestClicked", new string[0]);
+                    stage.Run(1f);
+                    shown = UnityEngine.Object.FindObjectsOfType<ChestCardComponent>().Last();
+                    if (shown != last && Shown(shown, "Title").StartsWith("Card")) cards.Add(Shown(shown, "deckName") + ":" + Shown(shown, "newCardText"));
+                }
+                Assert.Equal(new[] { "Ocean:NEW!", "Forest:", "Forest:" }, cards);
+            }
+        }
+
+        static string Shown(UnityEngine.Component owner, string name)
+        {
+            return owner.GetComponentsInChildren<TMPro.TMP_Text>().FirstOrDefault(t => t.name == name)?.text;
+        }
+
         static T Field<T>(object o, string name)
         {
             return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
