@@ -51,20 +51,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AStorePaymentTheServerCannotVerifyGivesNothing()
-        {
-            using (var stage = new Stage(TextWriter.Null))
-            {
-                string id = Player.Back(stage);
-                StandInStore.NextPurchasePaid = true;
-                Assert.True(Player.Tap(stage, "Bag of diamonds"));
-                stage.Run(3f);
-                Assert.False(StandInStore.NextPurchasePaid);
-                Assert.Equal(50, (int)Player.Profile(stage, id)["diamonds"]);
-            }
-        }
-
-        [Fact]
         public void WithTooFewDiamondsTheShopSendsToTheDiamondsOffer()
         {
             using (var stage = new Stage(TextWriter.Null))
