@@ -38,6 +38,13 @@ namespace Host
             ["BoosterPurchasePopupUI.buyButton"] = (s, o) => Hide(o, s.PriceButton(o).GetComponent<ShopPriceButton>()),
             // The store products the game sells (the shop's "iap" items and the starter pack).
             ["IAPController.availableProducts"] = (s, o) => new[] { Product("diamonds_small"), Product("diamonds_big"), Product("starterpack.1") },
+            // The starter pack's button reopens the offer (its onClick wired in the scene).
+            ["WelcomeUIReferences.starterPackButton"] = (s, o) =>
+            {
+                var button = s.Ui(o, "StarterPackButton", new[] { typeof(Button), typeof(StarterPackButton) }).GetComponent<StarterPackButton>();
+                button.GetComponent<Button>().onClick.AddPersistentListener(button, "OnClick");
+                return button;
+            },
 
             // Popups of gifts that arrived while away (GiftController.UpdateUnseenTransactions).
             ["WelcomeUIReferences.RecivedWindowSimplePopupPrefab"] = (s, o) => s.Asset("RecivedWindowSimplePopup", "PopupSetup"),

@@ -10,7 +10,7 @@ namespace GameServer
         JToken Engage(JObject request)
         {
             JToken found = data["engagements"].FirstOrDefault(e => (string)e["decisionPoint"] == (string)request["decisionPoint"]);
-            var answer = new JObject { ["transactionID"] = Now.ToString(), ["parameters"] = found?["parameters"]?.DeepClone() ?? new JObject() };
+            var answer = new JObject { ["parameters"] = found?["parameters"]?.DeepClone() ?? new JObject() };
             if (found?["image"] != null) answer["image"] = found["image"].DeepClone();
             return answer;
         }
