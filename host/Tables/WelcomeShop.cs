@@ -53,8 +53,15 @@ namespace Host
             ["ShopItemContainer.moveCurve"] = (s, o) => new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f)),
             ["BoosterPurchasePopupUI.animatedObjectPrefab"] = (s, o) => s.Asset("AnimatedObject", "ShopItemContainer"),
             ["BoosterPurchasePopupUI.buyButton"] = (s, o) => Hide(o, s.PriceButton(o).GetComponent<ShopPriceButton>()),
-            // The store products the game sells (the shop's "iap" items).
-            ["IAPController.availableProducts"] = (s, o) => new[] { Product("diamonds_small"), Product("diamonds_big") },
+            // The store products the game sells (the shop's "iap" items and the starter pack).
+            ["IAPController.availableProducts"] = (s, o) => new[] { Product("diamonds_small"), Product("diamonds_big"), Product("starterpack.1") },
+            // The starter pack's button reopens the offer (its onClick wired in the scene).
+            ["WelcomeUIReferences.starterPackButton"] = (s, o) =>
+            {
+                var button = s.Ui(o, "StarterPackButton", new[] { typeof(Button), typeof(StarterPackButton) }).GetComponent<StarterPackButton>();
+                button.GetComponent<Button>().onClick.AddPersistentListener(button, "OnClick");
+                return button;
+            },
 
             // Popups of gifts that arrived while away (GiftController.UpdateUnseenTransactions).
             ["WelcomeUIReferences.RecivedWindowSimplePopupPrefab"] = (s, o) => s.Asset("RecivedWindowSimplePopup", "PopupSetup"),
@@ -89,6 +96,8 @@ namespace Host
                 s.Ui(null, "icon", new[] { typeof(Image) }), s.Ui(null, "energyLabel", new[] { typeof(TextMeshProUGUI) })).GetComponent<TextMeshProUGUI>(),
             ["CardCollectionPopup.maxUpgradeLegendaryText"] = (s, o) => s.Text(o.transform.Find("legendaryBadge"), "maxUpgradeLegendaryText"),
             ["CardCollectionPopup.maxUpgradeLevelText"] = (s, o) => s.Text(o.transform.Find("legendaryBadge"), "maxUpgradeLevelText"),
+            // The upgrade price is the upgrade button's label, hidden with the button.
+            ["CardCollectionPopup.buttonText"] = (s, o) => s.Text(o.GetComponentInChildren<CardUpgradeButtonController>(true), "buttonText"),
             // Popups are closed in the scene until opened.
             ["GiftBoxPopup.contentRect"] = (s, o) => Hide(o, s.Ui(o, "contentRect", new Type[0])),
             ["ChestPopupRewardController.receivedCards"] = (s, o) => Hide(o, s.Ui(o, "receivedCards", new Type[0])),

@@ -1,0 +1,130 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Host;
+using Newtonsoft.Json.Linq;
+using UnityEngine.Purchasing;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Store payments checked by the server, the starter pack, the random cards offer, card levels and gift cards; a
+    // player back after the tutorial (ShopTests' Player), a fresh data folder each.
+    [Collection("engine")]
+    public class ShopPaymentTests : IDisposable
+    {
+        readonly string dataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+
+        public ShopPaymentTests() { Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir); }
+
+        public void Dispose() { Directory.Delete(dataDir, true); }
+
+        [Fact]
+        public void AStorePurchasePaidThroughTheStoreGivesItsItemOnce()
+        {
+            using (var stage = new Stage(TextWriter.Null))
+            {
+                string id = Player.Back(stage);
+                StandInStore.NextPurchasePaid = true;
+                Assert.True(Player.Tap(stage, "Handful of diamonds"));
+                stage.Run(3f);
+                Assert.Equal(100, (int)Player.Profile(stage, id)["diamonds"]);
+                Assert.Equal("100", Player.Text(stage, "diamonds"));
+                // The store delivers the same purchase again (as after a restart): the server has seen its receipt.
+                var args = (PurchaseEventArgs)Activator.CreateInstance(typeof(PurchaseEventArgs), BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { IAPController.GetProduct("diamonds_small") }, null);
+                ((IStoreListener)typeof(IAPController).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).ProcessPurchase(args);
+                stage.Run(3f);
+                Assert.Equal(100, (int)Player.Profile(stage, id)["diamonds"]);
+            }
+        }
+
+        [Fact]
+        public void TheStarterPackIsOfferedAfterAMatchAndBoughtThroughTheStoreOnce()
+        {
+            using (var stage = new Stage(TextWriter.Null))
+            {
+                string id = Player.Back(stage, key => stage.Server.GiveFinishedMatch(key));
+                Assert.Contains(NativePopupBoard.Open, p => p.title == "STARTER PACK");
+                StandInStore.NextPurchasePaid = true;
+                Player.Click(stage, "BUY");
+                stage.Run(3f);
+                Assert.Equal(1500, (int)Player.Profile(stage, id)["coins"]);
+                Assert.Equal("1500", Player.Text(stage, "coins"));
+                Assert.False(WelcomeUIReferences.Instance.starterPackButton.gameObject.activeSelf);
+            }
+        }
+
+        [Fact]
+        public void TheRandomCardsOfferOpensItsPopupAndBuysThreeCards()
+        {
+            using (var stage = new Stage(TextWriter.Null))
+            {
+                string id = Player.Back(stage);
+                Assert.True(Player.Tap(stage, "3 random cards"));
+                Assert.Equal("3 RANDOM CARDS", Player.Text(stage, "descriptionTitle"));
+                Player.Click(stage, "BuyButton");
+                stage.Run(3f);
+                Assert.Equal(35, (int)Player.Profile(stage, id)["diamonds"]);
+                Assert.Equal("3", Player.Text(stage, "counterText"));
+            }
+        }
+
+        [Fact]
+        public void ACardUpgradedToTheLastLevelShowsLegendaryAndOffersNoMoreUpgrade()
+        {
+            using (var stage = new Stage(TextWriter.Null))
+            {
+                string id = Player.Back(stage, key =>
+                {
+                    for (int i = 0; i < 5; i++) Player.Post(stage, "shop/" + key + "/purchase/card_w1_0/1");
+                    foreach (JObject gift in Player.Get(stage, key + "/gifts-history")["data"]) Player.Delete(stage, key + "/gifts-history/" + gift["uuid"]);
+                });
+                UnityEngine.Object.FindObjectsOfType<CollectionDeckCard>().First(c => Field<WorldsResponse>(c, "world").id == 1 && Field<CardStatus>(c, "cardStatus").value == 0).DisplayPopup();
+                stage.Run(1f);
+                for (int i = 0; i < 2; i++)
+                {
+                    stage.Call("CardCollectionPopup.UpgradeCard", new string[0]);
+                    stage.Run(3f);
+                }
+                Assert.Equal(3, (int)Player.Profile(stage, id)["world"][0]["cards"][0]["level"]);
+                Assert.Equal("LEGENDARY", Player.Text(stage, "maxUpgradeLegendaryText"));
+                Assert.Null(Player.Text(stage, "buttonText", "UPGRADE"));
+            }
+        }
+
+        [Fact]
+        public void AChestsNewCardIsMarkedNewAndItsDuplicatesAreNot()
+        {
+            using (var stage = new Stage(TextWriter.Null))
+            {
+                Player.Back(stage, key => stage.Server.GiveVictoryChest(key));
+                Player.Click(stage, "GiftBox2");
+                Player.Click(stage, "OpenBoxButton");
+                stage.Run(2f);
+                Player.Click(stage, "GiftBox2");
+                Player.Click(stage, "OpenBoxButton");
+                stage.Run(2f);
+                var cards = new System.Collections.Generic.List<string>();
+                for (ChestCardComponent last = null, shown; cards.Count < 3; last = shown)
+                {
+                    stage.Call("ChestPopupRewardController.OnChestClicked", new string[0]);
+                    stage.Run(1f);
+                    shown = UnityEngine.Object.FindObjectsOfType<ChestCardComponent>().Last();
+                    if (shown != last && Shown(shown, "Title").StartsWith("Card")) cards.Add(Shown(shown, "deckName") + ":" + Shown(shown, "newCardText"));
+                }
+                Assert.Equal(new[] { "Ocean:NEW!", "Forest:", "Forest:" }, cards);
+            }
+        }
+
+        static string Shown(UnityEngine.Component owner, string name)
+        {
+            return owner.GetComponentsInChildren<TMPro.TMP_Text>().FirstOrDefault(t => t.name == name)?.text;
+        }
+
+        static T Field<T>(object o, string name)
+        {
+            return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+        }
+    }
+}
