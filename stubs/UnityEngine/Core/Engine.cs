@@ -14,7 +14,8 @@ namespace UnityEngine
         internal class Invocation { public string method; public float at; public float repeat; }
 
         static readonly List<GameObject> objects = new List<GameObject>();
-        static readonly HashSet<MonoBehaviour> tracked = new HashSet<MonoBehaviour>();
+        // Scripts in the order they were made (a scene's load order), so Start/Update run in that order after removals too.
+        static readonly SortedSet<MonoBehaviour> tracked = new SortedSet<MonoBehaviour>(Comparer<MonoBehaviour>.Create((a, b) => a.GetInstanceID().CompareTo(b.GetInstanceID())));
         static readonly List<Object> toDestroy = new List<Object>();
         static readonly List<KeyValuePair<Object, float>> timedDestroy = new List<KeyValuePair<Object, float>>();
         static readonly List<Component> pendingAwake = new List<Component>();
