@@ -13,7 +13,7 @@ namespace Host
         {
             ["Persistent"] = new[] { "CognitoIdManager", "ProfileController", "MainSettingsLoader", "MainConfig",
                 "AssetBundleActions", "AudioMgr", "PopupManager", "DeltaDnaController", "StarterPackController", "LocalNotifications+NotificationController",
-                "AdMobController", "UnityAdsController", "AdsController", "CorrutineHelper", "WorldsManager", "DontDestroy" },
+                "AdMobController", "UnityAdsController", "AdsController", "CorrutineHelper", "WorldsManager", "DontDestroy", "LobbyAPI" },
             ["LoginScene"] = new[] { "LoginSceneLoader+CheckInternetConnection", "PanelControls", "DeviceSettings",
                 "PrivacyPolicyChecker", "ErrorNotification+Text", "HideBlur", "BlurUI" },
             ["WelcomeScene"] = WelcomeRoots,

@@ -109,8 +109,9 @@ namespace Host
         }
 
         // Unity's deserializer: each object field that is still null gets an object of its type (the scene's instance of
-        // a game component where there is one), strings become "", arrays and lists start empty, [Serializable] fields get
-        // an instance. Prefab fields get an asset built from the table.
+        // a component the scene tables hold as a root, where there is one; else its own object), strings become "",
+        // arrays and lists start empty, [Serializable] fields get an instance. Prefab fields get an asset built from the
+        // table.
         void Fill(object target, int depth)
         {
             if (depth > 6) return;
@@ -143,7 +144,7 @@ namespace Host
                 if (type.Assembly == game)
                 {
                     Object existing = Object.FindObjectOfType(type);
-                    if (existing != null) return existing;
+                    if (existing != null && Scenes.Values.Any(roots => roots.Any(r => r.Split('+').Contains(type.Name)))) return existing;
                 }
                 Component made = Child(owner, name).gameObject.AddComponent(type);
                 Fill(made, depth + 1);
