@@ -111,11 +111,12 @@ namespace Host
         // Unity's deserializer: each object field that is still null gets an object of its type (the scene's instance of
         // a component the scene tables hold as a root, where there is one; else its own object), strings become "",
         // arrays and lists start empty, [Serializable] fields get an instance. Prefab fields get an asset built from the
-        // table.
+        // table; a script with clips in the clip table gets them on its object's Animator.
         void Fill(object target, int depth)
         {
             if (depth > 6) return;
             Type type = target.GetType();
+            if (target is Component c && ClipEvents.TryGetValue(type.Name, out Action<Animator> clips)) clips(c.GetComponent<Animator>() ?? c.gameObject.AddComponent<Animator>());
             for (Type t = type; t != null && t.Assembly != typeof(Object).Assembly && t != typeof(object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {

@@ -124,7 +124,6 @@ namespace Game.Tests
             int[] pair = Pair(cards);
             Turn(pair[0], pair[1]);
             Until(() => MyTurn, "the player's turn again");
-            // The score text waits for the tile's destroy clip to call CardAnimationEvents.UpdatePoints (no clips play here).
             Assert.Equal(1, MainConfig.Instance.gameplayConf.playerPoints);
             int miss = Enumerable.Range(0, cards.Length).First(i => !pair.Contains(i) && cards[i] != cards[Pair(cards, pair)[0]]);
             Turn(Pair(cards, pair)[0], miss);

@@ -102,6 +102,7 @@ namespace Host
             ["WorldLoader.prefab"] = (s, o) => s.Asset("World", "WrapperController").transform,
             ["WorldLoader.panel"] = (s, o) => s.Ui(o, "worldsPanel", new[] { typeof(HorizontalLayoutGroup) }),
             ["WrapperController.wrapperContent"] = (s, o) => s.Ui(o, "WorldButton", new[] { typeof(Button), typeof(WorldComponent) }).gameObject,
+            ["WorldComponent.wrapperAnimator"] = (s, o) => o.transform.parent.GetComponent<Animator>(),
             ["WorldComponent.bonusAmount"] = (s, o) => new[] { "50", "1", "5" },
             ["WorldComponent.eventPass"] = (s, o) => s.Ui(o, "eventPass", new[] { typeof(PassThroughDragEvents) }).GetComponent<PassThroughDragEvents>(),
             ["WorldPanelScroll.canvas"] = (s, o) => s.Ui(o, "canvas", new[] { typeof(Canvas), typeof(CanvasScaler) }),

@@ -1,6 +1,6 @@
 // Stand-in for the Unity player loop (engine not available headless): the host calls Engine.Frame(); each frame
-// loads a requested scene, advances simulated time, runs Start/Update/coroutines/Invoke/LateUpdate and end-of-frame
-// work, then destroys what was destroyed during the frame.
+// loads a requested scene, advances simulated time, runs Start/Update/coroutines/Invoke/clip events/LateUpdate and
+// end-of-frame work, then destroys what was destroyed during the frame.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,6 +18,7 @@ namespace UnityEngine
         static readonly SortedSet<MonoBehaviour> tracked = new SortedSet<MonoBehaviour>(Comparer<MonoBehaviour>.Create((a, b) => a.GetInstanceID().CompareTo(b.GetInstanceID())));
         static readonly List<Object> toDestroy = new List<Object>();
         static readonly List<KeyValuePair<Object, float>> timedDestroy = new List<KeyValuePair<Object, float>>();
+        static readonly List<KeyValuePair<Action, float>> timedCalls = new List<KeyValuePair<Action, float>>();
         static readonly List<Component> pendingAwake = new List<Component>();
         static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
         internal static bool buildingAssets;
@@ -155,6 +156,8 @@ namespace UnityEngine
                     catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
                 }
             }
+            foreach (var pair in timedCalls.ToList())
+                if (Time.time >= pair.Value) { timedCalls.Remove(pair); pair.Key(); }
             foreach (MonoBehaviour mb in live)
                 if (mb.started && !mb.destroyed && mb.isActiveAndEnabled) Call(mb, "LateUpdate");
             foreach (MonoBehaviour mb in live)
@@ -171,6 +174,8 @@ namespace UnityEngine
             objects.RemoveAll(g => g.destroyed);
         }
 
+        /// <summary>Runs the action in the first frame at or after the given game time (an Animator's clip ending).</summary>
+        internal static void CallAt(float at, Action action) { timedCalls.Add(new KeyValuePair<Action, float>(action, at)); }
         internal static void DestroyLater(Object o, float at) { timedDestroy.Add(new KeyValuePair<Object, float>(o, at)); }
         internal static void DestroyAtEndOfFrame(Object o) { if (!toDestroy.Contains(o)) toDestroy.Add(o); }
 
@@ -248,7 +253,7 @@ namespace UnityEngine
             // or it outlives the reset, untracked, with the old run's subscribers.
             for (int pass = 0; pass < 5 && objects.Any(g => !g.destroyed); pass++)
                 foreach (GameObject go in objects.ToList()) if (!go.destroyed && go.transform.parent == null) DestroyNow(go);
-            objects.Clear(); tracked.Clear(); toDestroy.Clear(); timedDestroy.Clear(); pendingAwake.Clear();
+            objects.Clear(); tracked.Clear(); toDestroy.Clear(); timedDestroy.Clear(); timedCalls.Clear(); pendingAwake.Clear();
             pendingScene = null; activeScene = ""; quitRequested = false;
             Time.Reset();
         }

@@ -1,6 +1,9 @@
 // Stand-in for Unity's UnityEngine.Animator (engine not available headless): records parameters, triggers and the
-// state named by Play; plays no clips and makes no transitions.
+// state named by Play; draws no clips and makes no transitions, but where the host's tables give a trigger's or state's
+// clip (its length and the methods its animation events call), it calls those methods on the object's scripts when
+// the clip ends.
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -19,13 +22,35 @@ namespace UnityEngine
         public string currentState { get; private set; } = "";
         public float speed { get; set; } = 1f;
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+        readonly Dictionary<string, KeyValuePair<float, string[]>> clipEvents = new Dictionary<string, KeyValuePair<float, string[]>>();
 
-        public void SetTrigger(string name) { parameters[name] = true; triggerLog.Add(name); }
+        /// <summary>Controller data (the host's tables): the clip a trigger or state plays, its length in seconds and the
+        /// methods its animation events call.</summary>
+        public void AddClipEvents(string triggerOrState, float length, params string[] methods)
+        {
+            clipEvents[triggerOrState] = new KeyValuePair<float, string[]>(length, methods);
+        }
+
+        // The clip plays while the object is active; as it ends, each event calls its method on every script of the object.
+        void PlayClip(string triggerOrState)
+        {
+            if (!clipEvents.TryGetValue(triggerOrState, out KeyValuePair<float, string[]> clip) || !isActiveAndEnabled) return;
+            Engine.CallAt(Time.time + clip.Key, () =>
+            {
+                if (!isActiveAndEnabled) return;
+                foreach (string method in clip.Value)
+                    foreach (MonoBehaviour mb in GetComponents<MonoBehaviour>())
+                        try { mb.CallByName(method, null); }
+                        catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
+            });
+        }
+
+        public void SetTrigger(string name) { parameters[name] = true; triggerLog.Add(name); PlayClip(name); }
         public void ResetTrigger(string name) { parameters[name] = false; }
         public void SetBool(string name, bool value) { parameters[name] = value; }
         public void SetFloat(string name, float value) { parameters[name] = value; }
         public void Play(string stateName) { Play(stateName, -1, 0f); }
-        public void Play(string stateName, int layer, float normalizedTime) { currentState = stateName; }
+        public void Play(string stateName, int layer, float normalizedTime) { currentState = stateName; PlayClip(stateName); }
         public void Rebind() { parameters.Clear(); currentState = ""; }
         public bool IsInTransition(int layerIndex) { return false; }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { name = currentState, tag = "" }; }
