@@ -58,6 +58,23 @@ namespace Host
             ["ChatUI.textPrefab"] = (s, o) => s.Prefab("ChatText", typeof(ChatTextComponent), typeof(Button)).transform,
             // Seconds to choose boosters before the match starts by itself.
             ["CustomizationClock.maxTime"] = (s, o) => 10,
+            // The Start button (StartButtonController on it), wired in the scene to OnStartButtonClicked.
+            ["StartButtonController.buttonText"] = (s, o) =>
+            {
+                o.gameObject.AddComponent<Button>().onClick.AddPersistentListener(o, "OnStartButtonClicked");
+                return s.Tmp(o, "buttonText");
+            },
+            // A booster option (prefab) is its own button, wired in the prefab to its BoosterOption.OnClick (whose own
+            // texts this panel doesn't show).
+            ["BoosterSelectionPanelUI.boosterSelectionOptionPrefab"] = (s, o) =>
+            {
+                GameObject option = s.Prefab("BoosterOption", typeof(Button), typeof(BoosterOption), typeof(BoosterSelectionOptionUI));
+                option.GetComponent<Button>().onClick.AddPersistentListener(option.GetComponent<BoosterOption>(), "OnClick");
+                return option.GetComponent<BoosterSelectionOptionUI>();
+            },
+            ["BoosterSelectionOptionUI.boosterButton"] = (s, o) => o.GetComponent<Button>(),
+            ["BoosterOption.textField"] = (s, o) => Inactive(s.Tmp(o, "textField").transform).GetComponent<TextMeshProUGUI>(),
+            ["BoosterOption.amountField"] = (s, o) => Inactive(s.Tmp(o, "amountField").transform).GetComponent<TextMeshProUGUI>(),
             // Three booster slots: in the match panel, and chosen before it for each player.
             ["BoosterPanelUI.boosterButtons"] = (s, o) => s.Many<BoosterButtonUI>(o, "booster", 3),
             ["BoosterButtonUI.boosterButton"] = (s, o) => s.Ui(o, "useB" + o.name.Substring(1), new[] { typeof(Button) }).GetComponent<Button>(),
