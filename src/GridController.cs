@@ -2,14 +2,15 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Keeps which tiles are frozen by the freeze booster; a frozen tile ignores taps. Made on first
+/// Keeps which tiles are frozen by the freeze booster; a tile the opponent froze ignores taps. Made on first
 /// use when the scene holds none, and gone with the scene, so no freeze outlives its match.
 /// </summary>
 public class GridController : MonoBehaviour
 {
     private static GridController instance;
 
-    private readonly HashSet<int> frozenCards = new HashSet<int>();
+    // Frozen tile → whether the player froze it.
+    private readonly Dictionary<int, bool> frozenCards = new Dictionary<int, bool>();
 
     public static GridController Instance
     {
@@ -37,7 +38,7 @@ public class GridController : MonoBehaviour
         bool frozenByPlayer = MainConfig.Instance.gameplayConf.gameplayState == GameplayState.PlayerTurn;
         foreach (int index in indexes)
         {
-            if (frozenCards.Add(index))
+            if (frozenCards.TryAdd(index, frozenByPlayer))
             {
                 GetBoosterAnimator(index).StartFreezeAnimation(frozenByPlayer);
             }
@@ -57,7 +58,7 @@ public class GridController : MonoBehaviour
 
     public bool IsCardFrozen(int index)
     {
-        return frozenCards.Contains(index);
+        return frozenCards.TryGetValue(index, out bool frozenByPlayer) && !frozenByPlayer;
     }
 
     private CardBoosterAnimatorController GetBoosterAnimator(int index)

@@ -91,5 +91,20 @@ namespace Game.Tests
             Until(() => Text("s1") == "1", "the player's score on screen", 5f);
             Assert.Equal("0", Text("s2"));
         }
+
+        [Fact]
+        public void AFreezeThePlayerUsedDoesNotBlockThePlayersNextTaps()
+        {
+            Start();
+            int[] cards = Match("Boosters/freeze"), taken = new int[0];
+            // Five pairs give the 50 energy a freeze costs; it freezes the last two hidden tiles.
+            for (int i = 0; i < 5; i++) { int[] pair = Pair(cards, taken); Turn(pair[0], pair[1]); taken = taken.Concat(pair).ToArray(); }
+            Until(() => MyTurn, "the player's turn");
+            stage.Command("click useBooster0");
+            stage.Run(1f);
+            int[] last = Pair(cards, taken);
+            Turn(last[0], last[1]);
+            Assert.True(LastTurnResult.turnResult.valid);
+        }
     }
 }
