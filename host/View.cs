@@ -37,6 +37,25 @@ namespace Host
                 }
             foreach (NativePopupBoard.Entry popup in NativePopupBoard.Open.ToList())
                 if (shownPopups.Add(popup)) output.WriteLine("  [popup] " + Describe(popup));
+            ReportTiles();
+        }
+
+        readonly Dictionary<GameObject, string> shownTiles = new Dictionary<GameObject, string>();
+
+        // The board as a person sees it: a tile that turns over shows the card the game set on it (its texture, named by
+        // the card), and a tile whose destroy clip plays or that is put away leaves the board.
+        void ReportTiles()
+        {
+            foreach (GameObject tile in Object.FindObjectOfType<GridUI>()?.GetGrid() ?? new GameObject[0])
+            {
+                if (Object.ReferenceEquals(tile, null)) continue;
+                string clip = tile.GetComponent<Animator>()?.triggerLog.LastOrDefault(t => t == "Reveal" || t == "Hideandgoback" || t == "Destroy");
+                string seen = tile == null || !tile.activeInHierarchy || clip == "Destroy" ? "leaves the board"
+                    : clip == "Reveal" ? "shows card " + tile.GetComponent<TileScripts>()?.back.GetComponent<MeshRenderer>()?.material.mainTexture?.name : null;
+                if (shownTiles.TryGetValue(tile, out string old) ? old == seen : seen == null) continue;
+                shownTiles[tile] = seen;
+                if (seen != null) output.WriteLine("  " + tile.name + " " + seen);
+            }
         }
 
         static string Describe(NativePopupBoard.Entry popup)
