@@ -205,6 +205,7 @@ namespace Host
             for (int i = 0; i < frames && !Engine.quitRequested; i++)
             {
                 Engine.Frame();
+                server.Advance(Engine.step);
                 // Game time waits for the network: while a request or socket connect is under way, no frame runs.
                 for (int waited = 0; WebSettings.InFlight > 0 && waited < 10000; waited++) System.Threading.Thread.Sleep(1);
                 Report();

@@ -12,7 +12,7 @@ using Xunit;
 namespace Game.Tests
 {
     // A match through the host and the game's own code: the player taps tiles, the stand-in server plays the opponent.
-    // The server's timers run on real time, so waits here run frames until a condition holds or real seconds pass.
+    // Waits here run frames until a condition holds or real seconds pass.
     // The player knows the board (the server's dealt cards), as one who remembers every card would.
     [Collection("engine")]
     public class MatchTests : IDisposable

@@ -117,7 +117,7 @@ namespace GameServer
         void Later(Match m, int ms, Action action)
         {
             int epoch = m.epoch;
-            Task.Delay(ms).ContinueWith(_ => Guarded(() => { if (!m.over && m.epoch == epoch) action(); }));
+            After(ms, () => { if (!m.over && m.epoch == epoch) action(); });
         }
 
         void Guarded(Action action)
@@ -276,7 +276,7 @@ namespace GameServer
         {
             if (m.over) return;
             Send(m, "ping", new JObject { ["board"] = Board(m) });
-            Task.Delay((int)MatchData["pingMs"]).ContinueWith(_ => Guarded(() => Ping(m)));
+            After((int)MatchData["pingMs"], () => Ping(m));
         }
 
         void BeginTurn(Match m, string player)

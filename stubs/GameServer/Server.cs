@@ -1,6 +1,7 @@
 // Stand-in for the game's backend (the real service cannot be had here): an in-process HTTP and WebSocket server on
 // 127.0.0.1 that keeps players in memory and answers the routes and socket events of shared/PROTOCOL.md. Its data
-// (worlds, configs, shop, levels, card upgrades, bundles) is data.json beside the assembly.
+// (worlds, configs, shop, levels, card upgrades, bundles) is data.json beside the assembly. Its clock is the wall clock,
+// or the host's game time once the host drives it (Advance).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -51,6 +52,7 @@ namespace GameServer
         public static Server Start()
         {
             ClockSkew = 0;
+            driven = false;
             var server = new Server();
             server.app.StartAsync().GetAwaiter().GetResult();
             server.Port = new Uri(server.app.Urls.First()).Port;
@@ -72,7 +74,38 @@ namespace GameServer
         /// <summary>Test hook: seconds the server's clock runs ahead of the wall clock (time passing).</summary>
         public static int ClockSkew;
 
-        static int Now { get { return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() + ClockSkew; } }
+        static int Now { get { return (int)(ClockMs / 1000) + ClockSkew; } }
+
+        // The server's clock (ms): the wall clock, until a host drives it with its game time (Advance); then timers wait
+        // for it.
+        static long clockMs;
+        static bool driven;
+        static long ClockMs { get { return driven ? clockMs : DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(); } }
+        readonly List<KeyValuePair<long, Action>> timers = new List<KeyValuePair<long, Action>>();
+
+        /// <summary>The host's game time moved on by this much: the server's clock follows, and what falls due runs.</summary>
+        public void Advance(float seconds)
+        {
+            lock (gate)
+            {
+                if (!driven) clockMs = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+                driven = true;
+                clockMs += (long)Math.Round(seconds * 1000);
+                for (int due; (due = timers.FindIndex(t => t.Key <= clockMs)) >= 0; )
+                {
+                    Action action = timers[due].Value;
+                    timers.RemoveAt(due);
+                    Guarded(action);
+                }
+            }
+        }
+
+        // Runs the action under the lock once ms have passed on the server's clock.
+        void After(int ms, Action action)
+        {
+            if (driven) timers.Add(new KeyValuePair<long, Action>(clockMs + ms, action));
+            else Task.Delay(ms).ContinueWith(_ => Guarded(action));
+        }
 
         async Task Handle(HttpContext ctx)
         {
