@@ -106,5 +106,35 @@ namespace Game.Tests
             Turn(last[0], last[1]);
             Assert.True(LastTurnResult.turnResult.valid);
         }
+
+        [Fact]
+        public void ASecondMatchInOneRunFindsAnOpponent()
+        {
+            Start();
+            int[] cards = Match();
+            for (int[] taken = new int[0]; taken.Length < cards.Length; taken = taken.Concat(Pair(cards, taken)).ToArray())
+                Turn(Pair(cards, taken)[0], Pair(cards, taken)[1]);
+            Until(() => UnityEngine.Object.FindObjectOfType<GoToWelcomeButtonController>() != null, "the summary");
+            stage.Command("call GoToWelcomeButtonController.GoToWelcomeScene");
+            Until(() => SceneManager.GetActiveScene().name == "WelcomeScene", "the welcome scene");
+            stage.Run(2f);
+            Assert.NotNull(Match());
+        }
+
+        [Fact]
+        public void TheOpponentsBoosterReachesTheClient()
+        {
+            Start();
+            int[] cards = Match();
+            Animator feedback = GameplayUIReferences.Instance.opponentsBooster.GetComponent<Animator>();
+            // The player misses every turn; the opponent takes pairs, and with the energy of three uses its tip.
+            while (!feedback.triggerLog.Contains("Feedback"))
+            {
+                Until(() => MyTurn || feedback.triggerLog.Contains("Feedback"), "the player's turn or the opponent's booster");
+                if (!MyTurn) break;
+                int[] left = Enumerable.Range(0, cards.Length).Where(i => GameplayUIReferences.Instance.gridUI.GetGrid()[i].GetComponent<TileScripts>().isActive).ToArray();
+                Turn(left[0], left.First(i => cards[i] != cards[left[0]]));
+            }
+        }
     }
 }

@@ -72,6 +72,8 @@ namespace Host
                 option.GetComponent<Button>().onClick.AddPersistentListener(option.GetComponent<BoosterOption>(), "OnClick");
                 return option.GetComponent<BoosterSelectionOptionUI>();
             },
+            // The icon that pops up when the opponent uses a booster.
+            ["GameplayUIReferences.opponentsBooster"] = (s, o) => s.Ui(o, "opponentsBooster", new[] { typeof(Animator) }).gameObject,
             ["BoosterSelectionOptionUI.boosterButton"] = (s, o) => o.GetComponent<Button>(),
             ["BoosterOption.textField"] = (s, o) => Inactive(s.Tmp(o, "textField").transform).GetComponent<TextMeshProUGUI>(),
             ["BoosterOption.amountField"] = (s, o) => Inactive(s.Tmp(o, "amountField").transform).GetComponent<TextMeshProUGUI>(),

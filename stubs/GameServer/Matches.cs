@@ -47,11 +47,11 @@ namespace GameServer
         public JObject world;
         public Conn conn;
         public int[] values;
-        public bool[] active, frozen;
+        public bool[] active, frozen, botFrozen;
         public readonly List<int> picks = new List<int>();
         public readonly Dictionary<string, int> points = new Dictionary<string, int>(), energy = new Dictionary<string, int>();
         public readonly Dictionary<int, int> botMemory = new Dictionary<int, int>();
-        public readonly List<string> boosters = new List<string>(), usedThisTurn = new List<string>();
+        public readonly List<string> boosters = new List<string>(), usedThisTurn = new List<string>(), botBoosters = new List<string>();
         public string turn;
         public bool dealt, started, waitingNext, over, interactions;
         public int epoch, afk, fee, turnStarted, gameStarted;
@@ -217,6 +217,8 @@ namespace GameServer
             m.values = Enumerable.Range(0, size / 2).SelectMany(i => new[] { chosen[i % cards], chosen[i % cards] }).OrderBy(i => rnd.Next()).ToArray();
             m.active = Enumerable.Repeat(true, m.values.Length).ToArray();
             m.frozen = new bool[m.values.Length];
+            m.botFrozen = new bool[m.values.Length];
+            m.botBoosters.AddRange(MatchData["botBoosters"].Select(b => (string)b));
             foreach (string id in new[] { m.human, m.bot })
             {
                 m.points[id] = 0;
@@ -295,9 +297,10 @@ namespace GameServer
             return new JObject { ["index"] = index, ["value"] = m.values[index], ["flags"] = new JArray() };
         }
 
+        // A tile one player froze can't be picked by the other.
         bool CanPick(Match m, int index, bool forBot)
         {
-            return index >= 0 && index < m.values.Length && m.active[index] && !m.picks.Contains(index) && !(forBot && m.frozen[index]);
+            return index >= 0 && index < m.values.Length && m.active[index] && !m.picks.Contains(index) && !(forBot ? m.frozen : m.botFrozen)[index];
         }
 
         void Reveal(Match m, int index)
@@ -338,11 +341,13 @@ namespace GameServer
                 int max = Math.Min((int)m.world["maxEnergy"], (int)Config("gameplay.turn-based.max-player-energy"));
                 m.energy[player] = Math.Min(max, m.energy[player] + EnergyGain(m, player, m.values[m.picks[0]]));
             }
-            if (player == m.bot && m.frozen.Any(f => f))
+            // The tiles the other player froze thaw as this player's turn ends.
+            bool[] thawing = player == m.bot ? m.frozen : m.botFrozen;
+            if (thawing.Any(f => f))
             {
-                var thawed = new JArray(Enumerable.Range(0, m.frozen.Length).Where(i => m.frozen[i]));
-                m.frozen = new bool[m.frozen.Length];
-                Send(m, "booster", new JObject { ["code"] = "freeze", ["player"] = m.human, ["run"] = false, ["status"] = "OK", ["index"] = 0, ["data"] = thawed });
+                var thawed = new JArray(Enumerable.Range(0, thawing.Length).Where(i => thawing[i]));
+                Array.Clear(thawing);
+                Send(m, "booster", new JObject { ["code"] = "freeze", ["player"] = other, ["run"] = false, ["status"] = "OK", ["index"] = 0, ["data"] = thawed });
             }
             int left = m.active.Count(a => a);
             Send(m, "turn", new JObject
@@ -378,6 +383,7 @@ namespace GameServer
 
         void BotReveal(Match m)
         {
+            BotBooster(m);
             Pick(m, BotChoice(m));
             Later(m, (int)MatchData["botDelayMs"], () =>
             {
@@ -398,7 +404,7 @@ namespace GameServer
                 foreach (var kv in known)
                     if (known.Any(o => o.Key != kv.Key && o.Value == kv.Value)) return kv.Key;
             List<int> free = Enumerable.Range(0, m.values.Length).Where(i => CanPick(m, i, true)).ToList();
-            if (free.Count == 0) free = Enumerable.Range(0, m.values.Length).Where(i => CanPick(m, i, false)).ToList();
+            if (free.Count == 0) free = Enumerable.Range(0, m.values.Length).Where(i => m.active[i] && !m.picks.Contains(i)).ToList();
             List<int> unknown = free.Where(i => !m.botMemory.ContainsKey(i)).ToList();
             List<int> from = unknown.Count > 0 ? unknown : free;
             return from[rnd.Next(from.Count)];
@@ -422,39 +428,64 @@ namespace GameServer
             m.usedThisTurn.Add(code);
             m.boosters.Remove(code);
             owned.amount--;
-            List<int> hidden = Enumerable.Range(0, m.values.Length).Where(i => CanPick(m, i, false)).ToList();
+            Send(m, "booster", new JObject { ["code"] = code, ["player"] = m.human, ["run"] = true, ["status"] = "OK", ["index"] = index, ["data"] = Boost(m, m.human, code) });
+        }
+
+        // The opponent, before its picks, uses the first of its boosters its energy pays for. The player sees that it used
+        // one, and what a freeze or a shuffle does to the board (not the tip's pair).
+        void BotBooster(Match m)
+        {
+            JArray costs = (JArray)Config("gameplay.turn-based.booster-energy-cost");
+            string code = m.botBoosters.FirstOrDefault(b => costs.Any(c => (string)c["type"] == b && (int)c["amount"] <= m.energy[m.bot]));
+            if (code == null) return;
+            m.energy[m.bot] -= (int)costs.First(c => (string)c["type"] == code)["amount"];
+            m.botBoosters.Remove(code);
+            JToken result = Boost(m, m.bot, code);
+            Send(m, "booster", new JObject { ["code"] = code, ["player"] = m.bot, ["run"] = code != "tip", ["status"] = "OK", ["index"] = 0, ["data"] = code == "tip" ? new JArray() : result });
+        }
+
+        // A booster's effect for the one who used it: a tip shows (the opponent: teaches it) a hidden pair, a freeze keeps
+        // hidden tiles from the other player until their turn ends, a shuffle moves the hidden tiles.
+        JToken Boost(Match m, string player, string code)
+        {
+            bool bot = player == m.bot;
+            List<int> hidden = Enumerable.Range(0, m.values.Length).Where(i => CanPick(m, i, bot)).ToList();
             JToken result;
             if (code == "tip")
             {
                 int a = hidden.FirstOrDefault(i => hidden.Any(j => j != i && m.values[j] == m.values[i]), -1);
                 result = a < 0 ? new JArray() : new JArray(a, hidden.First(j => j != a && m.values[j] == m.values[a]));
+                if (bot) foreach (int i in result) m.botMemory[i] = m.values[i];
             }
             else if (code == "freeze")
             {
                 List<int> chosen = hidden.OrderBy(i => rnd.Next()).Take((int)MatchData["freezeCount"]).ToList();
-                foreach (int i in chosen) m.frozen[i] = true;
+                foreach (int i in chosen) (bot ? m.botFrozen : m.frozen)[i] = true;
                 result = new JArray(chosen);
             }
             else
             {
                 List<int> to = hidden.OrderBy(i => rnd.Next()).ToList();
                 int[] values = (int[])m.values.Clone();
-                bool[] frozen = (bool[])m.frozen.Clone();
+                bool[] frozen = (bool[])m.frozen.Clone(), botFrozen = (bool[])m.botFrozen.Clone();
                 var moves = new JArray();
                 for (int k = 0; k < hidden.Count; k++)
                 {
                     int from = hidden[k], dest = to[k];
                     values[dest] = m.values[from];
                     frozen[dest] = m.frozen[from];
+                    botFrozen[dest] = m.botFrozen[from];
                     m.botMemory.Remove(from);
                     var mods = m.frozen[from] ? new JArray(new JObject { ["playerId"] = m.human, ["code"] = "freeze" }) : new JArray();
+                    if (m.botFrozen[from]) mods.Add(new JObject { ["playerId"] = m.bot, ["code"] = "freeze" });
                     moves.Add(new JObject { ["source"] = from, ["destination"] = dest, ["modificators"] = mods });
                 }
                 m.values = values;
                 m.frozen = frozen;
+                m.botFrozen = botFrozen;
                 result = moves;
             }
-            Send(m, "booster", new JObject { ["code"] = code, ["player"] = m.human, ["run"] = true, ["status"] = "OK", ["index"] = index, ["data"] = result });
+            return result;
         }
 
         // ---- the end: winner, xp, coins, a victory chest into a free slot, a memories puzzle ----
