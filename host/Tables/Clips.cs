@@ -16,6 +16,8 @@ namespace Host
             ["LoadingScreenScript"] = a => a.AddClipEvents("Hide", 1f, "AnimationStarted", "AnimationEnded"),
             // The "your turn" banner.
             ["YourTurn"] = a => a.AddClipEvents("PopUpYourTurn", 1f, "AnimationStarted", "AnimationEnded"),
+            // A used booster's button fades out, leaving its slot empty.
+            ["BoosterButtonUI"] = a => a.AddClipEvents("Activated", 1f, "HideButton"),
             // A world page's unlock (the wrapper's Animator) frees the worlds' scroll and the bottom bar.
             ["WrapperController"] = a => a.AddClipEvents("Unlock", 1f, "SetPanelScrollable"),
         };

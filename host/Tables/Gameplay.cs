@@ -80,6 +80,7 @@ namespace Host
             // Three booster slots: in the match panel, and chosen before it for each player.
             ["BoosterPanelUI.boosterButtons"] = (s, o) => s.Many<BoosterButtonUI>(o, "booster", 3),
             ["BoosterButtonUI.boosterButton"] = (s, o) => s.Ui(o, "useB" + o.name.Substring(1), new[] { typeof(Button) }).GetComponent<Button>(),
+            ["BoosterButtonUI.anim"] = (s, o) => o.GetComponent<Animator>(),
             ["ChosenBoostersPanelUI.boosterSlots"] = (s, o) => s.Many<ChosenBoosterUI>(o, "boosterSlot", 3).ToList(),
             // The end-of-turn countdown: the clock shrinks, each number shrinks, the counter grows back.
             ["EndTurnCounter.scaleDownAnimation"] = (s, o) => Ramp(1f, 0f),
