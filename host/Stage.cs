@@ -109,12 +109,14 @@ namespace Host
         }
 
         // Unity's deserializer: each object field that is still null gets an object of its type (the scene's instance of
-        // a game component where there is one), strings become "", arrays and lists start empty, [Serializable] fields get
-        // an instance. Prefab fields get an asset built from the table.
+        // a component the scene tables hold as a root, where there is one; else its own object), strings become "",
+        // arrays and lists start empty, [Serializable] fields get an instance. Prefab fields get an asset built from the
+        // table; a script with clips in the clip table gets them on its object's Animator.
         void Fill(object target, int depth)
         {
             if (depth > 6) return;
             Type type = target.GetType();
+            if (target is Component c && ClipEvents.TryGetValue(type.Name, out Action<Animator> clips)) clips(c.GetComponent<Animator>() ?? c.gameObject.AddComponent<Animator>());
             for (Type t = type; t != null && t.Assembly != typeof(Object).Assembly && t != typeof(object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
@@ -143,7 +145,7 @@ namespace Host
                 if (type.Assembly == game)
                 {
                     Object existing = Object.FindObjectOfType(type);
-                    if (existing != null) return existing;
+                    if (existing != null && Scenes.Values.Any(roots => roots.Any(r => r.Split('+').Contains(type.Name)))) return existing;
                 }
                 Component made = Child(owner, name).gameObject.AddComponent(type);
                 Fill(made, depth + 1);
@@ -203,6 +205,7 @@ namespace Host
             for (int i = 0; i < frames && !Engine.quitRequested; i++)
             {
                 Engine.Frame();
+                server.Advance(Engine.step);
                 // Game time waits for the network: while a request or socket connect is under way, no frame runs.
                 for (int waited = 0; WebSettings.InFlight > 0 && waited < 10000; waited++) System.Threading.Thread.Sleep(1);
                 Report();

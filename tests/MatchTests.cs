@@ -12,7 +12,7 @@ using Xunit;
 namespace Game.Tests
 {
     // A match through the host and the game's own code: the player taps tiles, the stand-in server plays the opponent.
-    // The server's timers run on real time, so waits here run frames until a condition holds or real seconds pass.
+    // Waits here run frames until a condition holds or real seconds pass.
     // The player knows the board (the server's dealt cards), as one who remembers every card would.
     [Collection("engine")]
     public class MatchTests : IDisposable
@@ -124,7 +124,6 @@ namespace Game.Tests
             int[] pair = Pair(cards);
             Turn(pair[0], pair[1]);
             Until(() => MyTurn, "the player's turn again");
-            // The score text waits for the tile's destroy clip to call CardAnimationEvents.UpdatePoints (no clips play here).
             Assert.Equal(1, MainConfig.Instance.gameplayConf.playerPoints);
             int miss = Enumerable.Range(0, cards.Length).First(i => !pair.Contains(i) && cards[i] != cards[Pair(cards, pair)[0]]);
             Turn(Pair(cards, pair)[0], miss);

@@ -65,9 +65,29 @@ namespace Host
             ["ChatUI.p2Img"] = (s, o) => s.Ui(o.transform.Find("p2Bubble"), "p2Img", new[] { typeof(Image) }),
             // Seconds to choose boosters before the match starts by itself.
             ["CustomizationClock.maxTime"] = (s, o) => 10,
+            // The Start button (StartButtonController on it), wired in the scene to OnStartButtonClicked.
+            ["StartButtonController.buttonText"] = (s, o) =>
+            {
+                o.gameObject.AddComponent<Button>().onClick.AddPersistentListener(o, "OnStartButtonClicked");
+                return s.Tmp(o, "buttonText");
+            },
+            // A booster option (prefab) is its own button, wired in the prefab to its BoosterOption.OnClick (whose own
+            // texts this panel doesn't show).
+            ["BoosterSelectionPanelUI.boosterSelectionOptionPrefab"] = (s, o) =>
+            {
+                GameObject option = s.Prefab("BoosterOption", typeof(Button), typeof(BoosterOption), typeof(BoosterSelectionOptionUI));
+                option.GetComponent<Button>().onClick.AddPersistentListener(option.GetComponent<BoosterOption>(), "OnClick");
+                return option.GetComponent<BoosterSelectionOptionUI>();
+            },
+            // The icon that pops up when the opponent uses a booster.
+            ["GameplayUIReferences.opponentsBooster"] = (s, o) => s.Ui(o, "opponentsBooster", new[] { typeof(Animator) }).gameObject,
+            ["BoosterSelectionOptionUI.boosterButton"] = (s, o) => o.GetComponent<Button>(),
+            ["BoosterOption.textField"] = (s, o) => Inactive(s.Tmp(o, "textField").transform).GetComponent<TextMeshProUGUI>(),
+            ["BoosterOption.amountField"] = (s, o) => Inactive(s.Tmp(o, "amountField").transform).GetComponent<TextMeshProUGUI>(),
             // Three booster slots: in the match panel, and chosen before it for each player.
             ["BoosterPanelUI.boosterButtons"] = (s, o) => s.Many<BoosterButtonUI>(o, "booster", 3),
             ["BoosterButtonUI.boosterButton"] = (s, o) => s.Ui(o, "useB" + o.name.Substring(1), new[] { typeof(Button) }).GetComponent<Button>(),
+            ["BoosterButtonUI.anim"] = (s, o) => o.GetComponent<Animator>(),
             ["ChosenBoostersPanelUI.boosterSlots"] = (s, o) => s.Many<ChosenBoosterUI>(o, "boosterSlot", 3).ToList(),
             // The end-of-turn countdown: the clock shrinks, each number shrinks, the counter grows back.
             ["EndTurnCounter.scaleDownAnimation"] = (s, o) => Ramp(1f, 0f),
