@@ -107,7 +107,8 @@ namespace Game.Tests
             {
                 ReturningPlayer(stage);
                 Assert.Equal(new[] { "Forest", "Ocean", "Space" }, Texts(stage, "nameText").OrderBy(n => n));
-                Assert.Contains("100", Texts(stage, "feeText"));
+                // Only the unlocked world shows its entry fee.
+                Assert.Equal(new[] { "50" }, Texts(stage, "feeText"));
                 // Ocean still needs its 12 cards.
                 Assert.Contains("12", Texts(stage, "requiredCardsText"));
                 TapWorld(stage, 2);
@@ -176,6 +177,7 @@ namespace Game.Tests
             using (var stage = new Stage(output))
             {
                 ReturningPlayer(stage);
+                stage.Command("call MainButtonsWelcomeScene.OnSettingsButtonClicked");
                 LanguageButton german = UnityEngine.Object.FindObjectsOfType<LanguageButton>().First(b => b.GetComponentInChildren<TMPro.TMP_Text>().text == "Deutsch");
                 german.setGlobalLanguage();
                 Assert.Equal("de", I2.Loc.LocalizationManager.CurrentLanguageCode);

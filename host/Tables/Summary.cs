@@ -1,6 +1,7 @@
 // Scene data of SummaryScene that code needs (see Stage.Table).
 using System;
 using System.Collections.Generic;
+using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
@@ -15,11 +16,21 @@ namespace Host
         // A reward shown on the summary: a prefab with its panel component, held by SummaryUI as a Transform.
         Transform Reward(string name, Type component) { return Prefab(name, component).transform; }
 
+        TextMeshProUGUI LevelText()
+        {
+            Component bar = Object.FindObjectOfType<ScoreController>();
+            Transform t = bar.transform.Find("levelText");
+            return t != null ? t.GetComponent<TextMeshProUGUI>() : Tmp(bar, "levelText");
+        }
+
         static readonly Dictionary<string, Func<Stage, Component, object>> SummaryTable = new Dictionary<string, Func<Stage, Component, object>>
         {
             // The xp bar is the ScoreController's Image; the blur animates.
             ["SummaryInit.progressBar"] = (s, o) => Object.FindObjectOfType<ScoreController>().transform,
             ["SummaryInit.blur"] = (s, o) => s.Ui(o, "blur", new[] { typeof(Animator) }),
+            // One level text, on the xp bar: the summary writes the level, the bar counts it up.
+            ["SummaryInit.levelText"] = (s, o) => s.LevelText(),
+            ["ScoreController.levelText"] = (s, o) => s.LevelText(),
             ["ScoreController.star"] = (s, o) => s.Ui(o, "star", new[] { typeof(Animator) }),
             // Each reward sits in an empty panel (Animator + Image) in a scrolling row.
             ["SummaryUI.content"] = (s, o) => s.Ui(o, "content", new[] { typeof(ScrollRect) }),

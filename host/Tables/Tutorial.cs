@@ -30,6 +30,10 @@ namespace Host
             },
             ["Tutorial.p1Name"] = (s, o) => s.Ui(o.transform.Find("boosters"), "p1Name", new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>(),
             ["Tutorial.p2Name"] = (s, o) => s.Ui(o.transform.Find("boosters"), "p2Name", new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>(),
+            // The tutorial's ui (switched on for the second board) holds the score labels; other scenes show them with the scores.
+            ["Tutorial.ui"] = (s, o) => Inactive(s.Ui(o, "ui", new Type[0])).transform,
+            ["ScoreUI.s1Label"] = (s, o) => s.Text(InTutorial ? Object.FindObjectOfType<Tutorial>().ui : o.transform, "s1Label"),
+            ["ScoreUI.s2Label"] = (s, o) => s.Text(InTutorial ? Object.FindObjectOfType<Tutorial>().ui : o.transform, "s2Label"),
             ["TutorialBubble.bubble"] = (s, o) => s.Ui(o, "bubble", new[] { typeof(Animator) }).gameObject,
             ["TutorialBubble.bubbleText"] = (s, o) => s.Ui(o.transform.Find("bubble"), "bubbleText", new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>(),
             // Tile moves run a curve from 1 (start) to 0 (end position).

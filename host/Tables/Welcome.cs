@@ -103,6 +103,14 @@ namespace Host
             ["WorldLoader.panel"] = (s, o) => s.Ui(o, "worldsPanel", new[] { typeof(HorizontalLayoutGroup) }),
             ["WrapperController.wrapperContent"] = (s, o) => s.Ui(o, "WorldButton", new[] { typeof(Button), typeof(WorldComponent) }).gameObject,
             ["WorldComponent.bonusAmount"] = (s, o) => new[] { "50", "1", "5" },
+            // Shown only as the game switches them on: a world's fee and prize once unlocked, its unlock note by its clip.
+            ["WorldComponent.feeText"] = (s, o) => s.Text(Off(s.Part(o, "feePanel")).transform, "feeText"),
+            ["WorldComponent.rewardText"] = (s, o) => s.Text(Off(s.Part(o, "prizePanel")).transform, "rewardText"),
+            ["WorldComponent.entryFeeText"] = (s, o) => s.Text(s.Part(o, "feePanel"), "entryFeeText"),
+            ["WorldComponent.prizeText"] = (s, o) => s.Text(s.Part(o, "prizePanel"), "prizeText"),
+            ["WorldComponent.feePanel"] = (s, o) => s.Part(o, "feePanel"),
+            ["WorldComponent.prizePanel"] = (s, o) => s.Part(o, "prizePanel"),
+            ["WorldComponent.unlockText"] = (s, o) => Off(s.Text(o, "unlockText").transform).GetComponent<TextMeshProUGUI>(),
             ["WorldComponent.eventPass"] = (s, o) => s.Ui(o, "eventPass", new[] { typeof(PassThroughDragEvents) }).GetComponent<PassThroughDragEvents>(),
             ["WorldPanelScroll.canvas"] = (s, o) => s.Ui(o, "canvas", new[] { typeof(Canvas), typeof(CanvasScaler) }),
             ["WorldPanelScroll.content"] = (s, o) => s.Ui(o, "content", new[] { typeof(ScrollRect) }),
@@ -123,6 +131,8 @@ namespace Host
             ["Friend.namePanel"] = (s, o) => s.Ui(o, "friendName", new[] { typeof(Text) }),
             ["Friend.levelPanel"] = (s, o) => s.Ui(o, "friendLevel", new[] { typeof(Text) }),
             // Settings (closed until opened): each sound toggle has its own Toggle and icon.
+            // The languages list sits in the settings panel.
+            ["SettingsPanelUI.laguageTitleText"] = (s, o) => { Object.FindObjectOfType<LanguagesUI>().transform.SetParent(o.transform, false); return s.Text(o, "laguageTitleText"); },
             ["SettingsPanelUI.helpshiftButton"] = (s, o) => Hide(o, s.Ui(o, "helpshiftButton", new[] { typeof(Button) }).gameObject),
             ["SettingsPanelUI.musicToggle"] = (s, o) => s.Ui(o, "musicToggle", new[] { typeof(ToggleUI) }).GetComponent<ToggleUI>(),
             ["SettingsPanelUI.sfxToggle"] = (s, o) => s.Ui(o, "sfxToggle", new[] { typeof(ToggleUI) }).GetComponent<ToggleUI>(),
@@ -162,6 +172,8 @@ namespace Host
             ["CollectionDeck.cardsPanel"] = (s, o) => s.Ui(o, "cardsPanel", new[] { typeof(GridLayoutGroup) }),
             ["CollectionDeck.transitionDuration"] = (s, o) => 0.3f,
             ["CollectionUI.deckCardPrefab"] = (s, o) => s.Asset("DeckCard", "CollectionDeckCard+Button+CanvasGroup"),
+            // A card's LEGENDARY shows only when it is maxed out.
+            ["CollectionDeckCard.maxedOutText"] = (s, o) => Off(s.Text(o, "maxedOutText").transform).GetComponent<TextMeshProUGUI>(),
             ["CollectionUI.upgradePopupPrefab"] = (s, o) => s.Asset("UpgradePopup", "CardCollectionPopup"),
         });
     }
