@@ -15,10 +15,18 @@ namespace Host
         {
             var texts = new List<KeyValuePair<Component, string>>();
             foreach (TMPro.TMP_Text t in Object.FindObjectsOfType<TMPro.TMP_Text>())
-                if (!string.IsNullOrEmpty(t.text)) texts.Add(new KeyValuePair<Component, string>(t, t.text));
+                if (!string.IsNullOrEmpty(t.text) && InView(t)) texts.Add(new KeyValuePair<Component, string>(t, t.text));
             foreach (Text t in Object.FindObjectsOfType<Text>())
-                if (!string.IsNullOrEmpty(t.text)) texts.Add(new KeyValuePair<Component, string>(t, t.text));
+                if (!string.IsNullOrEmpty(t.text) && InView(t)) texts.Add(new KeyValuePair<Component, string>(t, t.text));
             return texts;
+        }
+
+        // A PagedRect's pages sit side by side: only its current page is in view.
+        static bool InView(Component c)
+        {
+            UI.Pagination.Page page = c.GetComponentInParent<UI.Pagination.Page>();
+            UI.Pagination.PagedRect rect = page == null ? null : page.GetComponentInParent<UI.Pagination.PagedRect>();
+            return rect == null || rect.Pages.IndexOf(page) + 1 == rect.CurrentPage;
         }
 
         /// <summary>Active texts on screen, by object name.</summary>

@@ -220,6 +220,7 @@ namespace Game.Tests
             using (var stage = new Stage(output))
             {
                 ReturningPlayer(stage);
+                stage.Command("call BottomPanelScript.Swap 2");
                 Assert.Equal(new[] { "Forest", "Ocean", "Space" }, Texts(stage, "deckNameText"));
                 Assert.Equal(new[] { "0/12", "0/12", "12/12" }, Texts(stage, "countText").OrderBy(t => t));
                 // The boosters a new player has: two tips, a freeze and a shuffle.

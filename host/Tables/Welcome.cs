@@ -20,7 +20,7 @@ namespace Host
                 "ChestPopupRewardController", "FirstChestPanelController", "AdditionalRewardPopupController",
                 "ProfilePanelUI", "AvatarController", "LeaderBoardsUI", "LeaderBoardController", "FriendController", "FriendsUI", "Login",
                 "FacebookConnectionPopup", "OpenFacebookPanel", "RateUsPopupManager", "LanguagesUI", "PlayButtonController", "SearchPanel",
-                "TutorialClickHere", "BoosterPurchasePopupUI", "BlurUI+Image" };
+                "TutorialClickHere", "BoosterPurchasePopupUI", "BlurUI+Image+Animator" };
 
         // A prefab (asset): a root with the given components ("A+B"), and children made by `children` under it.
         GameObject Asset(string name, string components, Action<Transform> children = null)
@@ -31,6 +31,24 @@ namespace Host
                 children?.Invoke(go.transform);
                 return go;
             });
+        }
+
+        // The scene's one PagedRect (made once, on the welcome canvas): page 1 the shop, page 2 the main page it starts
+        // on (UIBuilder adds the collection as page 3); a page change highlights its slot on the bottom bar.
+        PagedRect Paged()
+        {
+            PagedRect rect = Object.FindObjectOfType<PagedRect>();
+            if (rect != null) return rect;
+            rect = Ui(Object.FindObjectOfType<UIBuilder>(), "pagedRect", new[] { typeof(PagedRect) }).GetComponent<PagedRect>();
+            rect.DefaultPage = 2;
+            foreach (var (name, roots) in new[] { ("shopPage", new[] { "ShopContentScroller" }), ("mainPage", new[] { "RewardUI", "PlayButtonController" }) })
+            {
+                Transform page = Ui(rect, name, new[] { typeof(Page) });
+                foreach (string root in roots) ((Component)Object.FindObjectOfType(GameType(root))).transform.SetParent(page, false);
+                rect.Pages.Add(page.GetComponent<Page>());
+            }
+            rect.PageChangedEvent.AddPersistentListener(Object.FindObjectOfType<BottomUIBarController>(), "HighlightSlot");
+            return rect;
         }
 
         // The profile popup's panel (under ProfilePanelUI), made once, closed.
@@ -96,6 +114,14 @@ namespace Host
             // Persistent AudioMgr: both pools hold sources (code reads [0]).
             ["AudioMgr.musicSources"] = (s, o) => s.Many<AudioSource>(o, "music", 2),
             ["AudioMgr.sfxSources"] = (s, o) => s.Many<AudioSource>(o, "sfx", 4),
+            // One PagedRect for the pages; the collection page goes into it; a bottom bar slot per page.
+            ["WelcomeUIReferences.pagedRect"] = (s, o) => s.Paged(),
+            ["UIBuilder.pagedRect"] = (s, o) => s.Paged(),
+            ["UIBuilder.scrollPanelsParent"] = (s, o) => s.Paged().transform,
+            ["WelcomeScreenNavigation.bottomScroll"] = (s, o) => s.Paged(),
+            ["BottomUIBarController.slots"] = (s, o) => s.Many<BottomButtonSlotController>(o, "slot", 3),
+            ["BottomButtonSlotController.elementController"] = (s, o) => s.Ui(o, "element", new[] { typeof(LayoutElement), typeof(LayoutElementController) }).GetComponent<LayoutElementController>(),
+            ["BottomButtonSlotController.elementBackgroundController"] = (s, o) => s.Ui(o, "background", new[] { typeof(LayoutElement), typeof(LayoutElementController) }).GetComponent<LayoutElementController>(),
             // Panel slides take 1/swapSpeed s.
             ["WelcomeScreenNavigation.swapSpeed"] = (s, o) => 3f,
             // Worlds: one page per world from WorldLoader.prefab (WrapperController, its wrapperContent the WorldComponent).

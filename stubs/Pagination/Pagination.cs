@@ -1,9 +1,12 @@
 // Stand-in for the UI Pagination asset (UI.Pagination: PagedRect, Page, PassThroughDragEvents), with the two fields
-// this game added to PagedRect: holds the pages and the current page (1-based), and passes drags on to targets.
+// this game added to PagedRect: holds the pages (all active, side by side as in the asset's scroll mode) and the current
+// page, the one in view (1-based; DefaultPage from Start on), and raises PageChangedEvent with its 0-based index on each
+// change; passes drags on to targets.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
@@ -14,11 +17,19 @@ namespace UI.Pagination
     public class PagedRect : MonoBehaviour
     {
         public List<Page> Pages = new List<Page>();
+        public int DefaultPage = 1;
         public int CurrentPage { get; private set; } = 1;
         public GameObject CollectionPanelScrollRect;
         public ContentSizeFitter ProblematicContentSizeFitter1;
+        public UnityEvent<int> PageChangedEvent = new UnityEvent<int>();
 
-        public void SetCurrentPage(int newPage, bool initial = false) { CurrentPage = newPage; }
+        void Start() { SetCurrentPage(DefaultPage, true); }
+
+        public void SetCurrentPage(int newPage, bool initial = false)
+        {
+            CurrentPage = newPage;
+            PageChangedEvent.Invoke(newPage - 1);
+        }
     }
 
     public class PassThroughDragEvents : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler

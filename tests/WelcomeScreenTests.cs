@@ -1,0 +1,44 @@
+using System;
+using System.IO;
+using System.Linq;
+using Host;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // WelcomeScene as a person sees it: what is on screen and what a tap reaches; a fresh data folder each.
+    [Collection("engine")]
+    public class WelcomeScreenTests : IDisposable
+    {
+        readonly string dataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+
+        public WelcomeScreenTests() { Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir); }
+
+        public void Dispose() { Directory.Delete(dataDir, true); }
+
+        static string[] Shown(Stage stage) { return stage.Texts().Select(t => t.Value).ToArray(); }
+
+        [Fact]
+        public void ShowListsOnlyThePageInViewAndWhatTheGameSwitchedOn()
+        {
+            using (var stage = new Stage(TextWriter.Null))
+            {
+                Player.Back(stage);
+                string[] main = Shown(stage);
+                Assert.Contains("PLAY", main);
+                Assert.Empty(main.Intersect(new[] { "Pile of coins", "LEGENDARY", "Deutsch" }));
+                Assert.DoesNotContain(stage.Texts(), t => t.Key == "deckNameText" || t.Key == "unlockText");
+                // From the matchmaking panel the bottom bar slides back to main and shows the shop.
+                stage.Command("call PlayButtonController.PlayButtonClick");
+                stage.Run(1f);
+                stage.Command("call BottomPanelScript.Swap 0");
+                stage.Run(2f);
+                Assert.True(WelcomeScreenNavigation.Instance.IsOnMainMenuScreen());
+                Assert.Contains("Pile of coins", Shown(stage));
+                Assert.DoesNotContain("PLAY", Shown(stage));
+                Assert.True(GameObject.Find("slot0").GetComponent<BottomButtonSlotController>().isHighlighted);
+            }
+        }
+    }
+}
