@@ -40,5 +40,17 @@ namespace Game.Tests
                 Assert.True(GameObject.Find("slot0").GetComponent<BottomButtonSlotController>().isHighlighted);
             }
         }
+
+        [Fact]
+        public void ALockedWorldSaysWhatItNeeds()
+        {
+            var output = new StringWriter();
+            using (var stage = new Stage(output))
+            {
+                Player.Back(stage);
+                stage.Command("click Ocean");
+                Assert.EndsWith("clicked Ocean\n  FloatingText(Clone): Collect <color=yellow>12</color> more cards!\n", output.ToString().Replace("\r", ""));
+            }
+        }
     }
 }

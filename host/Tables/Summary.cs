@@ -11,7 +11,7 @@ namespace Host
     public sealed partial class Stage
     {
         static string[] SummaryRoots => new[] { "SummaryUIReferences", "SummaryInit", "ScoreController+Image", "SummaryUI", "SummaryScreenLoad",
-                "SummaryScreenSound", "SummarySceneCanvasFixer", "LoserCheer", "EnlargeRewardPopupController", "GoToWelcomeButtonController", "BlurUI" };
+                "SummaryScreenSound", "SummarySceneCanvasFixer", "LoserCheer", "EnlargeRewardPopupController", "GoToWelcomeButtonController", "BlurUI", "FloatingText" };
 
         // A reward shown on the summary: a prefab with its panel component, held by SummaryUI as a Transform.
         Transform Reward(string name, Type component) { return Prefab(name, component).transform; }

@@ -12,7 +12,7 @@ namespace Host
     {
         static string[] TutorialRoots => new[] { "TutorialUIReferences", "Tutorial", "TutorialController", "TutorialGameplay", "TutorialBot",
                 "TutorialBubble", "TutorialCanvasClickTracker", "GameplayController", "GridUI+GridGeneratorV2",
-                "TimerUI", "ScoreUI", "PlayersUI", "YourTurnUI", "GamePlaySceneLoad", "OnTouchDown", "BlurUI" };
+                "TimerUI", "ScoreUI", "PlayersUI", "YourTurnUI", "GamePlaySceneLoad", "OnTouchDown", "BlurUI", "FloatingText" };
 
         static readonly Dictionary<string, Func<Stage, Component, object>> TutorialTable = new Dictionary<string, Func<Stage, Component, object>>
         {

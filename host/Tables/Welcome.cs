@@ -20,7 +20,7 @@ namespace Host
                 "ChestPopupRewardController", "FirstChestPanelController", "AdditionalRewardPopupController",
                 "ProfilePanelUI", "AvatarController", "LeaderBoardsUI", "LeaderBoardController", "FriendController", "FriendsUI", "Login",
                 "FacebookConnectionPopup", "OpenFacebookPanel", "RateUsPopupManager", "LanguagesUI", "PlayButtonController", "SearchPanel",
-                "TutorialClickHere", "BoosterPurchasePopupUI", "BlurUI+Image+Animator" };
+                "TutorialClickHere", "BoosterPurchasePopupUI", "BlurUI+Image+Animator", "FloatingText" };
 
         // A prefab (asset): a root with the given components ("A+B"), and children made by `children` under it.
         GameObject Asset(string name, string components, Action<Transform> children = null)
@@ -122,6 +122,8 @@ namespace Host
             ["BottomUIBarController.slots"] = (s, o) => s.Many<BottomButtonSlotController>(o, "slot", 3),
             ["BottomButtonSlotController.elementController"] = (s, o) => s.Ui(o, "element", new[] { typeof(LayoutElement), typeof(LayoutElementController) }).GetComponent<LayoutElementController>(),
             ["BottomButtonSlotController.elementBackgroundController"] = (s, o) => s.Ui(o, "background", new[] { typeof(LayoutElement), typeof(LayoutElementController) }).GetComponent<LayoutElementController>(),
+            // Short rising texts (a locked world's needs, LEVEL UP!) show as FloatingText.
+            ["FloatingText.prefab"] = (s, o) => s.Prefab("FloatingText", typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>(),
             // Panel slides take 1/swapSpeed s.
             ["WelcomeScreenNavigation.swapSpeed"] = (s, o) => 3f,
             // Worlds: one page per world from WorldLoader.prefab (WrapperController, its wrapperContent the WorldComponent).
