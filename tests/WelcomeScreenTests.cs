@@ -52,5 +52,40 @@ namespace Game.Tests
                 Assert.EndsWith("clicked Ocean\n  FloatingText(Clone): Collect <color=yellow>12</color> more cards!\n", output.ToString().Replace("\r", ""));
             }
         }
+
+        [Fact]
+        public void ADeckCardOpensByClickAsItself()
+        {
+            using (var stage = new Stage(TextWriter.Null))
+            {
+                Player.Back(stage);
+                stage.Command("call BottomPanelScript.Swap 2");
+                stage.Command("click Level 1");
+                stage.Run(1f);
+                Assert.Equal("Card#1", Player.Text(stage, "cardName"));
+                UnityEngine.Object.FindObjectsOfType<CollectionDeckCard>()[1].GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                stage.Run(1f);
+                Assert.Equal("Card#2", Player.Text(stage, "cardName"));
+            }
+        }
+
+        [Fact]
+        public void AChosenLanguageStaysChosenOnTheNextStart()
+        {
+            using (var stage = new Stage(TextWriter.Null))
+            {
+                Player.Back(stage);
+                stage.Command("call MainButtonsWelcomeScene.OnSettingsButtonClicked");
+                stage.Command("click Deutsch");
+            }
+            using (var stage = new Stage(TextWriter.Null))
+            {
+                Player.Back(stage);
+                Assert.Equal("de", I2.Loc.LocalizationManager.CurrentLanguageCode);
+            }
+            // Another device (data folder) keeps its own.
+            Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(dataDir, "other"));
+            using (new Stage(TextWriter.Null)) Assert.Equal("en", I2.Loc.LocalizationManager.CurrentLanguageCode);
+        }
     }
 }

@@ -11,7 +11,7 @@ namespace Host
     public sealed partial class Stage
     {
         static string[] SummaryRoots => new[] { "SummaryUIReferences", "SummaryInit", "ScoreController+Image", "SummaryUI", "SummaryScreenLoad",
-                "SummaryScreenSound", "SummarySceneCanvasFixer", "LoserCheer", "EnlargeRewardPopupController", "GoToWelcomeButtonController", "BlurUI", "FloatingText" };
+                "SummaryScreenSound", "SummarySceneCanvasFixer", "LoserCheer", "EnlargeRewardPopupController", "GoToWelcomeButtonController+Button", "BlurUI", "FloatingText" };
 
         // A reward shown on the summary: a prefab with its panel component, held by SummaryUI as a Transform.
         Transform Reward(string name, Type component) { return Prefab(name, component).transform; }
@@ -48,7 +48,7 @@ namespace Host
             // Shown only when the rewards are in: the ad offer to enlarge them, then the OK button back to the welcome scene;
             // a cheer when there are none.
             ["EnlargeRewardPopupController.watchAdButtonText"] = (s, o) => Hidden(o, s.Tmp(o, "watchAdButtonText")),
-            ["GoToWelcomeButtonController.buttonText"] = (s, o) => Hidden(o, s.Tmp(o, "buttonText")),
+            ["GoToWelcomeButtonController.buttonText"] = (s, o) => Hidden(o, Wired(o, "GoToWelcomeScene", s.Tmp(o, "buttonText"))),
             ["LoserCheer.cheerText"] = (s, o) => Hidden(o, s.Tmp(o, "cheerText")),
             ["LoserCheer.cheerTexts"] = (s, o) => new[] { "So close!", "Next time!" },
         };

@@ -51,6 +51,23 @@ namespace Host
             return rect;
         }
 
+        // The owner's Button runs the owner's method: a listener wired in the inspector (kept in a prefab's clones).
+        static T Wired<T>(Component owner, string method, T value)
+        {
+            owner.GetComponent<Button>().onClick.AddPersistentListener(owner, method);
+            return value;
+        }
+
+        // The card popup's upgrade button (made once): UPGRADE and its cost on it; a tap runs UpgradeCard.
+        Transform UpgradeButton(Component popup)
+        {
+            Transform button = popup.transform.Find("UpgradeButton");
+            if (button != null) return button;
+            button = Ui(popup, "UpgradeButton", new[] { typeof(Button), typeof(CardUpgradeButtonController) });
+            button.GetComponent<Button>().onClick.AddPersistentListener(popup, "UpgradeCard");
+            return button;
+        }
+
         // The profile popup's panel (under ProfilePanelUI), made once, closed.
         Transform ProfilePanel()
         {
@@ -179,6 +196,7 @@ namespace Host
             // The languages list: a button per language.
             ["LanguagesUI.content"] = (s, o) => s.Ui(o, "content", new[] { typeof(VerticalLayoutGroup) }),
             ["LanguagesUI.languageButtonPrefab"] = (s, o) => s.Asset("LanguageButton", "Button+LanguageButton"),
+            ["LanguageButton.buttonText"] = (s, o) => Wired(o, "setGlobalLanguage", s.Text(o, "buttonText")),
             // Collection: UIBuilder's page (Page + CollectionUI) under the welcome canvas; its content sits in a scroll view with
             // PassThroughDragEvents (one Targets slot) whose child(0).child(0) is the content (ContentSizeFitter, VerticalLayoutGroup).
             ["UIBuilder.collectionPanelPrefab"] = (s, o) => s.Asset("CollectionPanel", "Page+CollectionUI"),
@@ -199,10 +217,14 @@ namespace Host
             ["CollectionUI.deckPrefab"] = (s, o) => s.Asset("Deck", "CollectionDeck"),
             ["CollectionDeck.cardsPanel"] = (s, o) => s.Ui(o, "cardsPanel", new[] { typeof(GridLayoutGroup) }),
             ["CollectionDeck.transitionDuration"] = (s, o) => 0.3f,
-            ["CollectionUI.deckCardPrefab"] = (s, o) => s.Asset("DeckCard", "CollectionDeckCard+Button+CanvasGroup"),
+            ["CollectionUI.deckCardPrefab"] = (s, o) => s.Asset("DeckCard", "Button+CollectionDeckCard+CanvasGroup"),
+            ["CollectionDeckCard.eventPass"] = (s, o) => Wired(o, "DisplayPopup", s.Ui(o, "eventPass", new[] { typeof(PassThroughDragEvents) }).GetComponent<PassThroughDragEvents>()),
             // A card's LEGENDARY shows only when it is maxed out.
             ["CollectionDeckCard.maxedOutText"] = (s, o) => Off(s.Text(o, "maxedOutText").transform).GetComponent<TextMeshProUGUI>(),
             ["CollectionUI.upgradePopupPrefab"] = (s, o) => s.Asset("UpgradePopup", "CardCollectionPopup"),
+            ["CardCollectionPopup.cardUpgradeButton"] = (s, o) => s.UpgradeButton(o).GetComponent<CardUpgradeButtonController>(),
+            ["CardCollectionPopup.buttonText"] = (s, o) => s.Text(s.UpgradeButton(o), "buttonText"),
+            ["CardUpgradeButtonController.button"] = (s, o) => o.GetComponent<Button>(),
         });
     }
 }

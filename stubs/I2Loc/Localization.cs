@@ -1,4 +1,4 @@
-// Stand-in for the I2 Localization library (I2.Loc): keeps the current language code and reads the game's language
+// Stand-in for the I2 Localization library (I2.Loc): keeps the current language code (in PlayerPrefs) and reads the game's language
 // source (I2Languages.csv beside the program: a Key column, then one column a language code); a term with no text in
 // the current language reads back null, so callers fall back to their own default text.
 using System;
@@ -9,7 +9,12 @@ namespace I2.Loc
 {
     public static class LocalizationManager
     {
-        public static string CurrentLanguageCode { get; set; } = "en";
+        // I2 keeps the chosen language in PlayerPrefs ("I2 Language"), so it stays chosen on the next start.
+        public static string CurrentLanguageCode
+        {
+            get { return UnityEngine.PlayerPrefs.GetString("I2 Language", "en"); }
+            set { UnityEngine.PlayerPrefs.SetString("I2 Language", value); }
+        }
 
         static Dictionary<string, string> source;
 
