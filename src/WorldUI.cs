@@ -39,12 +39,12 @@ public class WorldUI : MonoBehaviour
         this.currentPos += dir;
         this.currentPanel = this.worldPanels[currentPos];
 
-        if (this.currentPanel.GetComponent<WorldComponent>().isEnabled == true)
+        if (this.currentPanel.GetComponentInChildren<WorldComponent>().isEnabled == true)
         {
             if (WorldsManager.Instance.ChangeWorldPossible() == true)
             {
-                // The stored world is the model index plus one, e.g. index 2 is saved as 3.
-                PreferencesConfig.preferences.world = this.worldPanels[currentPos].GetComponent<WorldComponent>().GetModel().index + 1;
+                // The stored world is the model index, which is the world id.
+                PreferencesConfig.preferences.world = this.worldPanels[currentPos].GetComponentInChildren<WorldComponent>().GetModel().index;
             }
 
             this.playButton.gameObject.SetActive(true);

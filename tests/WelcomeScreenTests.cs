@@ -87,5 +87,48 @@ namespace Game.Tests
             Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(dataDir, "other"));
             using (new Stage(TextWriter.Null)) Assert.Equal("en", I2.Loc.LocalizationManager.CurrentLanguageCode);
         }
+
+        [Fact]
+        public void ANewPlayersPrivacyPopupOpensAndIsAcceptedWithTheToggleOn()
+        {
+            using (var stage = new Stage(TextWriter.Null))
+            {
+                Player.Back(stage);
+                Assert.Equal("Please read and accept our terms.", Player.Text(stage, "content"));
+                stage.Command("click AcceptButton");
+                Assert.False(PlayerPrefs.HasKey("privacy-accepted"));
+                stage.Command("click toggle");
+                stage.Command("click AcceptButton");
+                Assert.True(PlayerPrefs.HasKey("privacy-accepted"));
+                Assert.Null(Player.Text(stage, "content"));
+            }
+        }
+
+        [Fact]
+        public void TheWorldArrowsChooseTheWorldInView()
+        {
+            using (var stage = new Stage(TextWriter.Null))
+            {
+                Player.Back(stage);
+                stage.Command("call PlayButtonController.PlayButtonClick");
+                stage.Command("call WorldUI.Move 1");
+                stage.Run(1f);
+                stage.Command("call WorldUI.Move -1");
+                stage.Run(1f);
+                Assert.Equal(1, PreferencesConfig.preferences.world);
+            }
+        }
+
+        [Fact]
+        public void TheHeaderPlusGoesToTheShopsCoins()
+        {
+            using (var stage = new Stage(TextWriter.Null))
+            {
+                Player.Back(stage);
+                stage.Call("WelcomeHeaderController.FocusOnAddCurrencyClicked", new[] { "MEMORY COINS" });
+                stage.Command("call WelcomeHeaderController.SwapOnAddCurrencyClicked 0");
+                Assert.Contains("Pile of coins", Shown(stage));
+            }
+        }
     }
 }

@@ -15,7 +15,7 @@ namespace Host
         static string[] WelcomeRoots => new[] { "WelcomeUIReferences", "WelcomeSceneLoad", "WelcomeScreenNavigation", "WelcomePanelController",
                 "WelcomeHeaderController+InitializeGUI", "WelcomeSceneMaskController", "WorldLoader+WorldUI", "WorldPanelScroll", "MainButtonsWelcomeScene",
                 "BottomUIBarController", "BottomPanelScript", "InfoPanelController", "SettingsPanelUI", "UIBuilder+Canvas",
-                "ShopUI", "ShopContentScroller", "ShopController", "IAPController", "CurrencyPanel", "NotEnoughCoinsPanel",
+                "ShopUI", "ShopContentScroller+VerticalLayoutGroup", "ShopController", "IAPController", "CurrencyPanel", "NotEnoughCoinsPanel",
                 "NotEnoughDiamondsPanel", "RewardUI", "GiftBoxPopup",
                 "ChestPopupRewardController", "FirstChestPanelController", "AdditionalRewardPopupController",
                 "ProfilePanelUI", "AvatarController", "LeaderBoardsUI", "LeaderBoardController", "FriendController", "FriendsUI", "Login",
@@ -139,6 +139,25 @@ namespace Host
             ["BottomUIBarController.slots"] = (s, o) => s.Many<BottomButtonSlotController>(o, "slot", 3),
             ["BottomButtonSlotController.elementController"] = (s, o) => s.Ui(o, "element", new[] { typeof(LayoutElement), typeof(LayoutElementController) }).GetComponent<LayoutElementController>(),
             ["BottomButtonSlotController.elementBackgroundController"] = (s, o) => s.Ui(o, "background", new[] { typeof(LayoutElement), typeof(LayoutElementController) }).GetComponent<LayoutElementController>(),
+            // A new player's privacy popup (PrivacyPolicyChecker.prefab): its body shows once the config is read; accepting
+            // needs the toggle on.
+            ["PrivacyPolicyChecker.prefab"] = (s, o) => s.Prefab("PrivacyPolicyPopup", typeof(PrivacyPolicyPopup)),
+            ["PrivacyPolicyPopup.popupBody"] = (s, o) => Off(s.Part(o, "popupBody")).transform,
+            ["PrivacyPolicyPopup.title"] = (s, o) => s.Text(s.Part(o, "popupBody"), "title"),
+            ["PrivacyPolicyPopup.content"] = (s, o) => s.Text(s.Part(o, "popupBody"), "content"),
+            ["PrivacyPolicyPopup.toggle"] = (s, o) => s.Ui(s.Part(o, "popupBody"), "toggle", new[] { typeof(Toggle) }).GetComponent<Toggle>(),
+            ["PrivacyPolicyPopup.toggleDescription"] = (s, o) => s.Text(s.Part(o, "popupBody"), "toggleDescription"),
+            ["PrivacyPolicyPopup.acceptButton"] = (s, o) =>
+            {
+                Button accept = s.Ui(s.Part(o, "popupBody"), "AcceptButton", new[] { typeof(Button), typeof(Image) }).GetComponent<Button>();
+                accept.interactable = false;
+                accept.onClick.AddPersistentListener(o, "AcceptTerms");
+                return accept;
+            },
+            ["PrivacyPolicyPopup.acceptButtonImage"] = (s, o) => o.transform.Find("popupBody/AcceptButton").GetComponent<Image>(),
+            // A chest's gift card counts its cards up along a straight curve.
+            ["ChestCardComponent.progressBarUpdateMaxDuration"] = (s, o) => 1f,
+            ["ChestCardComponent.progressBarCurve"] = (s, o) => new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1)),
             // Short rising texts (a locked world's needs, LEVEL UP!) show as FloatingText.
             ["FloatingText.prefab"] = (s, o) => s.Prefab("FloatingText", typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>(),
             // Panel slides take 1/swapSpeed s.
