@@ -16,6 +16,7 @@ namespace Host
         // A reward shown on the summary: a prefab with its panel component, held by SummaryUI as a Transform.
         Transform Reward(string name, Type component) { return Prefab(name, component).transform; }
 
+        // The xp bar's level text, made once.
         TextMeshProUGUI LevelText()
         {
             Component bar = Object.FindObjectOfType<ScoreController>();

@@ -1,6 +1,6 @@
-// Stand-in for the I2 Localization library (I2.Loc): keeps the current language code (in PlayerPrefs) and reads the game's language
-// source (I2Languages.csv beside the program: a Key column, then one column a language code); a term with no text in
-// the current language reads back null, so callers fall back to their own default text.
+// Stand-in for the I2 Localization library (I2.Loc): keeps the current language code (in PlayerPrefs) and reads the
+// game's language source (I2Languages.csv beside the program: a Key column, then one column a language code); a term
+// with no text in the current language reads back null, so callers fall back to their own default text.
 using System;
 using System.Collections.Generic;
 using System.IO;
