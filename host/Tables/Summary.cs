@@ -1,6 +1,7 @@
 // Scene data of SummaryScene that code needs (see Stage.Table).
 using System;
 using System.Collections.Generic;
+using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
@@ -10,16 +11,27 @@ namespace Host
     public sealed partial class Stage
     {
         static string[] SummaryRoots => new[] { "SummaryUIReferences", "SummaryInit", "ScoreController+Image", "SummaryUI", "SummaryScreenLoad",
-                "SummaryScreenSound", "SummarySceneCanvasFixer", "LoserCheer", "EnlargeRewardPopupController", "GoToWelcomeButtonController", "BlurUI" };
+                "SummaryScreenSound", "SummarySceneCanvasFixer", "LoserCheer", "EnlargeRewardPopupController", "GoToWelcomeButtonController+Button", "BlurUI", "FloatingText" };
 
         // A reward shown on the summary: a prefab with its panel component, held by SummaryUI as a Transform.
         Transform Reward(string name, Type component) { return Prefab(name, component).transform; }
+
+        // The xp bar's level text, made once.
+        TextMeshProUGUI LevelText()
+        {
+            Component bar = Object.FindObjectOfType<ScoreController>();
+            Transform t = bar.transform.Find("levelText");
+            return t != null ? t.GetComponent<TextMeshProUGUI>() : Tmp(bar, "levelText");
+        }
 
         static readonly Dictionary<string, Func<Stage, Component, object>> SummaryTable = new Dictionary<string, Func<Stage, Component, object>>
         {
             // The xp bar is the ScoreController's Image; the blur animates.
             ["SummaryInit.progressBar"] = (s, o) => Object.FindObjectOfType<ScoreController>().transform,
             ["SummaryInit.blur"] = (s, o) => s.Ui(o, "blur", new[] { typeof(Animator) }),
+            // One level text, on the xp bar: the summary writes the level, the bar counts it up.
+            ["SummaryInit.levelText"] = (s, o) => s.LevelText(),
+            ["ScoreController.levelText"] = (s, o) => s.LevelText(),
             ["ScoreController.star"] = (s, o) => s.Ui(o, "star", new[] { typeof(Animator) }),
             // Each reward sits in an empty panel (Animator + Image) in a scrolling row.
             ["SummaryUI.content"] = (s, o) => s.Ui(o, "content", new[] { typeof(ScrollRect) }),
@@ -37,7 +49,7 @@ namespace Host
             // Shown only when the rewards are in: the ad offer to enlarge them, then the OK button back to the welcome scene;
             // a cheer when there are none.
             ["EnlargeRewardPopupController.watchAdButtonText"] = (s, o) => Hidden(o, s.Tmp(s.Wired(o, "watchAdButton", "OnEnlargeRewardButton"), "watchAdButtonText")),
-            ["GoToWelcomeButtonController.buttonText"] = (s, o) => Hidden(o, s.Tmp(o, "buttonText")),
+            ["GoToWelcomeButtonController.buttonText"] = (s, o) => Hidden(o, ButtonRuns(o, "GoToWelcomeScene", s.Tmp(o, "buttonText"))),
             ["LoserCheer.cheerText"] = (s, o) => Hidden(o, s.Tmp(o, "cheerText")),
             ["LoserCheer.cheerTexts"] = (s, o) => new[] { "So close!", "Next time!" },
         };

@@ -15,12 +15,12 @@ namespace Host
         static string[] WelcomeRoots => new[] { "WelcomeUIReferences", "WelcomeSceneLoad", "WelcomeScreenNavigation", "WelcomePanelController",
                 "WelcomeHeaderController+InitializeGUI", "WelcomeSceneMaskController", "WorldLoader+WorldUI", "WorldPanelScroll", "MainButtonsWelcomeScene",
                 "BottomUIBarController", "BottomPanelScript", "InfoPanelController", "SettingsPanelUI", "UIBuilder+Canvas",
-                "ShopUI", "ShopContentScroller", "ShopController", "IAPController", "CurrencyPanel", "NotEnoughCoinsPanel",
+                "ShopUI", "ShopContentScroller+VerticalLayoutGroup", "ShopController", "IAPController", "CurrencyPanel", "NotEnoughCoinsPanel",
                 "NotEnoughDiamondsPanel", "RewardUI", "GiftBoxPopup",
                 "ChestPopupRewardController", "FirstChestPanelController", "AdditionalRewardPopupController",
                 "ProfilePanelUI", "AvatarController", "LeaderBoardsUI", "LeaderBoardController", "FriendController", "FriendsUI", "Login",
                 "FacebookConnectionPopup", "OpenFacebookPanel", "RateUsPopupManager", "LanguagesUI", "PlayButtonController", "SearchPanel",
-                "TutorialClickHere", "BoosterPurchasePopupUI", "BlurUI+Image" };
+                "TutorialClickHere", "BoosterPurchasePopupUI", "BlurUI+Image+Animator", "FloatingText" };
 
         // A prefab (asset): a root with the given components ("A+B"), and children made by `children` under it.
         GameObject Asset(string name, string components, Action<Transform> children = null)
@@ -31,6 +31,41 @@ namespace Host
                 children?.Invoke(go.transform);
                 return go;
             });
+        }
+
+        // The scene's one PagedRect (made once, on the welcome canvas): page 1 the shop, page 2 the main page it starts
+        // on (UIBuilder adds the collection as page 3); a page change highlights its slot on the bottom bar.
+        PagedRect Paged()
+        {
+            PagedRect rect = Object.FindObjectOfType<PagedRect>();
+            if (rect != null) return rect;
+            rect = Ui(Object.FindObjectOfType<UIBuilder>(), "pagedRect", new[] { typeof(PagedRect) }).GetComponent<PagedRect>();
+            rect.DefaultPage = 2;
+            foreach (var (name, roots) in new[] { ("shopPage", new[] { "ShopContentScroller" }), ("mainPage", new[] { "RewardUI", "PlayButtonController" }) })
+            {
+                Transform page = Ui(rect, name, new[] { typeof(Page) });
+                foreach (string root in roots) ((Component)Object.FindObjectOfType(GameType(root))).transform.SetParent(page, false);
+                rect.Pages.Add(page.GetComponent<Page>());
+            }
+            rect.PageChangedEvent.AddPersistentListener(Object.FindObjectOfType<BottomUIBarController>(), "HighlightSlot");
+            return rect;
+        }
+
+        // The owner's Button runs the owner's method: a listener wired in the inspector (kept in a prefab's clones).
+        static T ButtonRuns<T>(Component owner, string method, T value)
+        {
+            owner.GetComponent<Button>().onClick.AddPersistentListener(owner, method);
+            return value;
+        }
+
+        // The card popup's upgrade button (made once): UPGRADE and its cost on it; a tap runs UpgradeCard.
+        Transform UpgradeButton(Component popup)
+        {
+            Transform button = popup.transform.Find("UpgradeButton");
+            if (button != null) return button;
+            button = Ui(popup, "UpgradeButton", new[] { typeof(Button), typeof(CardUpgradeButtonController) });
+            button.GetComponent<Button>().onClick.AddPersistentListener(popup, "UpgradeCard");
+            return button;
         }
 
         // The profile popup's panel (under ProfilePanelUI), made once, closed.
@@ -96,6 +131,35 @@ namespace Host
             // Persistent AudioMgr: both pools hold sources (code reads [0]).
             ["AudioMgr.musicSources"] = (s, o) => s.Many<AudioSource>(o, "music", 2),
             ["AudioMgr.sfxSources"] = (s, o) => s.Many<AudioSource>(o, "sfx", 4),
+            // One PagedRect for the pages; the collection page goes into it; a bottom bar slot per page.
+            ["WelcomeUIReferences.pagedRect"] = (s, o) => s.Paged(),
+            ["UIBuilder.pagedRect"] = (s, o) => s.Paged(),
+            ["UIBuilder.scrollPanelsParent"] = (s, o) => s.Paged().transform,
+            ["WelcomeScreenNavigation.bottomScroll"] = (s, o) => s.Paged(),
+            ["BottomUIBarController.slots"] = (s, o) => s.Many<BottomButtonSlotController>(o, "slot", 3),
+            ["BottomButtonSlotController.elementController"] = (s, o) => s.Ui(o, "element", new[] { typeof(LayoutElement), typeof(LayoutElementController) }).GetComponent<LayoutElementController>(),
+            ["BottomButtonSlotController.elementBackgroundController"] = (s, o) => s.Ui(o, "background", new[] { typeof(LayoutElement), typeof(LayoutElementController) }).GetComponent<LayoutElementController>(),
+            // A new player's privacy popup (PrivacyPolicyChecker.prefab): its body shows once the config is read; accepting
+            // needs the toggle on.
+            ["PrivacyPolicyChecker.prefab"] = (s, o) => s.Prefab("PrivacyPolicyPopup", typeof(PrivacyPolicyPopup)),
+            ["PrivacyPolicyPopup.popupBody"] = (s, o) => Off(s.Part(o, "popupBody")).transform,
+            ["PrivacyPolicyPopup.title"] = (s, o) => s.Text(s.Part(o, "popupBody"), "title"),
+            ["PrivacyPolicyPopup.content"] = (s, o) => s.Text(s.Part(o, "popupBody"), "content"),
+            ["PrivacyPolicyPopup.toggle"] = (s, o) => s.Ui(s.Part(o, "popupBody"), "toggle", new[] { typeof(Toggle) }).GetComponent<Toggle>(),
+            ["PrivacyPolicyPopup.toggleDescription"] = (s, o) => s.Text(s.Part(o, "popupBody"), "toggleDescription"),
+            ["PrivacyPolicyPopup.acceptButton"] = (s, o) =>
+            {
+                Button accept = s.Ui(s.Part(o, "popupBody"), "AcceptButton", new[] { typeof(Button), typeof(Image) }).GetComponent<Button>();
+                accept.interactable = false;
+                accept.onClick.AddPersistentListener(o, "AcceptTerms");
+                return accept;
+            },
+            ["PrivacyPolicyPopup.acceptButtonImage"] = (s, o) => o.transform.Find("popupBody/AcceptButton").GetComponent<Image>(),
+            // A chest's gift card counts its cards up along a straight curve.
+            ["ChestCardComponent.progressBarUpdateMaxDuration"] = (s, o) => 1f,
+            ["ChestCardComponent.progressBarCurve"] = (s, o) => new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1)),
+            // Short rising texts (a locked world's needs, LEVEL UP!) show as FloatingText.
+            ["FloatingText.prefab"] = (s, o) => s.Prefab("FloatingText", typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>(),
             // Panel slides take 1/swapSpeed s.
             ["WelcomeScreenNavigation.swapSpeed"] = (s, o) => 3f,
             // Worlds: one page per world from WorldLoader.prefab (WrapperController, its wrapperContent the WorldComponent).
@@ -104,6 +168,14 @@ namespace Host
             ["WrapperController.wrapperContent"] = (s, o) => s.Ui(o, "WorldButton", new[] { typeof(Button), typeof(WorldComponent) }).gameObject,
             ["WorldComponent.wrapperAnimator"] = (s, o) => o.transform.parent.GetComponent<Animator>(),
             ["WorldComponent.bonusAmount"] = (s, o) => new[] { "50", "1", "5" },
+            // Shown only as the game switches them on: a world's fee and prize once unlocked, its unlock note by its clip.
+            ["WorldComponent.feeText"] = (s, o) => s.Text(Off(s.Part(o, "feePanel")).transform, "feeText"),
+            ["WorldComponent.rewardText"] = (s, o) => s.Text(Off(s.Part(o, "prizePanel")).transform, "rewardText"),
+            ["WorldComponent.entryFeeText"] = (s, o) => s.Text(s.Part(o, "feePanel"), "entryFeeText"),
+            ["WorldComponent.prizeText"] = (s, o) => s.Text(s.Part(o, "prizePanel"), "prizeText"),
+            ["WorldComponent.feePanel"] = (s, o) => s.Part(o, "feePanel"),
+            ["WorldComponent.prizePanel"] = (s, o) => s.Part(o, "prizePanel"),
+            ["WorldComponent.unlockText"] = (s, o) => Off(s.Text(o, "unlockText").transform).GetComponent<TextMeshProUGUI>(),
             ["WorldComponent.eventPass"] = (s, o) => s.Ui(o, "eventPass", new[] { typeof(PassThroughDragEvents) }).GetComponent<PassThroughDragEvents>(),
             ["WorldPanelScroll.canvas"] = (s, o) => s.Ui(o, "canvas", new[] { typeof(Canvas), typeof(CanvasScaler) }),
             ["WorldPanelScroll.content"] = (s, o) => s.Ui(o, "content", new[] { typeof(ScrollRect) }),
@@ -130,6 +202,8 @@ namespace Host
             ["Friend.namePanel"] = (s, o) => s.Ui(o, "friendName", new[] { typeof(Text) }),
             ["Friend.levelPanel"] = (s, o) => s.Ui(o, "friendLevel", new[] { typeof(Text) }),
             // Settings (closed until opened): each sound toggle has its own Toggle and icon.
+            // The languages list sits in the settings panel.
+            ["SettingsPanelUI.laguageTitleText"] = (s, o) => { Object.FindObjectOfType<LanguagesUI>().transform.SetParent(o.transform, false); return s.Text(o, "laguageTitleText"); },
             ["SettingsPanelUI.helpshiftButton"] = (s, o) => Hide(o, s.Ui(o, "helpshiftButton", new[] { typeof(Button) }).gameObject),
             ["SettingsPanelUI.musicToggle"] = (s, o) => s.Ui(o, "musicToggle", new[] { typeof(ToggleUI) }).GetComponent<ToggleUI>(),
             ["SettingsPanelUI.sfxToggle"] = (s, o) => s.Ui(o, "sfxToggle", new[] { typeof(ToggleUI) }).GetComponent<ToggleUI>(),
@@ -148,6 +222,7 @@ namespace Host
             // The languages list: a button per language.
             ["LanguagesUI.content"] = (s, o) => s.Ui(o, "content", new[] { typeof(VerticalLayoutGroup) }),
             ["LanguagesUI.languageButtonPrefab"] = (s, o) => s.Asset("LanguageButton", "Button+LanguageButton"),
+            ["LanguageButton.buttonText"] = (s, o) => ButtonRuns(o, "setGlobalLanguage", s.Text(o, "buttonText")),
             // Collection: UIBuilder's page (Page + CollectionUI) under the welcome canvas; its content sits in a scroll view with
             // PassThroughDragEvents (one Targets slot) whose child(0).child(0) is the content (ContentSizeFitter, VerticalLayoutGroup).
             ["UIBuilder.collectionPanelPrefab"] = (s, o) => s.Asset("CollectionPanel", "Page+CollectionUI"),
@@ -168,8 +243,14 @@ namespace Host
             ["CollectionUI.deckPrefab"] = (s, o) => s.Asset("Deck", "CollectionDeck"),
             ["CollectionDeck.cardsPanel"] = (s, o) => s.Ui(o, "cardsPanel", new[] { typeof(GridLayoutGroup) }),
             ["CollectionDeck.transitionDuration"] = (s, o) => 0.3f,
-            ["CollectionUI.deckCardPrefab"] = (s, o) => s.Asset("DeckCard", "CollectionDeckCard+Button+CanvasGroup"),
+            ["CollectionUI.deckCardPrefab"] = (s, o) => s.Asset("DeckCard", "Button+CollectionDeckCard+CanvasGroup"),
+            ["CollectionDeckCard.eventPass"] = (s, o) => ButtonRuns(o, "DisplayPopup", s.Ui(o, "eventPass", new[] { typeof(PassThroughDragEvents) }).GetComponent<PassThroughDragEvents>()),
+            // A card's LEGENDARY shows only when it is maxed out.
+            ["CollectionDeckCard.maxedOutText"] = (s, o) => Off(s.Text(o, "maxedOutText").transform).GetComponent<TextMeshProUGUI>(),
             ["CollectionUI.upgradePopupPrefab"] = (s, o) => s.Asset("UpgradePopup", "CardCollectionPopup"),
+            ["CardCollectionPopup.cardUpgradeButton"] = (s, o) => s.UpgradeButton(o).GetComponent<CardUpgradeButtonController>(),
+            ["CardCollectionPopup.buttonText"] = (s, o) => s.Text(s.UpgradeButton(o), "buttonText"),
+            ["CardUpgradeButtonController.button"] = (s, o) => o.GetComponent<Button>(),
         });
     }
 }
