@@ -29,6 +29,7 @@ namespace Game.Tests
             using (var stage = new Stage(TextWriter.Null))
             {
                 string id = Player.Back(stage);
+                stage.Command("call BottomPanelScript.Swap 0");
                 Assert.Equal("Get Free Diamonds!", Player.Text(stage, "getFreeDiamondsText"));
                 Assert.True(Player.Tap(stage, "Watch AD"));
                 stage.Run(2f);
