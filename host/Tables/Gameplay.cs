@@ -27,6 +27,15 @@ namespace Host
             return go;
         }
 
+        // The chat panel, made once and closed, and the chat button wired in the scene to ChatUI.Show.
+        Transform ChatPanel(Component chat)
+        {
+            Transform panel = chat.transform.Find("chatPanel");
+            if (panel != null) return panel;
+            ButtonPart(chat, "chatButton").onClick.AddPersistentListener(chat, "Show");
+            return Off(Ui(chat, "chatPanel", new Type[0])).transform;
+        }
+
         // An Animator whose controller holds the named clips (1 s each), for code that reads clip lengths.
         static Transform Clips(Transform t, params string[] clips)
         {
@@ -56,6 +65,10 @@ namespace Host
             // Chat options: an emoji (EmojiComponent + Button) and a text line (ChatTextComponent + Button).
             ["ChatUI.emojiPrefab"] = (s, o) => s.Prefab("Emoji", typeof(EmojiComponent), typeof(Button)).transform,
             ["ChatUI.textPrefab"] = (s, o) => s.Prefab("ChatText", typeof(ChatTextComponent), typeof(Button)).transform,
+            // The chat panel (its text and emote options) is closed until the chat button opens it.
+            ["ChatUI.textPanel"] = (s, o) => s.Part(s.ChatPanel(o), "textPanel"),
+            ["ChatUI.emojiPanel"] = (s, o) => s.Part(s.ChatPanel(o), "emojiPanel"),
+            ["ChatUI.chatPanel"] = (s, o) => s.ChatPanel(o),
             // Each player's chat bubble (an Animator revealing it), hidden until a message comes, holds its text and emote.
             ["ChatUI.p1Bubble"] = (s, o) => { Transform t = s.Ui(o, "p1Bubble", new[] { typeof(Animator) }); return Hidden(t, t); },
             ["ChatUI.p2Bubble"] = (s, o) => { Transform t = s.Ui(o, "p2Bubble", new[] { typeof(Animator) }); return Hidden(t, t); },
