@@ -69,6 +69,7 @@ namespace Game.Tests
         public void AChatMessageReachesItsBubbleAndTheOpponentAnswersNowAndThen()
         {
             StartMatch();
+            stage.Command("click chatButton");
             stage.Command("click Good luck!");
             Until(() => Chat.p1Bubble.gameObject.activeSelf && Chat.p1Text.text == "Good luck!", "the player's bubble");
             for (int i = 0; i < 30 && !Chat.p2Bubble.gameObject.activeSelf; i++)
