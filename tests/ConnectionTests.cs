@@ -74,9 +74,9 @@ namespace Game.Tests
             Until(() => Chat.p1Bubble.gameObject.activeSelf && Chat.p1Text.text == "Good luck!", "the player's bubble");
             for (int i = 0; i < 30 && !Chat.p2Bubble.gameObject.activeSelf; i++)
             {
+                stage.Command("click chatButton");
                 stage.Command("click Nice!");
-                Thread.Sleep(700);
-                stage.Run(0.2f);
+                stage.Run(1f);
             }
             Assert.True(Chat.p2Bubble.gameObject.activeSelf, "the opponent's bubble");
             Assert.True(Chat.p2Text.text != "" || Chat.p2Img.GetComponent<UnityEngine.UI.Image>().sprite != null);
