@@ -1,8 +1,6 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using Host;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -15,14 +13,8 @@ namespace Game.Tests
     // Rewarded ads grant their rewards through the server's ad reward request, and the game shows them; a fresh data
     // folder each.
     [Collection("engine")]
-    public class AdRewardTests : IDisposable
+    public class AdRewardTests : Play
     {
-        readonly string dataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
-
-        public AdRewardTests() { Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir); }
-
-        public void Dispose() { Directory.Delete(dataDir, true); }
-
         [Fact]
         public void FreeDiamondsFromTheShopsAdSegmentThenItsCooldown()
         {
@@ -95,11 +87,7 @@ namespace Game.Tests
         {
             using (var stage = new Stage(TextWriter.Null))
             {
-                string id = Player.Back(stage, key => stage.Server.GiveVictoryChest(key));
-                Player.Click(stage, "GiftBox2");
-                Player.Click(stage, "OpenBoxButton");
-                stage.Run(2f);
-                Player.Click(stage, "GiftBox2");
+                string id = VictoryBoxUnlocking(stage);
                 Player.Click(stage, "OpenBoxButton");
                 stage.Run(2f);
                 OpenChest(stage);
@@ -148,33 +136,13 @@ namespace Game.Tests
             {
                 int b = Array.IndexOf(cards, cards[a], a + 1);
                 if (b < 0 || cards.Take(a).Contains(cards[a])) continue;
-                Until(stage, () => GameplayModel.Instance.canTap && MainConfig.Instance.gameplayConf.gameplayState == GameplayState.PlayerTurn
-                    && GameplayModel.Instance.numberOfCardsCurrentlyRevealed == 0 && !GameplayUIReferences.Instance.gridUI.ActiveRunningAnimations(), "the turn");
+                Until(stage, () => MyTurn, "the turn");
                 Input.SimulatePress(GameplayUIReferences.Instance.gridUI.GetGrid()[a]);
                 Until(stage, () => GameplayModel.Instance.lastCardResult != null && GameplayModel.Instance.lastCardResult.index == a, "card " + a);
                 Input.SimulatePress(GameplayUIReferences.Instance.gridUI.GetGrid()[b]);
                 Until(stage, () => LastTurnResult.turnResult != null && LastTurnResult.turnResult.cards.secondCard?.index == b, "pair " + a);
             }
             Until(stage, () => SceneManager.GetActiveScene().name == "SummaryScene", "the summary");
-        }
-
-        // The server's timers run on real time: frames run until the condition holds or real seconds pass.
-        static void Until(Stage stage, Func<bool> condition, string what)
-        {
-            var clock = Stopwatch.StartNew();
-            while (!condition())
-            {
-                Assert.True(clock.Elapsed.TotalSeconds < 20, "waited for " + what);
-                stage.Run(0.1f);
-                Thread.Sleep(5);
-            }
-        }
-
-        static void OpenChest(Stage stage)
-        {
-            for (int i = 0; i < 12 && WelcomeUIReferences.Instance.chestPopupRewardController.gameObject.activeSelf; i++)
-                stage.Call("ChestPopupRewardController.OnChestClicked", new string[0]);
-            stage.Run(2f);
         }
     }
 }

@@ -1,23 +1,12 @@
-using System;
-using System.IO;
-using System.Linq;
 using Host;
-using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
     // The boot job through the host's scene building and the game's own code, on a fresh data folder each.
     [Collection("engine")]
-    public class BootTests : IDisposable
+    public class BootTests : Play
     {
-        readonly string dataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
-        readonly StringWriter output = new StringWriter();
-
-        public BootTests() { Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir); }
-
-        public void Dispose() { Directory.Delete(dataDir, true); }
-
         [Fact]
         public void NewPlayerBootsIntoTheTutorial()
         {

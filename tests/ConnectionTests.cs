@@ -1,6 +1,3 @@
-using System;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Threading;
@@ -15,45 +12,14 @@ namespace Game.Tests
     // Chat and connection trouble in a match, through the host and the game's own code. The server's timers run on real
     // time, so waits run frames until a condition holds or real seconds pass.
     [Collection("engine")]
-    public class ConnectionTests : IDisposable
+    public class ConnectionTests : Play
     {
-        readonly string dataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
-        readonly StringWriter output = new StringWriter();
-        Stage stage;
-        string id;
-
-        public ConnectionTests() { Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir); }
-
-        public void Dispose()
-        {
-            stage?.Dispose();
-            Directory.Delete(dataDir, true);
-        }
-
-        void Until(Func<bool> condition, string what, double seconds = 20)
-        {
-            var clock = Stopwatch.StartNew();
-            while (!condition())
-            {
-                Assert.True(clock.Elapsed.TotalSeconds < seconds, "waited for " + what + "\n" + output);
-                stage.Run(0.1f);
-                Thread.Sleep(5);
-            }
-        }
-
-        static bool Active<T>() where T : Component { return UnityEngine.Object.FindObjectOfType<T>() != null; }
-
         static ChatUI Chat { get { return UnityEngine.Object.FindObjectOfType<ChatUI>(); } }
 
         // A returning player finds the opponent, closes the booster tutorial and starts the match; on to the first turn.
         void StartMatch()
         {
-            stage = new Stage(output);
-            id = (string)WelcomeTests.ReturningPlayer(stage)["id"];
-            stage.Command("call PlayButtonController.PlayButtonClick");
-            stage.Command("click WorldButton");
-            Until(Active<TutorialBoosterUI>, "the booster tutorial");
-            stage.Command("call TutorialBoosterUI.CloseTutorialWindow");
+            Search();
             Until(Active<StartButtonController>, "the Start button");
             stage.Command("call StartButtonController.OnStartButtonClicked");
             Until(() => GameplayModel.Instance.canTap, "the player's turn");

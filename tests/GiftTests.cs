@@ -9,22 +9,8 @@ namespace Game.Tests
 {
     // WelcomeScene's gift boxes (tutorial, daily, a victory box on its timer) and the ad speed-up; a fresh data folder each.
     [Collection("engine")]
-    public class GiftTests : IDisposable
+    public class GiftTests : Play
     {
-        readonly string dataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
-
-        public GiftTests() { Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir); }
-
-        public void Dispose() { Directory.Delete(dataDir, true); }
-
-        // Each click on the open chest shows the next gift; the click after the last closes it.
-        static void OpenChest(Stage stage)
-        {
-            for (int i = 0; i < 12 && WelcomeUIReferences.Instance.chestPopupRewardController.gameObject.activeSelf; i++)
-                stage.Call("ChestPopupRewardController.OnChestClicked", new string[0]);
-            stage.Run(2f);
-        }
-
         [Fact]
         public void TheTutorialBoxOpensAtOnceAndGivesItsGifts()
         {
@@ -91,11 +77,7 @@ namespace Game.Tests
         {
             using (var stage = new Stage(TextWriter.Null))
             {
-                string id = Player.Back(stage, key => stage.Server.GiveVictoryChest(key));
-                Player.Click(stage, "GiftBox2");
-                Player.Click(stage, "OpenBoxButton");
-                stage.Run(2f);
-                Player.Click(stage, "GiftBox2");
+                string id = VictoryBoxUnlocking(stage);
                 Assert.Equal("3", Player.Text(stage, "priceText"));
                 Player.Click(stage, "OpenBoxButton");
                 stage.Run(2f);
@@ -111,11 +93,7 @@ namespace Game.Tests
         {
             using (var stage = new Stage(TextWriter.Null))
             {
-                string id = Player.Back(stage, key => stage.Server.GiveVictoryChest(key));
-                Player.Click(stage, "GiftBox2");
-                Player.Click(stage, "OpenBoxButton");
-                stage.Run(2f);
-                Player.Click(stage, "GiftBox2");
+                string id = VictoryBoxUnlocking(stage);
                 Assert.Equal("Speed-up", Player.Text(stage, "adsSpeedUpButtonText"));
                 stage.Call("GiftBoxPopup.OnSpeedupButtonClick", new string[0]);
                 stage.Run(3f);

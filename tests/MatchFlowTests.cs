@@ -1,7 +1,5 @@
 using System;
-using System.IO;
 using System.Linq;
-using Host;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -11,21 +9,8 @@ namespace Game.Tests
     // The match as a person plays it from the host (issue 10): a second match in one run, scores on screen, the player's
     // own freeze, the opponent's booster. The player knows the board (the server's dealt cards).
     [Collection("engine")]
-    public class MatchFlowTests : IDisposable
+    public class MatchFlowTests : Play
     {
-        readonly string dataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
-        readonly StringWriter output = new StringWriter();
-        Stage stage;
-        string id;
-
-        public MatchFlowTests() { Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir); }
-
-        public void Dispose()
-        {
-            stage?.Dispose();
-            Directory.Delete(dataDir, true);
-        }
-
         // Runs game time until the condition holds (at most the given game seconds).
         void Until(Func<bool> condition, string what, float seconds = 60f)
         {
@@ -33,17 +18,6 @@ namespace Game.Tests
             {
                 Assert.True(t < seconds, "waited for " + what + "\n" + output);
                 stage.Run(0.1f);
-            }
-        }
-
-        string Text(string name) { return stage.Texts().Where(t => t.Key == name).Select(t => t.Value).FirstOrDefault(); }
-
-        static bool MyTurn
-        {
-            get
-            {
-                return GameplayModel.Instance.canTap && MainConfig.Instance.gameplayConf.gameplayState == GameplayState.PlayerTurn
-                    && GameplayModel.Instance.numberOfCardsCurrentlyRevealed == 0 && !GameplayUIReferences.Instance.gridUI.ActiveRunningAnimations();
             }
         }
 
@@ -61,12 +35,6 @@ namespace Game.Tests
             return cards;
         }
 
-        void Start()
-        {
-            stage = new Stage(output);
-            id = (string)WelcomeTests.ReturningPlayer(stage)["id"];
-        }
-
         // One turn of the player's: two taps by tile name, then the server's judgement.
         void Turn(int a, int b)
         {
@@ -74,12 +42,6 @@ namespace Game.Tests
             stage.Command("click Tile" + a);
             stage.Command("click Tile" + b);
             Until(() => LastTurnResult.turnResult?.cards.secondCard?.index == b, "the turn of " + a + "," + b);
-        }
-
-        static int[] Pair(int[] cards, params int[] taken)
-        {
-            int a = Enumerable.Range(0, cards.Length).First(i => !taken.Contains(i));
-            return new[] { a, Enumerable.Range(a + 1, cards.Length - a - 1).First(i => cards[i] == cards[a]) };
         }
 
         [Fact]

@@ -1,9 +1,5 @@
 using System;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
-using System.Threading;
-using Host;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -15,58 +11,15 @@ namespace Game.Tests
     // Waits here run frames until a condition holds or real seconds pass.
     // The player knows the board (the server's dealt cards), as one who remembers every card would.
     [Collection("engine")]
-    public class MatchTests : IDisposable
+    public class MatchTests : Play
     {
-        readonly string dataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
-        readonly StringWriter output = new StringWriter();
-        Stage stage;
-        string id;
-
-        public MatchTests() { Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir); }
-
-        public void Dispose()
-        {
-            stage?.Dispose();
-            Directory.Delete(dataDir, true);
-        }
-
-        void Until(Func<bool> condition, string what, double seconds = 20)
-        {
-            var clock = Stopwatch.StartNew();
-            while (!condition())
-            {
-                Assert.True(clock.Elapsed.TotalSeconds < seconds, "waited for " + what + "\n" + output);
-                stage.Run(0.1f);
-                Thread.Sleep(5);
-            }
-        }
-
-        static bool Active<T>() where T : Component { return UnityEngine.Object.FindObjectOfType<T>() != null; }
-
         static GameObject[] Grid { get { return GameplayUIReferences.Instance.gridUI.GetGrid(); } }
-
-        static bool MyTurn
-        {
-            get
-            {
-                return GameplayModel.Instance.canTap && MainConfig.Instance.gameplayConf.gameplayState == GameplayState.PlayerTurn
-                    && GameplayModel.Instance.numberOfCardsCurrentlyRevealed == 0 && !GameplayUIReferences.Instance.gridUI.ActiveRunningAnimations();
-            }
-        }
-
-        string Text(string name) { return stage.Texts().Where(t => t.Key == name).Select(t => t.Value).FirstOrDefault(); }
 
         // A returning player taps Play and the first world, closes the booster tutorial a first match opens with, picks
         // the given boosters while the opponent is found, and taps Start; returns the dealt cards.
         int[] StartMatch(params BoosterType[] boosters)
         {
-            stage = new Stage(output);
-            id = (string)WelcomeTests.ReturningPlayer(stage)["id"];
-            stage.Command("call PlayButtonController.PlayButtonClick");
-            stage.Run(1f);
-            stage.Command("click WorldButton");
-            Until(Active<TutorialBoosterUI>, "the booster tutorial");
-            stage.Command("call TutorialBoosterUI.CloseTutorialWindow");
+            Search();
             Until(() => Active<StartButtonController>() && Text("p2Name") == "Charlie", "an opponent and the Start button");
             foreach (BoosterType type in boosters)
                 GameplayUIReferences.Instance.boosterSelectionUI.boosterSelectionPanel.GetBoosterOFType(type).GetComponentInChildren<Button>().onClick.Invoke();
@@ -90,12 +43,6 @@ namespace Game.Tests
             Until(() => GameplayModel.Instance.lastCardResult != null && GameplayModel.Instance.lastCardResult.index == a, "card " + a);
             Tap(b);
             Until(() => LastTurnResult.turnResult != null && LastTurnResult.turnResult.cards.secondCard?.index == b, "the turn of " + a + "," + b);
-        }
-
-        static int[] Pair(int[] cards, params int[] taken)
-        {
-            int a = Enumerable.Range(0, cards.Length).First(i => !taken.Contains(i));
-            return new[] { a, Enumerable.Range(a + 1, cards.Length - a - 1).First(i => cards[i] == cards[a]) };
         }
 
         [Fact]

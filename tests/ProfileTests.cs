@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using Host;
 using Newtonsoft.Json.Linq;
-using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -11,15 +10,8 @@ namespace Game.Tests
     // Issue 14's profile jobs (name, friends, Facebook, pause) through the host and the game's own code; a fresh data
     // folder each.
     [Collection("engine")]
-    public class ProfileTests : IDisposable
+    public class ProfileTests : Play
     {
-        readonly string dataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
-        readonly StringWriter output = new StringWriter();
-
-        public ProfileTests() { Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir); }
-
-        public void Dispose() { Directory.Delete(dataDir, true); }
-
         [Fact]
         public void TheHeaderShowsThePlayersNameAndTheFacebookNameAfterAConnect()
         {

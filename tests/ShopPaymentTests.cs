@@ -12,14 +12,8 @@ namespace Game.Tests
     // Store payments checked by the server, the starter pack, the random cards offer, card levels and gift cards; a
     // player back after the tutorial (ShopTests' Player), a fresh data folder each.
     [Collection("engine")]
-    public class ShopPaymentTests : IDisposable
+    public class ShopPaymentTests : Play
     {
-        readonly string dataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
-
-        public ShopPaymentTests() { Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir); }
-
-        public void Dispose() { Directory.Delete(dataDir, true); }
-
         [Fact]
         public void AStorePurchasePaidThroughTheStoreGivesItsItemOnce()
         {
@@ -98,11 +92,7 @@ namespace Game.Tests
         {
             using (var stage = new Stage(TextWriter.Null))
             {
-                Player.Back(stage, key => stage.Server.GiveVictoryChest(key));
-                Player.Click(stage, "GiftBox2");
-                Player.Click(stage, "OpenBoxButton");
-                stage.Run(2f);
-                Player.Click(stage, "GiftBox2");
+                VictoryBoxUnlocking(stage);
                 Player.Click(stage, "OpenBoxButton");
                 stage.Run(2f);
                 var cards = new System.Collections.Generic.List<string>();
@@ -120,11 +110,6 @@ namespace Game.Tests
         static string Shown(UnityEngine.Component owner, string name)
         {
             return owner.GetComponentsInChildren<TMPro.TMP_Text>().FirstOrDefault(t => t.name == name)?.text;
-        }
-
-        static T Field<T>(object o, string name)
-        {
-            return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
         }
     }
 }

@@ -6,7 +6,6 @@ using System.Text;
 using Host;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
-using UnityEngine.Purchasing;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -14,14 +13,8 @@ namespace Game.Tests
 {
     // WelcomeScene's shop and card upgrade, for a player back after the tutorial; a fresh data folder each.
     [Collection("engine")]
-    public class ShopTests : IDisposable
+    public class ShopTests : Play
     {
-        readonly string dataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
-
-        public ShopTests() { Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir); }
-
-        public void Dispose() { Directory.Delete(dataDir, true); }
-
         [Fact]
         public void BuyingCoinsWithDiamondsPaysAndShowsTheNewTotals()
         {
@@ -90,11 +83,6 @@ namespace Game.Tests
                 Assert.Equal("405", Player.Text(stage, "coins"));
                 Assert.Equal("UPGRADE 150", Player.Text(stage, "buttonText", "UPGRADE"));
             }
-        }
-
-        static T Field<T>(object o, string name)
-        {
-            return (T)o.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(o);
         }
     }
 

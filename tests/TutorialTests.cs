@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using System.Net.Http;
 using Host;
@@ -12,16 +10,8 @@ namespace Game.Tests
     // The tutorial as a new player plays it, through the host and the game's own code, on a fresh data folder each.
     // Boards: first 0:1 1:2 2:2 3:1; after Start 0:3 1:1 2:5 3:2 4:2 5:0 6:4 7:0 8:4 9:5 10:3 11:1 (Tutorial.cs).
     [Collection("engine")]
-    public class TutorialTests : IDisposable
+    public class TutorialTests : Play
     {
-        readonly string dataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
-        readonly StringWriter output = new StringWriter();
-
-        // The game's statics outlive a Stage: no boot in this process may take another test's player for its own.
-        public TutorialTests() { Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir); }
-
-        public void Dispose() { Directory.Delete(dataDir, true); }
-
         // "tap TileN" taps a tile of the board on screen; other lines are host commands.
         static void Play(Stage stage, string commands)
         {

@@ -9,14 +9,8 @@ namespace Game.Tests
 {
     // WelcomeScene as a person sees it: what is on screen and what a tap reaches; a fresh data folder each.
     [Collection("engine")]
-    public class WelcomeScreenTests : IDisposable
+    public class WelcomeScreenTests : Play
     {
-        readonly string dataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
-
-        public WelcomeScreenTests() { Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir); }
-
-        public void Dispose() { Directory.Delete(dataDir, true); }
-
         static string[] Shown(Stage stage) { return stage.Texts().Select(t => t.Value).ToArray(); }
 
         [Fact]

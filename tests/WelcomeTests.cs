@@ -1,8 +1,5 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Net.Http;
-using System.Text;
 using Host;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -15,22 +12,8 @@ namespace Game.Tests
     // WelcomeScene's jobs for a player who finished the tutorial, through the host and the game's own code; a fresh data
     // folder each.
     [Collection("engine")]
-    public class WelcomeTests : IDisposable
+    public class WelcomeTests : Play
     {
-        readonly string dataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
-        readonly StringWriter output = new StringWriter();
-        static readonly HttpClient http = new HttpClient();
-
-        public WelcomeTests()
-        {
-            Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
-        }
-
-        public void Dispose()
-        {
-            Directory.Delete(dataDir, true);
-        }
-
         // A player who finished the tutorial, made through the server's routes as the client makes one (POST profile,
         // tutorial complete) under the identity the Cognito stand-in keeps; `before` may use more routes with the
         // player's id. Then the boot, which takes them to WelcomeScene. Returns the profile the server holds.
@@ -40,27 +23,17 @@ namespace Game.Tests
             PlayerPrefs.SetString("CognitoIdentity:eu-west-1:IDENTITY_POOL_ID", id);
             PlayerPrefs.Save();
             id = id.Replace(':', '-');
-            Post(stage, "profile", new JObject { ["id"] = id, ["name"] = name });
-            Post(stage, id + "/tutorial/main/complete");
+            Player.Post(stage, "profile", new JObject { ["id"] = id, ["name"] = name });
+            Player.Post(stage, id + "/tutorial/main/complete");
             before?.Invoke(id);
             stage.Boot();
             for (int i = 0; i < 30 && SceneManager.GetActiveScene().name != "WelcomeScene"; i++) stage.Run(1f);
             Assert.Equal("WelcomeScene", SceneManager.GetActiveScene().name);
             stage.Run(2f);
-            JObject profile = Profile(stage, id);
+            JObject profile = Player.Profile(stage, id);
             profile["id"] = id;
             return profile;
         }
-
-        static JObject Profile(Stage stage, string id) { return (JObject)JObject.Parse(http.GetStringAsync(Url(stage, "profile/" + id)).Result)["data"]; }
-
-        static JObject Post(Stage stage, string route, JObject body = null)
-        {
-            var content = new StringContent(body == null ? "" : body.ToString(), Encoding.UTF8, "application/json");
-            return JObject.Parse(http.PostAsync(Url(stage, route), content).Result.Content.ReadAsStringAsync().Result);
-        }
-
-        static string Url(Stage stage, string route) { return "http://127.0.0.1:" + stage.Server.Port + "/" + Application.version + "/gs/0.1/" + route; }
 
         static string[] Texts(Stage stage, string name) { return stage.Texts().Where(t => t.Key == name).Select(t => t.Value).ToArray(); }
 
@@ -124,7 +97,7 @@ namespace Game.Tests
                 // Five new cards at 100 coins spend the 500 a new player has.
                 JObject profile = ReturningPlayer(stage, before: id =>
                 {
-                    for (int i = 0; i < 5; i++) Post(stage, "shop/" + id + "/purchase/card_w2_" + i + "/1");
+                    for (int i = 0; i < 5; i++) Player.Post(stage, "shop/" + id + "/purchase/card_w2_" + i + "/1");
                 });
                 Assert.Equal(0, (int)profile["coins"]);
                 Assert.Null(UnityEngine.Object.FindObjectOfType<NotEnoughCoinsPanel>());
@@ -139,7 +112,7 @@ namespace Game.Tests
         {
             using (var stage = new Stage(output))
             {
-                JObject profile = ReturningPlayer(stage, "Bob", id => Post(stage, "profile", new JObject { ["id"] = "eu-west-1-other", ["name"] = "Ann" }));
+                JObject profile = ReturningPlayer(stage, "Bob", id => Player.Post(stage, "profile", new JObject { ["id"] = "eu-west-1-other", ["name"] = "Ann" }));
                 Assert.Null(Text(stage, "PopUpLevel"));
                 stage.Command("call WelcomePanelController.OnAvatarClicked");
                 stage.Run(2f);
@@ -195,7 +168,7 @@ namespace Game.Tests
                 Assert.Equal("DISCONNECTED", Text(stage, "ConnectButtonText"));
                 stage.Command("call FacebookConnectionPopup.Connect");
                 stage.Run(3f);
-                JObject after = Profile(stage, (string)before["id"]);
+                JObject after = Player.Profile(stage, (string)before["id"]);
                 Assert.Equal("100000000000001", (string)after["facebookID"]);
                 Assert.Equal((int)before["diamonds"] + 20, (int)after["diamonds"]);
                 Assert.Equal(((int)after["diamonds"]).ToString(), Text(stage, "diamonds"));
