@@ -1,8 +1,6 @@
 using System.Linq;
-using System.Net.Http;
 using System.Threading;
 using Host;
-using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -27,8 +25,7 @@ namespace Game.Tests
 
         int Defeats()
         {
-            string url = "http://127.0.0.1:" + stage.Server.Port + "/" + Application.version + "/gs/0.1/profile/" + id;
-            using (var http = new HttpClient()) return (int)JObject.Parse(http.GetStringAsync(url).Result)["data"]["defeat"];
+            return (int)Player.Profile(stage, id)["defeat"];
         }
 
         [Fact]

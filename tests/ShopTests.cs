@@ -6,7 +6,6 @@ using System.Text;
 using Host;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
@@ -86,25 +85,20 @@ namespace Game.Tests
         }
     }
 
-    // A player back after the tutorial and a first match (both tutorial parts done), made through the server's own
-    // routes with the identity the Cognito stand-in keeps; then the boot, into WelcomeScene.
+    // A player back after the tutorial and a first match (both tutorial parts done): WelcomeTests.ReturningPlayer, named
+    // Shopper, with the booster tutorial done too; in WelcomeScene.
     static class Player
     {
         static readonly HttpClient http = new HttpClient();
 
         public static string Back(Stage stage, Action<string> before = null)
         {
-            string id = "eu-west-1:" + Guid.NewGuid(), key = id.Replace(':', '-');
-            PlayerPrefs.SetString("CognitoIdentity:eu-west-1:IDENTITY_POOL_ID", id);
-            PlayerPrefs.Save();
-            Post(stage, "profile", new JObject { ["id"] = key, ["name"] = "Shopper" });
-            Post(stage, key + "/tutorial/main/complete");
-            Post(stage, key + "/tutorial/booster/complete");
-            before?.Invoke(key);
-            stage.Boot();
-            for (int i = 0; i < 30 && SceneManager.GetActiveScene().name != "WelcomeScene"; i++) stage.Run(1f);
-            Assert.Equal("WelcomeScene", SceneManager.GetActiveScene().name);
-            stage.Run(3f);
+            string key = (string)WelcomeTests.ReturningPlayer(stage, "Shopper", id =>
+            {
+                Post(stage, id + "/tutorial/booster/complete");
+                before?.Invoke(id);
+            })["id"];
+            stage.Run(1f);
             return key;
         }
 
