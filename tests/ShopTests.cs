@@ -6,22 +6,14 @@ using System.Text;
 using Host;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
-using UnityEngine.Purchasing;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
 {
     // WelcomeScene's shop and card upgrade, for a player back after the tutorial; a fresh data folder each.
     [Collection("engine")]
-    public class ShopTests : IDisposable
+    public class ShopTests : Play
     {
-        readonly string dataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
-
-        public ShopTests() { Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir); }
-
-        public void Dispose() { Directory.Delete(dataDir, true); }
-
         [Fact]
         public void BuyingCoinsWithDiamondsPaysAndShowsTheNewTotals()
         {
@@ -91,32 +83,22 @@ namespace Game.Tests
                 Assert.Equal("UPGRADE 150", Player.Text(stage, "buttonText", "UPGRADE"));
             }
         }
-
-        static T Field<T>(object o, string name)
-        {
-            return (T)o.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(o);
-        }
     }
 
-    // A player back after the tutorial and a first match (both tutorial parts done), made through the server's own
-    // routes with the identity the Cognito stand-in keeps; then the boot, into WelcomeScene.
+    // A player back after the tutorial and a first match (both tutorial parts done): WelcomeTests.ReturningPlayer, named
+    // Shopper, with the booster tutorial done too; in WelcomeScene.
     static class Player
     {
         static readonly HttpClient http = new HttpClient();
 
         public static string Back(Stage stage, Action<string> before = null)
         {
-            string id = "eu-west-1:" + Guid.NewGuid(), key = id.Replace(':', '-');
-            PlayerPrefs.SetString("CognitoIdentity:eu-west-1:IDENTITY_POOL_ID", id);
-            PlayerPrefs.Save();
-            Post(stage, "profile", new JObject { ["id"] = key, ["name"] = "Shopper" });
-            Post(stage, key + "/tutorial/main/complete");
-            Post(stage, key + "/tutorial/booster/complete");
-            before?.Invoke(key);
-            stage.Boot();
-            for (int i = 0; i < 30 && SceneManager.GetActiveScene().name != "WelcomeScene"; i++) stage.Run(1f);
-            Assert.Equal("WelcomeScene", SceneManager.GetActiveScene().name);
-            stage.Run(3f);
+            string key = (string)WelcomeTests.ReturningPlayer(stage, "Shopper", id =>
+            {
+                Post(stage, id + "/tutorial/booster/complete");
+                before?.Invoke(id);
+            })["id"];
+            stage.Run(1f);
             return key;
         }
 
