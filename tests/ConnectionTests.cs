@@ -7,8 +7,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Chat and connection trouble in a match, through the host and the game's own code. The server's timers run on real
-    // time, so waits run frames until a condition holds or real seconds pass.
+    // Chat and connection trouble in a match, through the host and the game's own code. Waits run frames until a
+    // condition holds or real seconds pass.
     [Collection("engine")]
     public class ConnectionTests : Play
     {

@@ -28,7 +28,7 @@ namespace Game.Tests
             Directory.Delete(dataDir, true);
         }
 
-        // The server's timers run on real time: frames run until the condition holds or real seconds pass.
+        // Frames run until the condition holds, within some real seconds (the network answers on real time).
         public static void Until(Stage stage, Func<bool> condition, string what, double seconds = 20)
         {
             var clock = Stopwatch.StartNew();
