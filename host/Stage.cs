@@ -215,7 +215,7 @@ namespace Host
 
         public void Command(string line)
         {
-            if (line.Contains(" #")) line = line.Substring(0, line.IndexOf(" #")); // a comment after the command, as in the README
+            if (line.Contains(" # ")) line = line.Substring(0, line.IndexOf(" # ")); // a comment after the command, as in the README
             string[] parts = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             if (parts.Length == 0 || parts[0].StartsWith("#")) return;
             switch (parts[0])

@@ -21,9 +21,12 @@ namespace Host
             return texts;
         }
 
-        // A PagedRect's pages sit side by side: only its current page is in view.
+        // A PagedRect's pages sit side by side: only its current page is in view. The worlds sit on the matchmaking
+        // panel, in view once PLAY has slid it in.
         static bool InView(Component c)
         {
+            WelcomeScreenNavigation nav = WelcomeScreenNavigation.Instance;
+            if (nav != null && c.GetComponentInParent<WorldLoader>() != null && nav.GetCurrentPanel() != nav.MatchmakingPanel) return false;
             UI.Pagination.Page page = c.GetComponentInParent<UI.Pagination.Page>();
             UI.Pagination.PagedRect rect = page == null ? null : page.GetComponentInParent<UI.Pagination.PagedRect>();
             return rect == null || rect.Pages.IndexOf(page) + 1 == rect.CurrentPage;
@@ -49,14 +52,30 @@ namespace Host
         }
 
         readonly Dictionary<GameObject, string> shownTiles = new Dictionary<GameObject, string>();
+        readonly Dictionary<Animator, int> seenTriggers = new Dictionary<Animator, int>();
+
+        // The triggers an Animator was given since the last look.
+        List<string> NewTriggers(Animator animator)
+        {
+            if (animator == null) return new List<string>();
+            seenTriggers.TryGetValue(animator, out int seen);
+            seenTriggers[animator] = animator.triggerLog.Count;
+            return animator.triggerLog.Skip(seen).ToList();
+        }
 
         // The board as a person sees it: a tile that turns over shows the card the game set on it (its texture, named by
-        // the card), and a tile whose destroy clip plays or that is put away leaves the board.
+        // the card), and a tile whose destroy clip plays or that is put away leaves the board. Boosters: a tile a tip
+        // bounces, a tile that freezes or thaws, and the booster the opponent uses (its icon).
         void ReportTiles()
         {
+            if (GameplayUIReferences.Instance != null && NewTriggers(GameplayUIReferences.Instance.opponentsBooster?.GetComponent<Animator>()).Contains("Feedback"))
+                output.WriteLine("  the opponent uses " + GameplayUIReferences.Instance.opponentsBoosterImage.sprite?.name);
             foreach (GameObject tile in Object.FindObjectOfType<GridUI>()?.GetGrid() ?? new GameObject[0])
             {
                 if (Object.ReferenceEquals(tile, null)) continue;
+                if (tile != null && NewTriggers(tile.GetComponent<Animator>()).Contains("Bounce")) output.WriteLine("  " + tile.name + " bounces");
+                foreach (string t in NewTriggers(tile != null ? tile.GetComponentInChildren<CardBoosterAnimatorController>()?.GetComponent<Animator>() : null))
+                    if (t == "Frozen" || t == "Unfrozen") output.WriteLine("  " + tile.name + (t == "Frozen" ? " freezes" : " thaws"));
                 string clip = tile.GetComponent<Animator>()?.triggerLog.LastOrDefault(t => t == "Reveal" || t == "Hideandgoback" || t == "Destroy");
                 string seen = tile == null || !tile.activeInHierarchy || clip == "Destroy" ? "leaves the board"
                     : clip == "Reveal" ? "shows card " + tile.GetComponent<TileScripts>()?.back.GetComponent<MeshRenderer>()?.material.mainTexture?.name : null;
@@ -94,6 +113,7 @@ namespace Host
         {
             if (NativePopupBoard.Choose(name) || TapTile(name)) return true;
             GameObject go = GameObject.Find(name);
+            if (go != null && !InView(go.transform)) go = null;
             // No object of that name: the tap lands on the text a person reads, and goes up to its button.
             if (go == null) go = TextObjects().Where(p => p.Value == name).Select(p => p.Key.GetComponentInParent<Button>()).FirstOrDefault(b => b != null)?.gameObject;
             if (go == null) return false;

@@ -51,6 +51,8 @@ namespace Game.Tests
             StartMatch();
             Until(Active<AfkWarningUI>, "the AFK warning", 25);
             Assert.Equal("30", output.ToString().Split('\n').Last(l => l.StartsWith("  timer: ")).Substring(9).Trim());
+            stage.Command("click okButton");
+            Assert.False(Active<AfkWarningUI>());
         }
 
         [Fact]

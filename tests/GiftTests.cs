@@ -95,7 +95,7 @@ namespace Game.Tests
             {
                 string id = VictoryBoxUnlocking(stage);
                 Assert.Equal("Speed-up", Player.Text(stage, "adsSpeedUpButtonText"));
-                stage.Call("GiftBoxPopup.OnSpeedupButtonClick", new string[0]);
+                Player.Click(stage, "speedupButton");
                 stage.Run(3f);
                 Assert.StartsWith("22m", Player.Text(stage, "countdownTimeText"));
                 JObject box = (JObject)Player.Profile(stage, id)["box"]["slots"].First(b => (string)b["type"] == "victory");

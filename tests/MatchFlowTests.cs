@@ -25,11 +25,13 @@ namespace Game.Tests
         int[] Match(params string[] clicks)
         {
             stage.Command("call PlayButtonController.PlayButtonClick");
+            stage.Run(1f);
             stage.Command("click WorldButton");
             Until(() => UnityEngine.Object.FindObjectOfType<TutorialBoosterUI>() != null || Text("p2Name") == "Charlie", "the search");
             if (UnityEngine.Object.FindObjectOfType<TutorialBoosterUI>() != null) stage.Command("call TutorialBoosterUI.CloseTutorialWindow");
             Until(() => Text("p2Name") == "Charlie", "an opponent");
-            foreach (string click in clicks.Append("Start")) stage.Command("click " + click);
+            // Each option is tapped once it shows.
+            foreach (string click in clicks.Append("Start")) Until(() => stage.Click(click), click);
             int[] cards = null;
             Until(() => (cards = stage.Server.Cards(id)) != null && MyTurn, "the deal");
             return cards;
@@ -63,8 +65,8 @@ namespace Game.Tests
             for (int i = 0; i < 5; i++) { int[] pair = Pair(cards, taken); Turn(pair[0], pair[1]); taken = taken.Concat(pair).ToArray(); }
             Until(() => MyTurn, "the player's turn");
             stage.Command("click useBooster0");
-            stage.Run(1f);
             int[] last = Pair(cards, taken);
+            Until(() => output.ToString().Contains("  Tile" + last[0] + " freezes\n"), "the freeze on screen", 5f);
             Turn(last[0], last[1]);
             Assert.True(LastTurnResult.turnResult.valid);
         }
@@ -88,11 +90,12 @@ namespace Game.Tests
         {
             Start();
             int[] cards = Match();
-            Animator feedback = GameplayUIReferences.Instance.opponentsBooster.GetComponent<Animator>();
-            // The player misses every turn; the opponent takes pairs, and with the energy of three uses its tip.
-            while (!feedback.triggerLog.Contains("Feedback"))
+            Func<bool> shown = () => output.ToString().Contains("  the opponent uses tip\n");
+            // The player misses every turn; the opponent takes pairs, and with the energy of three uses its tip, which the
+            // host shows by its icon.
+            while (!shown())
             {
-                Until(() => MyTurn || feedback.triggerLog.Contains("Feedback"), "the player's turn or the opponent's booster");
+                Until(() => MyTurn || shown(), "the player's turn or the opponent's booster");
                 if (!MyTurn) break;
                 int[] left = Enumerable.Range(0, cards.Length).Where(i => GameplayUIReferences.Instance.gridUI.GetGrid()[i].GetComponent<TileScripts>().isActive).ToArray();
                 Turn(left[0], left.First(i => cards[i] != cards[left[0]]));

@@ -59,7 +59,7 @@ namespace Game.Tests
             Until(() => Active<GoToWelcomeButtonController>() || Active<EnlargeRewardPopupController>(), "the rewards");
             Assert.Equal("Gameplay/victory", Text("winnerText"));
             Assert.Equal("100", Text("mainText"));
-            if (Active<EnlargeRewardPopupController>()) stage.Command("call EnlargeRewardPopupController.ClosePopup");
+            if (Active<EnlargeRewardPopupController>()) stage.Command("click closeButton");
             stage.Command("call GoToWelcomeButtonController.GoToWelcomeScene");
             Until(() => SceneManager.GetActiveScene().name == "WelcomeScene" && Text("coins") == "550", "the welcome scene with 500 - 50 + 100 coins");
         }
@@ -92,7 +92,8 @@ namespace Game.Tests
             }
             Until(() => MyTurn, "the player's turn again");
             stage.Command("click useBooster0");
-            Func<int[]> bounced = () => Enumerable.Range(0, Grid.Length).Where(i => Grid[i].GetComponent<TileScripts>().cubeAnimator.triggerLog.Contains("Bounce")).ToArray();
+            // The host prints "TileN bounces" for each tile the tip shows.
+            Func<int[]> bounced = () => Enumerable.Range(0, Grid.Length).Where(i => output.ToString().Contains("  Tile" + i + " bounces\n")).ToArray();
             Until(() => bounced().Length == 2, "two tiles shown");
             int[] shown = bounced();
             Assert.Equal(cards[shown[0]], cards[shown[1]]);

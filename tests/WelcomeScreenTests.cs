@@ -42,6 +42,8 @@ namespace Game.Tests
             using (var stage = new Stage(output))
             {
                 Player.Back(stage);
+                stage.Command("call PlayButtonController.PlayButtonClick");
+                stage.Run(1f);
                 stage.Command("click Ocean");
                 Assert.EndsWith("clicked Ocean\n  FloatingText(Clone): Collect <color=yellow>12</color> more cards!\n", output.ToString().Replace("\r", ""));
             }

@@ -79,6 +79,10 @@ namespace Game.Tests
             using (var stage = new Stage(output))
             {
                 ReturningPlayer(stage);
+                // The worlds come into view with Play.
+                Assert.Empty(Texts(stage, "nameText"));
+                stage.Command("call PlayButtonController.PlayButtonClick");
+                stage.Run(1f);
                 Assert.Equal(new[] { "Forest", "Ocean", "Space" }, Texts(stage, "nameText").OrderBy(n => n));
                 // Only the unlocked world shows its entry fee.
                 Assert.Equal(new[] { "50" }, Texts(stage, "feeText"));
@@ -103,7 +107,11 @@ namespace Game.Tests
                 Assert.Null(UnityEngine.Object.FindObjectOfType<NotEnoughCoinsPanel>());
                 TapWorld(stage, 1);
                 Assert.Equal("WelcomeScene", SceneManager.GetActiveScene().name);
-                Assert.NotNull(UnityEngine.Object.FindObjectOfType<NotEnoughCoinsPanel>());
+                Assert.Equal("NOT ENOUGH COINS", Text(stage, "TitleText"));
+                stage.Command("click shopButton");
+                stage.Run(1f);
+                Assert.Null(UnityEngine.Object.FindObjectOfType<NotEnoughCoinsPanel>());
+                Assert.Equal(1, WelcomeUIReferences.Instance.pagedRect.CurrentPage);
             }
         }
 
@@ -134,7 +142,7 @@ namespace Game.Tests
                 ReturningPlayer(stage);
                 stage.Command("call MainButtonsWelcomeScene.OnSettingsButtonClicked");
                 Assert.Equal("Settings", Text(stage, "settingsTitleText"));
-                stage.Command("call SettingsPanelUI.OnToggleMusic False");
+                stage.Command("click musicToggle");
                 stage.Command("call SettingsPanelUI.Close");
                 Assert.Null(Text(stage, "settingsTitleText"));
                 stage.Command("call MainButtonsWelcomeScene.OnSettingsButtonClicked");

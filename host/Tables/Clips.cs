@@ -18,8 +18,9 @@ namespace Host
             ["YourTurn"] = a => a.AddClipEvents("PopUpYourTurn", 1f, "AnimationStarted", "AnimationEnded"),
             // A used booster's button fades out, leaving its slot empty.
             ["BoosterButtonUI"] = a => a.AddClipEvents("Activated", 1f, "HideButton"),
-            // A world page's unlock (the wrapper's Animator) frees the worlds' scroll and the bottom bar.
-            ["WrapperController"] = a => a.AddClipEvents("Unlock", 1f, "SetPanelScrollable"),
+            // A world page's unlock (the wrapper's Animator) shows the world's unlock note, then frees the worlds' scroll and
+            // the bottom bar.
+            ["WrapperController"] = a => { a.AddClipEvents("Unlock", 1f, "SetPanelScrollable"); a.AddClipShows("Unlock", "WorldButton/unlockText"); },
         };
     }
 }

@@ -108,7 +108,7 @@ namespace Host
             ["EndTurnCounter.scaleDownNumAnim"] = (s, o) => Ramp(1f, 0f),
             ["PlayersUI.avatarDisappearCurve"] = (s, o) => Ramp(1f, 0f),
             // Shown only when called for: the AFK warning, the opponent-left note, the match-finished banner.
-            ["AfkWarningUI.closeButton"] = (s, o) => Hidden(o, s.Tmp(o, "closeButton")),
+            ["AfkWarningUI.closeButton"] = (s, o) => Hidden(o, s.Tmp(s.Wired(o, "okButton", "Close"), "closeButton")),
             ["OpponentLeftInfo.textComponent"] = (s, o) => Hidden(o, s.Tmp(o, "textComponent")),
             ["GameFinishedInfo.container"] = (s, o) => { Transform c = s.Ui(o, "container", new Type[0]); return Hidden(c, c.gameObject); },
             ["GameFinishedInfo.text"] = (s, o) => s.Tmp(o.transform.Find("container"), "text"),

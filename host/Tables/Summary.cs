@@ -48,7 +48,11 @@ namespace Host
             ["SummaryUI.tutorialPrefab"] = (s, o) => s.Reward("TutorialChest", typeof(Image)),
             // Shown only when the rewards are in: the ad offer to enlarge them, then the OK button back to the welcome scene;
             // a cheer when there are none.
-            ["EnlargeRewardPopupController.watchAdButtonText"] = (s, o) => Hidden(o, s.Tmp(s.Wired(o, "watchAdButton", "OnEnlargeRewardButton"), "watchAdButtonText")),
+            ["EnlargeRewardPopupController.watchAdButtonText"] = (s, o) =>
+            {
+                s.Wired(o, "closeButton", "ClosePopup");
+                return Hidden(o, s.Tmp(s.Wired(o, "watchAdButton", "OnEnlargeRewardButton"), "watchAdButtonText"));
+            },
             ["GoToWelcomeButtonController.buttonText"] = (s, o) => Hidden(o, ButtonRuns(o, "GoToWelcomeScene", s.Tmp(o, "buttonText"))),
             ["LoserCheer.cheerText"] = (s, o) => Hidden(o, s.Tmp(o, "cheerText")),
             ["LoserCheer.cheerTexts"] = (s, o) => new[] { "So close!", "Next time!" },

@@ -58,6 +58,14 @@ namespace Host
             return value;
         }
 
+        // A settings sound toggle: the Toggle on its own object, its change wired in the scene to the panel's method.
+        ToggleUI SoundToggle(Component settings, string name, string method)
+        {
+            Transform t = Ui(settings, name, new[] { typeof(Toggle), typeof(ToggleUI) });
+            t.GetComponent<Toggle>().onValueChanged.AddPersistentListener(settings, method);
+            return t.GetComponent<ToggleUI>();
+        }
+
         // The card popup's upgrade button (made once): UPGRADE and its cost on it; a tap runs UpgradeCard.
         Transform UpgradeButton(Component popup)
         {
@@ -201,17 +209,18 @@ namespace Host
             ["FriendsUI.prefab"] = (s, o) => s.Asset("FriendRow", "Friend").transform,
             ["Friend.namePanel"] = (s, o) => s.Ui(o, "friendName", new[] { typeof(Text) }),
             ["Friend.levelPanel"] = (s, o) => s.Ui(o, "friendLevel", new[] { typeof(Text) }),
-            // Settings (closed until opened): each sound toggle has its own Toggle and icon.
+            // Settings (closed until opened): each sound toggle is its own Toggle, wired to the panel's method, with its icon.
             // The languages list sits in the settings panel.
             ["SettingsPanelUI.laguageTitleText"] = (s, o) => { Object.FindObjectOfType<LanguagesUI>().transform.SetParent(o.transform, false); return s.Text(o, "laguageTitleText"); },
-            ["SettingsPanelUI.helpshiftButton"] = (s, o) => Hide(o, s.Ui(o, "helpshiftButton", new[] { typeof(Button) }).gameObject),
-            ["SettingsPanelUI.musicToggle"] = (s, o) => s.Ui(o, "musicToggle", new[] { typeof(ToggleUI) }).GetComponent<ToggleUI>(),
-            ["SettingsPanelUI.sfxToggle"] = (s, o) => s.Ui(o, "sfxToggle", new[] { typeof(ToggleUI) }).GetComponent<ToggleUI>(),
+            ["SettingsPanelUI.helpshiftButton"] = (s, o) => Hide(o, s.Wired(o, "helpshiftButton", "OpenHelpshift").gameObject),
+            ["SettingsPanelUI.musicToggle"] = (s, o) => s.SoundToggle(o, "musicToggle", "OnToggleMusic"),
+            ["SettingsPanelUI.sfxToggle"] = (s, o) => s.SoundToggle(o, "sfxToggle", "OnToggleSFX"),
+            ["ToggleUI.toggle"] = (s, o) => o.GetComponent<Toggle>(),
             ["SettingsPanelUI.musicUILoader"] = (s, o) => s.Ui(o, "musicIcon", new[] { typeof(Image), typeof(UILoader) }).GetComponent<UILoader>(),
             ["SettingsPanelUI.sfxUILoader"] = (s, o) => s.Ui(o, "sfxIcon", new[] { typeof(Image), typeof(UILoader) }).GetComponent<UILoader>(),
             // The Facebook popup (closed until opened): a connect and a disconnect button with their labels; the choice of saves, closed.
-            ["FacebookConnectionPopup.connectButton"] = (s, o) => Hide(o, s.ButtonPart(o, "connectButton")),
-            ["FacebookConnectionPopup.disconnectButton"] = (s, o) => s.ButtonPart(o, "disconnectButton"),
+            ["FacebookConnectionPopup.connectButton"] = (s, o) => Hide(o, s.Wired(o, "connectButton", "Connect").GetComponent<Button>()),
+            ["FacebookConnectionPopup.disconnectButton"] = (s, o) => s.Wired(o, "disconnectButton", "Disconnect").GetComponent<Button>(),
             ["FacebookConnectionPopup.ConnectButtonText"] = (s, o) => s.Text(s.Part(o, "connectButton"), "ConnectButtonText"),
             ["FacebookConnectionPopup.DisconnectButtonText"] = (s, o) => s.Text(s.Part(o, "disconnectButton"), "DisconnectButtonText"),
             ["FacebookConnectionPopup.selectSavePanel"] = (s, o) => Off(s.Part(o, "selectSavePanel")).transform,

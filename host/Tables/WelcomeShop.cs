@@ -55,11 +55,12 @@ namespace Host
             ["BoosterPurchasePopupUI.buyButton"] = (s, o) => Hide(o, s.PriceButton(o).GetComponent<ShopPriceButton>()),
             // The store products the game sells (the shop's "iap" items and the starter pack).
             ["IAPController.availableProducts"] = (s, o) => new[] { Product("diamonds_small"), Product("diamonds_big"), Product("starterpack.1") },
-            // The starter pack's button reopens the offer (its onClick wired in the scene).
+            // The starter pack's button reopens the offer (its onClick wired in the scene); off until the offer shows it.
             ["WelcomeUIReferences.starterPackButton"] = (s, o) =>
             {
                 var button = s.Ui(o, "StarterPackButton", new[] { typeof(Button), typeof(StarterPackButton) }).GetComponent<StarterPackButton>();
                 button.GetComponent<Button>().onClick.AddPersistentListener(button, "OnClick");
+                Off(button.transform);
                 return button;
             },
 
@@ -77,6 +78,7 @@ namespace Host
             // unlock in the unlock info.
             ["GiftBoxPopup.openButton"] = (s, o) => s.Ui(o, "OpenBoxButton", new[] { typeof(Button), typeof(OpenVictoryBoxButton) }).GetComponent<Button>(),
             ["GiftBoxPopup.openVictoryBoxButton"] = (s, o) => o.transform.Find("OpenBoxButton").GetComponent<OpenVictoryBoxButton>(),
+            ["GiftBoxPopup.speedupButton"] = (s, o) => s.Wired(o, "speedupButton", "OnSpeedupButtonClick").gameObject,
             ["GiftBoxPopup.adsSpeedUpButtonText"] = (s, o) => s.Text(o.transform.Find("speedupButton"), "adsSpeedUpButtonText"),
             ["GiftBoxPopup.AnotherUnlockText"] = (s, o) => s.Text(o.transform.Find("unlockInfo"), "AnotherUnlockText"),
             // A victory box lists coins by tier and items; the tutorial box and shop chests list coins, cards and boosters.
@@ -104,8 +106,14 @@ namespace Host
             ["ChestPopupRewardController.counterText"] = (s, o) => s.Text(o.transform.Find("counter"), "counterText"),
             ["FirstChestPanelController.firstChestText"] = (s, o) => Hide(o, s.Text(o, "firstChestText")),
             ["AdditionalRewardPopupController.titleText"] = (s, o) => Hide(o, s.Text(o, "titleText")),
-            ["NotEnoughCoinsPanel.blurAnimation"] = (s, o) => Hide(o, (AnimationClip)null),
-            ["NotEnoughDiamondsPanel.blurAnimation"] = (s, o) => Hide(o, (AnimationClip)null),
+            // The coins panel's texts are the prefab's own; each panel's SHOP button opens the shop on its section.
+            ["NotEnoughCoinsPanel.blurAnimation"] = (s, o) =>
+            {
+                s.Text(o, "TitleText").text = "NOT ENOUGH COINS";
+                s.Text(o, "InfoText").text = "SHORT ON COINS? GET SOME MORE IN THE SHOP!";
+                return Hide(o, s.ShopButton(o));
+            },
+            ["NotEnoughDiamondsPanel.blurAnimation"] = (s, o) => Hide(o, s.ShopButton(o)),
         });
 
         // A shop popup (and the random cards one, a ShopPopup too): its buy button is its price button; the claim text,
@@ -141,8 +149,15 @@ namespace Host
         Transform Wired(Component owner, string name, string method, params Type[] more)
         {
             Transform t = owner.transform.Find(name) ?? Ui(owner, name, new[] { typeof(Button) }.Concat(more).ToArray());
-            if (method != null) t.GetComponent<Button>().onClick.AddPersistentListener(owner, method);
+            if (method != null) (t.GetComponent<Button>() ?? t.gameObject.AddComponent<Button>()).onClick.AddPersistentListener(owner, method);
             return t;
+        }
+
+        // A not-enough panel's SHOP button (wired to its OpenShop); the panel's blur clip isn't needed here.
+        AnimationClip ShopButton(Component panel)
+        {
+            Text(Wired(panel, "shopButton", "OpenShop"), "shopButtonText").text = "SHOP";
+            return null;
         }
 
         T[] Slots<T>(Component owner, string name, params Type[] more) where T : Component

@@ -1,7 +1,7 @@
 // Stand-in for Unity's UnityEngine.Animator (engine not available headless): records parameters, triggers and the
 // state named by Play; draws no clips and makes no transitions, but where the host's tables give a trigger's or state's
-// clip (its length and the methods its animation events call), it calls those methods on the object's scripts when
-// the clip ends.
+// clip (its length, the methods its animation events call and the child objects it keeps shown), it shows those
+// objects while the clip plays and calls those methods on the object's scripts when the clip ends.
 using System.Collections.Generic;
 using System.Reflection;
 
@@ -23,6 +23,7 @@ namespace UnityEngine
         public float speed { get; set; } = 1f;
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         readonly Dictionary<string, KeyValuePair<float, string[]>> clipEvents = new Dictionary<string, KeyValuePair<float, string[]>>();
+        readonly Dictionary<string, string[]> clipShows = new Dictionary<string, string[]>();
 
         /// <summary>Controller data (the host's tables): the clip a trigger or state plays, its length in seconds and the
         /// methods its animation events call.</summary>
@@ -31,13 +32,24 @@ namespace UnityEngine
             clipEvents[triggerOrState] = new KeyValuePair<float, string[]>(length, methods);
         }
 
+        /// <summary>Controller data: the child objects (paths under this one) a clip keeps active while it plays.</summary>
+        public void AddClipShows(string triggerOrState, params string[] paths) { clipShows[triggerOrState] = paths; }
+
+        void Show(string triggerOrState, bool shown)
+        {
+            if (clipShows.TryGetValue(triggerOrState, out string[] paths))
+                foreach (string path in paths) transform.Find(path)?.gameObject.SetActive(shown);
+        }
+
         // The clip plays while the object is active; as it ends, each event calls its method on every script of the object.
         void PlayClip(string triggerOrState)
         {
             if (!clipEvents.TryGetValue(triggerOrState, out KeyValuePair<float, string[]> clip) || !isActiveAndEnabled) return;
+            Show(triggerOrState, true);
             Engine.CallAt(Time.time + clip.Key, () =>
             {
                 if (!isActiveAndEnabled) return;
+                Show(triggerOrState, false);
                 foreach (string method in clip.Value)
                     foreach (MonoBehaviour mb in GetComponents<MonoBehaviour>())
                         try { mb.CallByName(method, null); }
