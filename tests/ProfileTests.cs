@@ -90,5 +90,25 @@ namespace Game.Tests
                 finally { Console.SetOut(console); }
             }
         }
+
+        [Fact]
+        public void InAnotherLanguagePausingSchedulesTheNotificationsWithTheirEnglishTexts()
+        {
+            using (var stage = new Stage(output))
+            {
+                Player.Back(stage);
+                stage.Command("call MainButtonsWelcomeScene.OnSettingsButtonClicked");
+                stage.Command("click Deutsch");
+                var device = new StringWriter();
+                TextWriter console = Console.Out;
+                Console.SetOut(device);
+                try
+                {
+                    stage.Command("pause");
+                    Assert.Contains("Your cards miss you! Come back for a match.", device.ToString());
+                }
+                finally { Console.SetOut(console); }
+            }
+        }
     }
 }
