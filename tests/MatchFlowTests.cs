@@ -58,7 +58,7 @@ namespace Game.Tests
         public void AFreezeThePlayerUsedDoesNotBlockThePlayersNextTaps()
         {
             Start();
-            int[] cards = Match("Boosters/freeze"), taken = new int[0];
+            int[] cards = Match("Freeze"), taken = new int[0];
             // Five pairs give the 50 energy a freeze costs; it freezes the last two hidden tiles.
             for (int i = 0; i < 5; i++) { int[] pair = Pair(cards, taken); Turn(pair[0], pair[1]); taken = taken.Concat(pair).ToArray(); }
             Until(() => MyTurn, "the player's turn");

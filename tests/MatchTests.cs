@@ -57,7 +57,7 @@ namespace Game.Tests
             }
             Until(() => SceneManager.GetActiveScene().name == "SummaryScene", "the summary");
             Until(() => Active<GoToWelcomeButtonController>() || Active<EnlargeRewardPopupController>(), "the rewards");
-            Assert.Equal("Gameplay/victory", Text("winnerText"));
+            Assert.Equal("VICTORY!", Text("winnerText"));
             Assert.Equal("100", Text("mainText"));
             if (Active<EnlargeRewardPopupController>()) stage.Command("call EnlargeRewardPopupController.ClosePopup");
             stage.Command("call GoToWelcomeButtonController.GoToWelcomeScene");

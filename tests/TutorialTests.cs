@@ -54,11 +54,11 @@ namespace Game.Tests
         {
             using (Stage stage = BootIntoTutorial())
             {
-                Assert.Equal("step_1", Text(stage, "bubbleText"));
+                Assert.Equal("Turn over two tiles to find a pair!", Text(stage, "bubbleText"));
                 Play(stage, "tap Tile0; tap Tile1; run 3");
-                Assert.Equal("step_2", Text(stage, "bubbleText"));
+                Assert.Equal("Not a pair! Try again.", Text(stage, "bubbleText"));
                 Play(stage, "tap Tile0; tap Tile3; run 2");
-                Assert.Equal("step_3", Text(stage, "bubbleText"));
+                Assert.Equal("Well done! Find one more pair.", Text(stage, "bubbleText"));
                 Assert.Equal("1", Text(stage, "s1"));
             }
         }
