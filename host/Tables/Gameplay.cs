@@ -32,7 +32,7 @@ namespace Host
         {
             Transform panel = chat.transform.Find("chatPanel");
             if (panel != null) return panel;
-            ButtonPart(chat, "chatButton").onClick.AddPersistentListener(chat, "Show");
+            Wired(chat, "chatButton", "Show");
             return Off(Ui(chat, "chatPanel", new Type[0])).transform;
         }
 
@@ -45,11 +45,6 @@ namespace Host
             };
             return t;
         }
-
-        // An object the scene holds inactive: its Awake and OnEnable wait for its first activation, as in Unity.
-        static T Hidden<T>(Component o, T value) { o.gameObject.SetActive(false); return value; }
-
-        TextMeshProUGUI Tmp(Component owner, string name) { return Ui(owner, name, new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>(); }
 
         static AnimationCurve Ramp(float from, float to) { return new AnimationCurve(new Keyframe(0f, from), new Keyframe(1f, to)); }
 
@@ -70,33 +65,29 @@ namespace Host
             ["ChatUI.emojiPanel"] = (s, o) => s.Part(s.ChatPanel(o), "emojiPanel"),
             ["ChatUI.chatPanel"] = (s, o) => s.ChatPanel(o),
             // Each player's chat bubble (an Animator revealing it), hidden until a message comes, holds its text and emote.
-            ["ChatUI.p1Bubble"] = (s, o) => { Transform t = s.Ui(o, "p1Bubble", new[] { typeof(Animator) }); return Hidden(t, t); },
-            ["ChatUI.p2Bubble"] = (s, o) => { Transform t = s.Ui(o, "p2Bubble", new[] { typeof(Animator) }); return Hidden(t, t); },
-            ["ChatUI.p1Text"] = (s, o) => s.Tmp(o.transform.Find("p1Bubble"), "p1ChatText"),
-            ["ChatUI.p2Text"] = (s, o) => s.Tmp(o.transform.Find("p2Bubble"), "p2ChatText"),
+            ["ChatUI.p1Bubble"] = (s, o) => { Transform t = s.Ui(o, "p1Bubble", new[] { typeof(Animator) }); return Hide(t, t); },
+            ["ChatUI.p2Bubble"] = (s, o) => { Transform t = s.Ui(o, "p2Bubble", new[] { typeof(Animator) }); return Hide(t, t); },
+            ["ChatUI.p1Text"] = (s, o) => s.Text(o.transform.Find("p1Bubble"), "p1ChatText"),
+            ["ChatUI.p2Text"] = (s, o) => s.Text(o.transform.Find("p2Bubble"), "p2ChatText"),
             ["ChatUI.p1Img"] = (s, o) => s.Ui(o.transform.Find("p1Bubble"), "p1Img", new[] { typeof(Image) }),
             ["ChatUI.p2Img"] = (s, o) => s.Ui(o.transform.Find("p2Bubble"), "p2Img", new[] { typeof(Image) }),
             // Seconds to choose boosters before the match starts by itself.
             ["CustomizationClock.maxTime"] = (s, o) => 10,
             // The Start button (StartButtonController on it), wired in the scene to OnStartButtonClicked.
-            ["StartButtonController.buttonText"] = (s, o) =>
-            {
-                o.gameObject.AddComponent<Button>().onClick.AddPersistentListener(o, "OnStartButtonClicked");
-                return s.Tmp(o, "buttonText");
-            },
+            ["StartButtonController.buttonText"] = (s, o) => s.Text(s.Wired(o, null, "OnStartButtonClicked"), "buttonText"),
             // A booster option (prefab) is its own button, wired in the prefab to its BoosterOption.OnClick (whose own
             // texts this panel doesn't show).
             ["BoosterSelectionPanelUI.boosterSelectionOptionPrefab"] = (s, o) =>
             {
                 GameObject option = s.Prefab("BoosterOption", typeof(Button), typeof(BoosterOption), typeof(BoosterSelectionOptionUI));
-                option.GetComponent<Button>().onClick.AddPersistentListener(option.GetComponent<BoosterOption>(), "OnClick");
+                s.Wired(option.GetComponent<BoosterOption>(), null, "OnClick");
                 return option.GetComponent<BoosterSelectionOptionUI>();
             },
             // The icon that pops up when the opponent uses a booster.
             ["GameplayUIReferences.opponentsBooster"] = (s, o) => s.Ui(o, "opponentsBooster", new[] { typeof(Animator) }).gameObject,
             ["BoosterSelectionOptionUI.boosterButton"] = (s, o) => o.GetComponent<Button>(),
-            ["BoosterOption.textField"] = (s, o) => Inactive(s.Tmp(o, "textField").transform).GetComponent<TextMeshProUGUI>(),
-            ["BoosterOption.amountField"] = (s, o) => Inactive(s.Tmp(o, "amountField").transform).GetComponent<TextMeshProUGUI>(),
+            ["BoosterOption.textField"] = (s, o) => Off(s.Text(o, "textField").transform).GetComponent<TextMeshProUGUI>(),
+            ["BoosterOption.amountField"] = (s, o) => Off(s.Text(o, "amountField").transform).GetComponent<TextMeshProUGUI>(),
             // Three booster slots: in the match panel, and chosen before it for each player.
             ["BoosterPanelUI.boosterButtons"] = (s, o) => s.Many<BoosterButtonUI>(o, "booster", 3),
             ["BoosterButtonUI.boosterButton"] = (s, o) => s.Ui(o, "useB" + o.name.Substring(1), new[] { typeof(Button) }).GetComponent<Button>(),
@@ -108,10 +99,10 @@ namespace Host
             ["EndTurnCounter.scaleDownNumAnim"] = (s, o) => Ramp(1f, 0f),
             ["PlayersUI.avatarDisappearCurve"] = (s, o) => Ramp(1f, 0f),
             // Shown only when called for: the AFK warning, the opponent-left note, the match-finished banner.
-            ["AfkWarningUI.closeButton"] = (s, o) => Hidden(o, s.Tmp(s.Wired(o, "okButton", "Close"), "closeButton")),
-            ["OpponentLeftInfo.textComponent"] = (s, o) => Hidden(o, s.Tmp(o, "textComponent")),
-            ["GameFinishedInfo.container"] = (s, o) => { Transform c = s.Ui(o, "container", new Type[0]); return Hidden(c, c.gameObject); },
-            ["GameFinishedInfo.text"] = (s, o) => s.Tmp(o.transform.Find("container"), "text"),
+            ["AfkWarningUI.closeButton"] = (s, o) => Hide(o, s.Text(s.Wired(o, "okButton", "Close"), "closeButton")),
+            ["OpponentLeftInfo.textComponent"] = (s, o) => Hide(o, s.Text(o, "textComponent")),
+            ["GameFinishedInfo.container"] = (s, o) => { Transform c = s.Ui(o, "container", new Type[0]); return Hide(c, c.gameObject); },
+            ["GameFinishedInfo.text"] = (s, o) => s.Text(o.transform.Find("container"), "text"),
             ["TimerController.yourTurn"] = (s, o) => Clips(s.Ui(o, "yourTurn", new[] { typeof(Animator) }), "PopUpYourTurn"),
         };
     }

@@ -21,7 +21,7 @@ namespace Host
         {
             Component bar = Object.FindObjectOfType<ScoreController>();
             Transform t = bar.transform.Find("levelText");
-            return t != null ? t.GetComponent<TextMeshProUGUI>() : Tmp(bar, "levelText");
+            return t != null ? t.GetComponent<TextMeshProUGUI>() : Text(bar, "levelText");
         }
 
         static readonly Dictionary<string, Func<Stage, Component, object>> SummaryTable = new Dictionary<string, Func<Stage, Component, object>>
@@ -51,10 +51,10 @@ namespace Host
             ["EnlargeRewardPopupController.watchAdButtonText"] = (s, o) =>
             {
                 s.Wired(o, "closeButton", "ClosePopup");
-                return Hidden(o, s.Tmp(s.Wired(o, "watchAdButton", "OnEnlargeRewardButton"), "watchAdButtonText"));
+                return Hide(o, s.Text(s.Wired(o, "watchAdButton", "OnEnlargeRewardButton"), "watchAdButtonText"));
             },
-            ["GoToWelcomeButtonController.buttonText"] = (s, o) => Hidden(o, ButtonRuns(o, "GoToWelcomeScene", s.Tmp(o, "buttonText"))),
-            ["LoserCheer.cheerText"] = (s, o) => Hidden(o, s.Tmp(o, "cheerText")),
+            ["GoToWelcomeButtonController.buttonText"] = (s, o) => Hide(o, s.Text(s.Wired(o, null, "GoToWelcomeScene"), "buttonText")),
+            ["LoserCheer.cheerText"] = (s, o) => Hide(o, s.Text(o, "cheerText")),
             ["LoserCheer.cheerTexts"] = (s, o) => new[] { "So close!", "Next time!" },
         };
     }

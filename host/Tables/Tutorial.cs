@@ -31,7 +31,7 @@ namespace Host
             ["Tutorial.p1Name"] = (s, o) => s.Ui(o.transform.Find("boosters"), "p1Name", new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>(),
             ["Tutorial.p2Name"] = (s, o) => s.Ui(o.transform.Find("boosters"), "p2Name", new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>(),
             // The tutorial's ui (switched on for the second board) holds the score labels; other scenes show them with the scores.
-            ["Tutorial.ui"] = (s, o) => Inactive(s.Ui(o, "ui", new Type[0])).transform,
+            ["Tutorial.ui"] = (s, o) => Off(s.Ui(o, "ui", new Type[0])).transform,
             ["ScoreUI.s1Label"] = (s, o) => s.Text(InTutorial ? Object.FindObjectOfType<Tutorial>().ui : o.transform, "s1Label"),
             ["ScoreUI.s2Label"] = (s, o) => s.Text(InTutorial ? Object.FindObjectOfType<Tutorial>().ui : o.transform, "s2Label"),
             ["TutorialBubble.bubble"] = (s, o) => s.Ui(o, "bubble", new[] { typeof(Animator) }).gameObject,
@@ -56,18 +56,17 @@ namespace Host
             ["TileScripts.cardAnimationEvents"] = (s, o) => o.GetComponent<CardAnimationEvents>(),
             ["TileScripts.front"] = (s, o) => s.Ui(o, "front", new[] { typeof(MeshRenderer) }),
             ["TileScripts.back"] = (s, o) => s.Ui(o, "back", new[] { typeof(MeshRenderer) }),
-            ["TileScripts.level2Gfx"] = (s, o) => Inactive(s.Ui(o, "level2Gfx", new Type[0])),
-            ["TileScripts.level3Gfx"] = (s, o) => Inactive(s.Ui(o, "level3Gfx", new Type[0])),
+            ["TileScripts.level2Gfx"] = (s, o) => Off(s.Ui(o, "level2Gfx", new Type[0])),
+            ["TileScripts.level3Gfx"] = (s, o) => Off(s.Ui(o, "level3Gfx", new Type[0])),
             ["TileScripts.level2Text"] = (s, o) => s.Ui(o.transform.Find("level2Gfx"), "level2Text", new[] { typeof(TextMeshPro) }).GetComponent<TextMeshPro>(),
             ["TileScripts.level3Text"] = (s, o) => s.Ui(o.transform.Find("level3Gfx"), "level3Text", new[] { typeof(TextMeshPro) }).GetComponent<TextMeshPro>(),
             // The "opponent left" panel shows only in single-player mode.
-            ["PlayersUI.opponentLeft"] = (s, o) => Inactive(s.Ui(o, "opponentLeft", new Type[0])).transform,
+            ["PlayersUI.opponentLeft"] = (s, o) => Off(s.Ui(o, "opponentLeft", new Type[0])).transform,
             ["PlayersUI.opponentLeftText"] = (s, o) => s.Ui(o.transform.Find("opponentLeft"), "opponentLeftText", new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>(),
             ["CardAnimationEvents.mainObject"] = (s, o) => o.gameObject,
         };
 
         static bool InTutorial => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "TutorialScene";
 
-        static GameObject Inactive(Transform t) { t.gameObject.SetActive(false); return t.gameObject; }
     }
 }

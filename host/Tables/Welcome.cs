@@ -51,13 +51,6 @@ namespace Host
             return rect;
         }
 
-        // The owner's Button runs the owner's method: a listener wired in the inspector (kept in a prefab's clones).
-        static T ButtonRuns<T>(Component owner, string method, T value)
-        {
-            owner.GetComponent<Button>().onClick.AddPersistentListener(owner, method);
-            return value;
-        }
-
         // A settings sound toggle: the Toggle on its own object, its change wired in the scene to the panel's method.
         ToggleUI SoundToggle(Component settings, string name, string method)
         {
@@ -69,11 +62,7 @@ namespace Host
         // The card popup's upgrade button (made once): UPGRADE and its cost on it; a tap runs UpgradeCard.
         Transform UpgradeButton(Component popup)
         {
-            Transform button = popup.transform.Find("UpgradeButton");
-            if (button != null) return button;
-            button = Ui(popup, "UpgradeButton", new[] { typeof(Button), typeof(CardUpgradeButtonController) });
-            button.GetComponent<Button>().onClick.AddPersistentListener(popup, "UpgradeCard");
-            return button;
+            return popup.transform.Find("UpgradeButton") ?? Wired(popup, "UpgradeButton", "UpgradeCard", typeof(CardUpgradeButtonController));
         }
 
         // The profile popup's panel (under ProfilePanelUI), made once, closed.
@@ -99,12 +88,6 @@ namespace Host
         }
 
         TextMeshProUGUI Text(Component owner, string name) { return Ui(owner, name, new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>(); }
-
-        Button ButtonPart(Component owner, string name)
-        {
-            Transform t = Part(owner, name);
-            return t.GetComponent<Button>() ?? t.gameObject.AddComponent<Button>();
-        }
 
         // The owner's child of that name, made once.
         Transform Part(Component owner, string name) { return owner.transform.Find(name) ?? Ui(owner, name, new Type[0]); }
@@ -203,7 +186,7 @@ namespace Host
             // friend with legacy Texts.
             ["FriendsUI.panel"] = (s, o) =>
             {
-                s.ButtonPart(o, "friendsButton").onClick.AddPersistentListener(Object.FindObjectOfType<FriendController>(), "GetFriends");
+                s.Wired(Object.FindObjectOfType<FriendController>(), "friendsButton", "GetFriends");
                 return s.Ui(o, "friendsPanel", new[] { typeof(VerticalLayoutGroup) });
             },
             ["FriendsUI.prefab"] = (s, o) => s.Asset("FriendRow", "Friend").transform,
@@ -224,14 +207,14 @@ namespace Host
             ["FacebookConnectionPopup.ConnectButtonText"] = (s, o) => s.Text(s.Part(o, "connectButton"), "ConnectButtonText"),
             ["FacebookConnectionPopup.DisconnectButtonText"] = (s, o) => s.Text(s.Part(o, "disconnectButton"), "DisconnectButtonText"),
             ["FacebookConnectionPopup.selectSavePanel"] = (s, o) => Off(s.Part(o, "selectSavePanel")).transform,
-            ["FacebookConnectionPopup.selectLocalSaveButton"] = (s, o) => s.ButtonPart(s.Part(o, "selectSavePanel"), "selectLocalSaveButton"),
-            ["FacebookConnectionPopup.selectFaceSaveButton"] = (s, o) => s.ButtonPart(s.Part(o, "selectSavePanel"), "selectFaceSaveButton"),
+            ["FacebookConnectionPopup.selectLocalSaveButton"] = (s, o) => s.Wired(s.Part(o, "selectSavePanel"), "selectLocalSaveButton", null).GetComponent<Button>(),
+            ["FacebookConnectionPopup.selectFaceSaveButton"] = (s, o) => s.Wired(s.Part(o, "selectSavePanel"), "selectFaceSaveButton", null).GetComponent<Button>(),
             // Reward particles (LoginSceneLoader's prefabs) fly along a curve.
             ["GainReward.moveCurve"] = (s, o) => new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1)),
             // The languages list: a button per language.
             ["LanguagesUI.content"] = (s, o) => s.Ui(o, "content", new[] { typeof(VerticalLayoutGroup) }),
             ["LanguagesUI.languageButtonPrefab"] = (s, o) => s.Asset("LanguageButton", "Button+LanguageButton"),
-            ["LanguageButton.buttonText"] = (s, o) => ButtonRuns(o, "setGlobalLanguage", s.Text(o, "buttonText")),
+            ["LanguageButton.buttonText"] = (s, o) => s.Text(s.Wired(o, null, "setGlobalLanguage"), "buttonText"),
             // Collection: UIBuilder's page (Page + CollectionUI) under the welcome canvas; its content sits in a scroll view with
             // PassThroughDragEvents (one Targets slot) whose child(0).child(0) is the content (ContentSizeFitter, VerticalLayoutGroup).
             ["UIBuilder.collectionPanelPrefab"] = (s, o) => s.Asset("CollectionPanel", "Page+CollectionUI"),
@@ -253,12 +236,11 @@ namespace Host
             ["CollectionDeck.cardsPanel"] = (s, o) => s.Ui(o, "cardsPanel", new[] { typeof(GridLayoutGroup) }),
             ["CollectionDeck.transitionDuration"] = (s, o) => 0.3f,
             ["CollectionUI.deckCardPrefab"] = (s, o) => s.Asset("DeckCard", "Button+CollectionDeckCard+CanvasGroup"),
-            ["CollectionDeckCard.eventPass"] = (s, o) => ButtonRuns(o, "DisplayPopup", s.Ui(o, "eventPass", new[] { typeof(PassThroughDragEvents) }).GetComponent<PassThroughDragEvents>()),
+            ["CollectionDeckCard.eventPass"] = (s, o) => s.Ui(s.Wired(o, null, "DisplayPopup"), "eventPass", new[] { typeof(PassThroughDragEvents) }).GetComponent<PassThroughDragEvents>(),
             // A card's LEGENDARY shows only when it is maxed out.
             ["CollectionDeckCard.maxedOutText"] = (s, o) => Off(s.Text(o, "maxedOutText").transform).GetComponent<TextMeshProUGUI>(),
             ["CollectionUI.upgradePopupPrefab"] = (s, o) => s.Asset("UpgradePopup", "CardCollectionPopup"),
             ["CardCollectionPopup.cardUpgradeButton"] = (s, o) => s.UpgradeButton(o).GetComponent<CardUpgradeButtonController>(),
-            ["CardCollectionPopup.buttonText"] = (s, o) => s.Text(s.UpgradeButton(o), "buttonText"),
             ["CardUpgradeButtonController.button"] = (s, o) => o.GetComponent<Button>(),
         });
     }

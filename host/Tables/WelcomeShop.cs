@@ -33,9 +33,9 @@ namespace Host
             // The ads segment: the remove-ads item, the free diamonds item (its AdsButton) and the claimed item shown in its
             // place until the cooldown ends; each item's texts sit on it.
             ["ShopUI.shopAdsSegmentPrefab"] = (s, o) => s.Asset("AdsSegment", "ShopAdsSegment"),
-            ["ShopAdsSegment.removeAdItem"] = (s, o) => s.AdsItem(o, "removeAdItem", "PurchaseAdBlock", typeof(ShopItem)),
-            ["ShopAdsSegment.getDiamondsItem"] = (s, o) => s.AdsItem(o, "getDiamondsItem", "WatchAdsForDiamonds", typeof(AdsButton)),
-            ["ShopAdsSegment.diamondsClaimedItem"] = (s, o) => Off(s.AdsItem(o, "diamondsClaimedItem", null, typeof(ShopItem))).transform,
+            ["ShopAdsSegment.removeAdItem"] = (s, o) => s.Wired(o, "removeAdItem", "PurchaseAdBlock", typeof(PassThroughDragEvents), typeof(ShopItem)),
+            ["ShopAdsSegment.getDiamondsItem"] = (s, o) => s.Wired(o, "getDiamondsItem", "WatchAdsForDiamonds", typeof(PassThroughDragEvents), typeof(AdsButton)),
+            ["ShopAdsSegment.diamondsClaimedItem"] = (s, o) => Off(s.Wired(o, "diamondsClaimedItem", null, typeof(PassThroughDragEvents), typeof(ShopItem))).transform,
             ["AdsButton.currencyType"] = (s, o) => CurrencyType.diamonds,
             ["ShopAdsSegment.removeAdsScriptable"] = (s, o) => Product("remove_ads"),
             ["ShopAdsSegment.removeAdsText"] = (s, o) => s.Text(o.transform.Find("removeAdItem"), "removeAdsText"),
@@ -59,7 +59,7 @@ namespace Host
             ["WelcomeUIReferences.starterPackButton"] = (s, o) =>
             {
                 var button = s.Ui(o, "StarterPackButton", new[] { typeof(Button), typeof(StarterPackButton) }).GetComponent<StarterPackButton>();
-                button.GetComponent<Button>().onClick.AddPersistentListener(button, "OnClick");
+                s.Wired(button, null, "OnClick");
                 Off(button.transform);
                 return button;
             },
@@ -139,17 +139,13 @@ namespace Host
             return new ProductScriptableObject { name = id, productID = id, availableOnAndroid = true, type = UnityEngine.Purchasing.ProductType.Consumable };
         }
 
-        /// <summary>An item of the shop's ads segment: a Button wired in the prefab to the segment's method (when given).</summary>
-        Transform AdsItem(Component segment, string name, string method, Type component)
-        {
-            return Wired(segment, name, method, typeof(PassThroughDragEvents), component);
-        }
-
-        /// <summary>The owner's Button of that name (made once, with more components), wired in the inspector to the owner's method.</summary>
+        /// <summary>The owner's Button of that name (made once, with more components; the owner's own object when no name is
+        /// given), its onClick wired in the inspector (kept in a prefab's clones) to the owner's method, when one is given.</summary>
         Transform Wired(Component owner, string name, string method, params Type[] more)
         {
-            Transform t = owner.transform.Find(name) ?? Ui(owner, name, new[] { typeof(Button) }.Concat(more).ToArray());
-            if (method != null) (t.GetComponent<Button>() ?? t.gameObject.AddComponent<Button>()).onClick.AddPersistentListener(owner, method);
+            Transform t = name == null ? owner.transform : owner.transform.Find(name) ?? Ui(owner, name, new[] { typeof(Button) }.Concat(more).ToArray());
+            Button button = t.GetComponent<Button>() ?? t.gameObject.AddComponent<Button>();
+            if (method != null) button.onClick.AddPersistentListener(owner, method);
             return t;
         }
 
@@ -173,12 +169,14 @@ namespace Host
             return Ui(owner, "BuyButton", new[] { typeof(Button), typeof(ShopPriceButton) });
         }
 
+        // An object the scene holds inactive: its Awake and OnEnable wait for its first activation, as in Unity.
         static GameObject Off(Transform t)
         {
             t.gameObject.SetActive(false);
             return t.gameObject;
         }
 
+        // The owner held inactive (a popup closed until opened), its field given the value.
         static T Hide<T>(Component o, T value)
         {
             o.gameObject.SetActive(false);

@@ -1,5 +1,6 @@
 // Stand-in for the game's backend (the real service cannot be had here): an in-process HTTP and WebSocket server on
-// 127.0.0.1 that keeps players in memory and answers the routes and socket events of shared/PROTOCOL.md. Its data
+// 127.0.0.1 that keeps players in memory and answers the routes and socket events the game's code calls (the response
+// classes in src/ give the field names). Its data
 // (worlds, configs, shop, levels, card upgrades, bundles, Facebook friends) is data.json beside the assembly. Its clock
 // is the wall clock, or the host's game time once the host drives it (Advance).
 using System;

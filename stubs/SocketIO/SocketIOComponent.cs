@@ -165,7 +165,7 @@ namespace SocketIO
             while (inbox.TryDequeue(out SocketIOEvent e))
             {
                 if (e.name == "open") { IsConnected = true; sid = Guid.NewGuid().ToString("N"); attempts = 0; }
-                else if (e.name == "close") IsConnected = false;
+                else if (e.name == "close") { IsConnected = false; retryAt = Time.unscaledTime + reconnectDelay; }
                 if (handlers == null || !handlers.TryGetValue(e.name, out var list)) continue;
                 foreach (Action<SocketIOEvent> handler in list.ToArray())
                 {
