@@ -1,5 +1,5 @@
 // Stand-in for Unity IAP (UnityEngine.Purchasing; no store here): initializes with the configured products and
-// answers every purchase unpaid (OnPurchaseFailed, PaymentDeclined) on a later frame. Only a test may set
+// answers every purchase unpaid (OnPurchaseFailed, UserCancelled) on a later frame. Only a test may set
 // StandInStore.NextPurchasePaid, which lets the next purchase succeed with a stand-in receipt (store "StandInStore", a
 // new transaction id, the product id in its payload), which the game sends to its server to check.
 using System;
@@ -130,11 +130,11 @@ namespace UnityEngine.Purchasing
             Product product = products.all.FirstOrDefault(p => p.definition.id == productId);
             bool paid = NextPurchasePaid && product != null;
             NextPurchasePaid = false;
-            Debug.Log("[Store] purchase of " + productId + (paid ? ": paid" : ": declined"));
+            Debug.Log("[Store] purchase of " + productId + (paid ? ": paid" : ": cancelled"));
             NextFrame.Run(() =>
             {
                 if (product == null) listener.OnPurchaseFailed(null, PurchaseFailureReason.ProductUnavailable);
-                else if (!paid) listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
+                else if (!paid) listener.OnPurchaseFailed(product, PurchaseFailureReason.UserCancelled);
                 else
                 {
                     product.transactionID = Guid.NewGuid().ToString();
