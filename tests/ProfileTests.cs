@@ -52,20 +52,34 @@ namespace Game.Tests
         {
             using (var stage = new Stage(output))
             {
-                // The player's Facebook user has two friends; one of them plays.
+                // The player's Facebook user has three friends; two play (the server's data), the third starts now.
                 Player.Back(stage, key =>
                 {
                     Player.Post(stage, "profile/connect/" + key + "/facebook/100000000000001");
                     Player.Post(stage, "profile", new JObject { ["id"] = "eu-west-1-friend", ["name"] = "Mia" });
-                    Player.Post(stage, "profile/connect/eu-west-1-friend/facebook/100000000000002");
+                    Player.Post(stage, "profile/connect/eu-west-1-friend/facebook/100000000000004");
                     Player.Post(stage, "profile", new JObject { ["id"] = "eu-west-1-stranger", ["name"] = "Zed" });
                     Player.Post(stage, "profile/connect/eu-west-1-stranger/facebook/100000000000009");
                 });
                 Assert.Null(Player.Text(stage, "friendName"));
                 Player.Click(stage, "friendsButton");
                 stage.Run(1f);
-                Assert.Equal(new[] { "Mia" }, stage.Texts().Where(t => t.Key == "friendName").Select(t => t.Value));
-                Assert.Equal("Level: 1", Player.Text(stage, "friendLevel"));
+                Assert.Equal(new[] { "Emma", "Level: 3", "Liam", "Level: 5", "Mia", "Level: 1" }, stage.Texts().Where(t => t.Key == "friendName" || t.Key == "friendLevel").Select(t => t.Value));
+            }
+        }
+
+        [Fact]
+        public void AfterAFacebookConnectTheFriendsButtonShowsTheFriendsTheServerHolds()
+        {
+            using (var stage = new Stage(output))
+            {
+                Player.Back(stage);
+                stage.Command("call OpenFacebookPanel.Open");
+                stage.Command("call FacebookConnectionPopup.Connect");
+                stage.Run(3f);
+                Player.Click(stage, "friendsButton");
+                stage.Run(1f);
+                Assert.Equal(new[] { "Emma", "Level: 3", "Liam", "Level: 5" }, stage.Texts().Where(t => t.Key == "friendName" || t.Key == "friendLevel").Select(t => t.Value));
             }
         }
 

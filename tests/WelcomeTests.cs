@@ -118,9 +118,10 @@ namespace Game.Tests
                 stage.Run(2f);
                 Assert.Equal((string)profile["level"], Text(stage, "PopUpLevel"));
                 Assert.Equal("N/A", Text(stage, "PopUpRatio"));
-                // Ranked by victories, then by name.
-                LeaderBoardComponent[] rows = UnityEngine.Object.FindObjectsOfType<LeaderBoardComponent>().OrderBy(r => r.positionPanel.text).ToArray();
-                Assert.Equal(new[] { "Ann", "Bob" }, rows.Select(r => r.namePanel.text));
+                // Ranked by victories, then by name: the first three (Emma and Liam are the server's own players, Liam
+                // waits behind the more button), then the player's own row.
+                LeaderBoardComponent[] rows = UnityEngine.Object.FindObjectsOfType<LeaderBoardComponent>().OrderBy(r => r.transform.GetSiblingIndex()).ToArray();
+                Assert.Equal(new[] { "Ann", "Bob", "Emma", "Bob" }, rows.Select(r => r.namePanel.text));
                 Assert.Equal(Color.yellow, rows[1].img.color);
                 Assert.NotEqual(Color.yellow, rows[0].img.color);
             }

@@ -105,6 +105,19 @@ namespace GameServer
             return Ok(Profile(p));
         }
 
+        // The players data.json holds (the local Facebook user's friends who play), there from the server's start.
+        void CreateDataPlayers()
+        {
+            foreach (JObject d in data["players"])
+            {
+                CreateProfile((string)d["id"], (string)d["name"]);
+                Player p = Find((string)d["id"]);
+                p.level = (int)d["level"];
+                p.xp = p.level > 1 ? ToXp(p.level - 1) : 0;
+                p.facebookID = (string)d["facebookId"];
+            }
+        }
+
         // The profile as ProfileDataResult: the player's fields, the worlds reached so far (each with the cards
         // still to collect) and the world data as attachments.
         JObject Profile(Player p)

@@ -1,7 +1,7 @@
 // Stand-in for the game's backend (the real service cannot be had here): an in-process HTTP and WebSocket server on
 // 127.0.0.1 that keeps players in memory and answers the routes and socket events of shared/PROTOCOL.md. Its data
-// (worlds, configs, shop, levels, card upgrades, bundles, Facebook friends) is data.json beside the assembly. Its clock
-// is the wall clock, or the host's game time once the host drives it (Advance).
+// (worlds, configs, shop, levels, card upgrades, bundles, Facebook friends and the players among them) is data.json
+// beside the assembly. Its clock is the wall clock, or the host's game time once the host drives it (Advance).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -40,6 +40,7 @@ namespace GameServer
             string dir = Path.GetDirectoryName(typeof(Server).Assembly.Location);
             using (var reader = new JsonTextReader(File.OpenText(Path.Combine(dir, "data.json"))) { DateParseHandling = DateParseHandling.None })
                 data = JObject.Load(reader);
+            CreateDataPlayers();
             WebApplicationBuilder builder = WebApplication.CreateSlimBuilder(new WebApplicationOptions { ContentRootPath = dir });
             builder.Logging.ClearProviders();
             builder.Services.Configure<HostOptions>(o => o.ShutdownTimeout = TimeSpan.FromSeconds(2));
