@@ -50,6 +50,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AStarterPackLeftUnpaidInTheStoreIsACancelNotALostConnection()
+        {
+            using (var stage = new Stage(TextWriter.Null))
+            {
+                Player.Back(stage, key => stage.Server.GiveFinishedMatch(key));
+                Player.Click(stage, "BUY");
+                stage.Run(35f);
+                Assert.DoesNotContain(NativePopupBoard.Open, p => p.title == "Connection lost");
+            }
+        }
+
+        [Fact]
         public void TheRandomCardsOfferOpensItsPopupAndBuysThreeCards()
         {
             using (var stage = new Stage(TextWriter.Null))
