@@ -193,6 +193,7 @@ public class AdsController : MonoBehaviour
         hash["historyUuid"] = GiftController.Instance.GetCurrentChestHistoryUuid();
         RequestAdReward("additional-gift", hash, result =>
         {
+            ProfileController.Instance.UpdateBoxesInfo(new OpenBoxResponse { data = result });
             WelcomeUIReferences.Instance.rewardUI.SetGiftsToShow(new List<Gift>(result.gifts));
             WelcomeUIReferences.Instance.rewardUI.DisplayContent(RewardUI.ADDITIONAL);
         });

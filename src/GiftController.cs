@@ -185,6 +185,7 @@ public class GiftController : MonoBehaviour {
         try {
 			NotificationCenter.Instance.OnServerRequesRecived ();
 			OpenBoxResponse openBoxResponse = JsonConvert.DeserializeObject<OpenBoxResponse> (requestText);
+			ProfileController.Instance.UpdateBoxesInfo (openBoxResponse);
 			OpenBoxResult result = openBoxResponse.data;
 
 			currentChestHistoryUuid = result.historyUuid;

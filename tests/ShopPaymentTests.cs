@@ -107,16 +107,50 @@ namespace Game.Tests
                 VictoryBoxUnlocking(stage);
                 Player.Click(stage, "OpenBoxButton");
                 stage.Run(2f);
-                var cards = new System.Collections.Generic.List<string>();
-                for (ChestCardComponent last = null, shown; cards.Count < 3; last = shown)
-                {
-                    stage.Call("ChestPopupRewardController.OnChestClicked", new string[0]);
-                    stage.Run(1f);
-                    shown = UnityEngine.Object.FindObjectsOfType<ChestCardComponent>().Last();
-                    if (shown != last && Shown(shown, "Title").StartsWith("Card")) cards.Add(Shown(shown, "deckName") + ":" + Shown(shown, "newCardText"));
-                }
-                Assert.Equal(new[] { "Ocean:NEW!", "Forest:", "Forest:" }, cards);
+                Assert.Equal(new[] { "Ocean:NEW!", "Forest:", "Forest:" }, ChestCards(stage, 3));
             }
+        }
+
+        [Fact]
+        public void AMemoriesBoxsNewCardIsMarkedNewAndItsDuplicateIsNot()
+        {
+            using (var stage = new Stage(TextWriter.Null))
+            {
+                // Five won matches' puzzles: a new Ocean card and a second copy of a Forest card.
+                Player.Back(stage, key => stage.Server.GiveMemoriesPuzzles(key));
+                stage.Command("call RewardUI.OpenMemoriesGiftBoxButton");
+                stage.Run(2f);
+                Assert.Equal(new[] { "Ocean:NEW!", "Forest:" }, ChestCards(stage, 2));
+            }
+        }
+
+        [Fact]
+        public void AnAdsExtraChestCardIsACopyOfAnOwnedCardAndNotMarkedNew()
+        {
+            using (var stage = new Stage(TextWriter.Null))
+            {
+                VictoryBoxUnlocking(stage);
+                Player.Click(stage, "OpenBoxButton");
+                stage.Run(2f);
+                OpenChest(stage);
+                Player.Click(stage, "watchButton");
+                stage.Run(2f);
+                Assert.Matches("^(Forest|Ocean):$", ChestCards(stage, 1)[0]);
+            }
+        }
+
+        // Clicks on the open chest until it has shown that many cards: each as its deck and its NEW mark.
+        static string[] ChestCards(Stage stage, int count)
+        {
+            var cards = new System.Collections.Generic.List<string>();
+            for (ChestCardComponent last = null, shown; cards.Count < count; last = shown)
+            {
+                stage.Call("ChestPopupRewardController.OnChestClicked", new string[0]);
+                stage.Run(1f);
+                shown = UnityEngine.Object.FindObjectsOfType<ChestCardComponent>().Last();
+                if (shown != last && Shown(shown, "Title").StartsWith("Card")) cards.Add(Shown(shown, "deckName") + ":" + Shown(shown, "newCardText"));
+            }
+            return cards.ToArray();
         }
 
         static string Shown(UnityEngine.Component owner, string name)

@@ -1,6 +1,6 @@
 // Stand-in for the game's backend, ad rewards part: what a watched rewarded ad grants (free coins or diamonds, a free
 // duplicate card, an extra gift for an opened victory chest, the summary's coin bonus), from the "adRewards" data and
-// the configs, answered as OpenBoxResult (gifts, profile, historyUuid). Kept in memory per player.
+// the configs, answered as OpenBoxResult (gifts, profile, box, historyUuid, type). Kept in memory per player.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -78,7 +78,7 @@ namespace GameServer
             }
             else return Err("404", "no such ad reward");
             Grant(p, gifts);
-            return Ok(new JObject { ["gifts"] = new JArray(gifts), ["profile"] = Profile(p), ["historyUuid"] = Record(p, "ads", itemId, gifts) });
+            return Opened(p, gifts, Record(p, "ads", itemId, gifts), reward);
         }
     }
 }

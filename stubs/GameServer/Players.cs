@@ -331,6 +331,12 @@ namespace GameServer
             }
         }
 
+        /// <summary>Test hook: the player has the puzzles of the memories box's goal, as won matches give them.</summary>
+        public void GiveMemoriesPuzzles(string playerId)
+        {
+            lock (gate) Find(playerId).box.memories.puzzles = (int)Config("lobby.memories-box.puzzle-goal");
+        }
+
         JToken UnlockBox(Player p, string boxId)
         {
             Box box = p.box.slots.FirstOrDefault(b => b.id == boxId);
