@@ -56,6 +56,25 @@ public class GridController : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// A shuffle moves each frozen tile's mark with its tile.
+    /// </summary>
+    public void MoveFrozenCards(ShuffledCard[] cards)
+    {
+        Dictionary<int, bool> before = new Dictionary<int, bool>(frozenCards);
+        foreach (ShuffledCard card in cards)
+        {
+            frozenCards.Remove(card.source);
+        }
+        foreach (ShuffledCard card in cards)
+        {
+            if (before.TryGetValue(card.source, out bool frozenByPlayer))
+            {
+                frozenCards[card.destination] = frozenByPlayer;
+            }
+        }
+    }
+
     public bool IsCardFrozen(int index)
     {
         return frozenCards.TryGetValue(index, out bool frozenByPlayer) && !frozenByPlayer;

@@ -26,6 +26,7 @@ public class ShuffleBooster : Booster
 			arrayOfBlocks[card.source].AddComponent<ShuffleCardMover>().StartMovement(card, grid.GetTilePosition(card.destination), config);
 		}
 		grid.UpdateShuffledGrid(result.data);
+		GridController.Instance.MoveFrozenCards(result.data);
 
 		if (!CognitoIdManager.Instance.IsPlayerCognito(result.player))
 		{

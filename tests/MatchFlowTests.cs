@@ -7,7 +7,8 @@ using Xunit;
 namespace Game.Tests
 {
     // The match as a person plays it from the host (issue 10): a second match in one run, scores on screen, the player's
-    // own freeze, the opponent's booster. The player knows the board (the server's dealt cards).
+    // own freeze, the opponent's booster, the opponent's freeze through its shuffle. The player knows the board (the
+    // server's dealt cards).
     [Collection("engine")]
     public class MatchFlowTests : Play
     {
@@ -67,6 +68,33 @@ namespace Game.Tests
             int[] last = Pair(cards, taken);
             Turn(last[0], last[1]);
             Assert.True(LastTurnResult.turnResult.valid);
+        }
+
+        // Whether the tile at that place shows the freeze (frozen and not thawed since).
+        static bool ShowsFreeze(int place)
+        {
+            var log = GameplayUIReferences.Instance.gridUI.GetGrid()[place].GetComponentInChildren<CardBoosterAnimatorController>(true).GetComponent<Animator>().triggerLog;
+            return log.LastIndexOf("Frozen") > log.LastIndexOf("Unfrozen");
+        }
+
+        [Fact]
+        public void AfterTheOpponentFreezesThenShufflesATileThatShowsNoFreezeTurnsOver()
+        {
+            Start();
+            int[] cards = Match();
+            stage.Server.OpponentFreezesThenShuffles(id);
+            // A miss: on its turn the opponent freezes and takes a pair, then shuffles.
+            Turn(0, Enumerable.Range(1, cards.Length - 1).First(i => cards[i] != cards[0]));
+            Until(() => Enumerable.Range(0, cards.Length).Any(ShowsFreeze), "the opponent's freeze");
+            int[] frozen = Enumerable.Range(0, cards.Length).Where(ShowsFreeze).ToArray();
+            Until(() => MyTurn, "the player's turn after the opponent's shuffle");
+            // A tap on a tile that shows no freeze, one in a place a frozen tile left when there is one.
+            GameObject[] grid = GameplayUIReferences.Instance.gridUI.GetGrid();
+            int[] free = Enumerable.Range(0, cards.Length).Where(i => grid[i].GetComponent<TileScripts>().isActive && !ShowsFreeze(i)).ToArray();
+            string tile = grid[free.Where(frozen.Contains).DefaultIfEmpty(free[0]).First()].name;
+            int seen = output.ToString().Length;
+            stage.Command("click " + tile);
+            Until(() => output.ToString().Substring(seen).Contains(tile + " shows card"), tile + " turning over", 3f);
         }
 
         [Fact]

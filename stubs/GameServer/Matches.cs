@@ -2,7 +2,8 @@
 // the match (/mf/0.1/*): it deals shuffled pairs, judges reveals and turns, plays the opponent, sends pings and ends
 // the match with the progression paid. Its opponent answers a chat message now and then; the first timeout warns an
 // idle player; a quit, or a connection not back within the reconnect window, ends the match as the leaver's defeat;
-// a hook makes the opponent leave. One WebSocket per connection, one JSON ["event", data] per text message.
+// hooks make the opponent leave, or freeze then shuffle. One WebSocket per connection, one JSON ["event", data] per
+// text message.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -433,6 +434,20 @@ namespace GameServer
                 matches.Remove(m.id);
                 players[m.human].coins += m.fee;
                 return true;
+            }
+        }
+
+        /// <summary>Test hook: the opponent of the player's match in play knows every card and holds a freeze and a shuffle
+        /// with the energy for both: on its next turn it freezes and takes a pair, then it shuffles.</summary>
+        public void OpponentFreezesThenShuffles(string playerId)
+        {
+            lock (gate)
+            {
+                Match m = matches.Values.First(x => x.human == Key(playerId) && x.dealt && !x.over);
+                m.botBoosters.Clear();
+                m.botBoosters.AddRange(new[] { "freeze", "shuffle" });
+                m.energy[m.bot] = 100;
+                for (int i = 0; i < m.values.Length; i++) if (m.active[i]) m.botMemory[i] = m.values[i];
             }
         }
 
