@@ -105,6 +105,19 @@ namespace GameServer
             return Ok(Profile(p));
         }
 
+        // The players data.json holds (the local Facebook user's friends who play), there from the server's start.
+        void CreateDataPlayers()
+        {
+            foreach (JObject d in data["players"])
+            {
+                CreateProfile((string)d["id"], (string)d["name"]);
+                Player p = Find((string)d["id"]);
+                p.level = (int)d["level"];
+                p.xp = p.level > 1 ? ToXp(p.level - 1) : 0;
+                p.facebookID = (string)d["facebookId"];
+            }
+        }
+
         // The profile as ProfileDataResult: the player's fields, the worlds reached so far (each with the cards
         // still to collect) and the world data as attachments.
         JObject Profile(Player p)
@@ -316,6 +329,12 @@ namespace GameServer
                 Player p = Find(playerId);
                 if (p != null && p.box.slots.Count < SlotCount) p.box.slots.Add(NewBox(p, "victory", (JObject)MatchData["victoryChest"]));
             }
+        }
+
+        /// <summary>Test hook: the player has the puzzles of the memories box's goal, as won matches give them.</summary>
+        public void GiveMemoriesPuzzles(string playerId)
+        {
+            lock (gate) Find(playerId).box.memories.puzzles = (int)Config("lobby.memories-box.puzzle-goal");
         }
 
         JToken UnlockBox(Player p, string boxId)
