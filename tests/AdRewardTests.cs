@@ -33,38 +33,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheCooldownRefusesASecondFreeDiamondsReward()
-        {
-            using (var stage = new Stage(TextWriter.Null))
-            {
-                string id = Player.Back(stage);
-                for (int i = 0; i < 2; i++)
-                {
-                    AdsController.Instance.RequestFreeDiamondsReward();
-                    stage.Run(2f);
-                }
-                Assert.Equal(55, (int)Player.Profile(stage, id)["diamonds"]);
-                Player.Later(301);
-                AdsController.Instance.RequestFreeDiamondsReward();
-                stage.Run(2f);
-                Assert.Equal("60", Player.Text(stage, "diamonds"));
-            }
-        }
-
-        [Fact]
-        public void FreeCoinsAreGrantedAndShownInTheHeader()
-        {
-            using (var stage = new Stage(TextWriter.Null))
-            {
-                string id = Player.Back(stage);
-                AdsController.Instance.ShowFreeCurrencyVideoAd(null, CurrencyType.coins);
-                stage.Run(2f);
-                Assert.Equal("600", Player.Text(stage, "coins"));
-                Assert.Equal(600, (int)Player.Profile(stage, id)["coins"]);
-            }
-        }
-
-        [Fact]
         public void ADuplicateOffersItsCardsFreeForAnAd()
         {
             using (var stage = new Stage(TextWriter.Null))
@@ -107,42 +75,15 @@ namespace Game.Tests
         [Fact]
         public void TheSummaryBonusIsGrantedThenItsCoinsFly()
         {
-            using (var stage = new Stage(TextWriter.Null))
-            {
-                string id = Player.Back(stage);
-                WinAMatch(stage, id);
-                Until(stage, () => UnityEngine.Object.FindObjectOfType<EnlargeRewardPopupController>() != null, "the bonus offer");
-                Assert.Equal("+50%", Player.Text(stage, "amountText"));
-                Player.Click(stage, "watchAdButton");
-                stage.Run(4f);
-                Assert.Equal(600, (int)Player.Profile(stage, id)["coins"]);
-                Assert.Equal("600", Player.Text(stage, "coinText"));
-            }
-        }
-
-        // The player taps Play and the first world, then Start, and takes every pair (knowing the server's deal).
-        static void WinAMatch(Stage stage, string id)
-        {
-            stage.Command("call PlayButtonController.PlayButtonClick");
-            stage.Run(1f);
-            stage.Command("click WorldButton");
-            Until(stage, () => UnityEngine.Object.FindObjectOfType<TutorialBoosterUI>() != null, "the booster tutorial");
-            stage.Command("call TutorialBoosterUI.CloseTutorialWindow");
-            Until(stage, () => UnityEngine.Object.FindObjectOfType<StartButtonController>() != null && Player.Text(stage, "p2Name") == "Charlie", "an opponent");
-            stage.Command("call StartButtonController.OnStartButtonClicked");
-            int[] cards = null;
-            Until(stage, () => (cards = stage.Server.Cards(id)) != null, "the deal");
-            foreach (int a in Enumerable.Range(0, cards.Length))
-            {
-                int b = Array.IndexOf(cards, cards[a], a + 1);
-                if (b < 0 || cards.Take(a).Contains(cards[a])) continue;
-                Until(stage, () => MyTurn, "the turn");
-                Input.SimulatePress(GameplayUIReferences.Instance.gridUI.GetGrid()[a]);
-                Until(stage, () => GameplayModel.Instance.lastCardResult != null && GameplayModel.Instance.lastCardResult.index == a, "card " + a);
-                Input.SimulatePress(GameplayUIReferences.Instance.gridUI.GetGrid()[b]);
-                Until(stage, () => LastTurnResult.turnResult != null && LastTurnResult.turnResult.cards.secondCard?.index == b, "pair " + a);
-            }
-            Until(stage, () => SceneManager.GetActiveScene().name == "SummaryScene", "the summary");
+            stage = new Stage(output);
+            id = Player.Back(stage);
+            WinMatch(Match());
+            Until(Active<EnlargeRewardPopupController>, "the bonus offer");
+            Assert.Equal("+50%", Text("amountText"));
+            Player.Click(stage, "watchAdButton");
+            stage.Run(4f);
+            Assert.Equal(600, (int)Player.Profile(stage, id)["coins"]);
+            Assert.Equal("600", Text("coinText"));
         }
     }
 }

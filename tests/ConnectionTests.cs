@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Threading;
 using Host;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -14,13 +15,11 @@ namespace Game.Tests
     {
         static ChatUI Chat { get { return UnityEngine.Object.FindObjectOfType<ChatUI>(); } }
 
-        // A returning player finds the opponent, closes the booster tutorial and starts the match; on to the first turn.
-        void StartMatch()
+        // A returning player finds the opponent and starts the match; on to the first turn. Returns the deal.
+        int[] StartMatch()
         {
-            Search();
-            Until(Active<StartButtonController>, "the Start button");
-            stage.Command("call StartButtonController.OnStartButtonClicked");
-            Until(() => GameplayModel.Instance.canTap, "the player's turn");
+            Start();
+            return Match();
         }
 
         int Defeats()
@@ -86,9 +85,8 @@ namespace Game.Tests
         [Fact]
         public void WhenTheOpponentLeavesThePlayerPlaysOnAlone()
         {
-            StartMatch();
+            int[] cards = StartMatch();
             Assert.True(stage.Server.OpponentLeaves(id, false));
-            int[] cards = stage.Server.Cards(id);
             int miss = Enumerable.Range(1, cards.Length - 1).First(i => cards[i] != cards[0]);
             stage.Command("click Tile0");
             Until(() => GameplayModel.Instance.lastCardResult != null, "the first card");
@@ -96,6 +94,18 @@ namespace Game.Tests
             Until(() => LastTurnResult.turnResult?.cards.secondCard?.index == miss, "the missed turn");
             Assert.Equal(id, LastTurnResult.turnResult.next.player);
             Until(Active<OpponentLeftInfo>, "the opponent-left note");
+        }
+
+        [Fact]
+        public void WhenTheOpponentLosesItsConnectionTheMatchEndsWithNoResult()
+        {
+            StartMatch();
+            stage.Command("opponent lost");
+            Until(() => NativePopupBoard.Open.Any(p => p.title == "Opponent left"), "the opponent-left popup");
+            stage.Command("click Go back to menu");
+            Until(() => SceneManager.GetActiveScene().name == "WelcomeScene", "the welcome scene");
+            JObject profile = Player.Profile(stage, id);
+            Assert.Equal(0, (int)profile["victory"] + (int)profile["draw"] + (int)profile["defeat"]);
         }
 
         [Fact]

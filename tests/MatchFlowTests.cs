@@ -6,57 +6,11 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // The match as a person plays it from the host (issue 10): a second match in one run, scores on screen, the player's
-    // own freeze, the opponent's booster, the opponent's freeze through its shuffle. The player knows the board (the
-    // server's dealt cards).
+    // The match as a person plays it from the host: a second match in one run, the player's own freeze, the opponent's
+    // booster, the opponent's freeze through its shuffle. The player knows the board (the server's dealt cards).
     [Collection("engine")]
     public class MatchFlowTests : Play
     {
-        // Runs game time until the condition holds (at most the given game seconds).
-        void Until(Func<bool> condition, string what, float seconds = 60f)
-        {
-            for (float t = 0; !condition(); t += 0.1f)
-            {
-                Assert.True(t < seconds, "waited for " + what + "\n" + output);
-                stage.Run(0.1f);
-            }
-        }
-
-        // From WelcomeScene: Play, the first world, the booster tutorial closed (first match), Start; returns the deal.
-        int[] Match(params string[] clicks)
-        {
-            stage.Command("call PlayButtonController.PlayButtonClick");
-            stage.Run(1f);
-            stage.Command("click WorldButton");
-            Until(() => UnityEngine.Object.FindObjectOfType<TutorialBoosterUI>() != null || Text("p2Name") == "Charlie", "the search");
-            if (UnityEngine.Object.FindObjectOfType<TutorialBoosterUI>() != null) stage.Command("call TutorialBoosterUI.CloseTutorialWindow");
-            Until(() => Text("p2Name") == "Charlie", "an opponent");
-            // Each option is tapped once it shows.
-            foreach (string click in clicks.Append("Start")) Until(() => stage.Click(click), click);
-            int[] cards = null;
-            Until(() => (cards = stage.Server.Cards(id)) != null && MyTurn, "the deal");
-            return cards;
-        }
-
-        // One turn of the player's: two taps by tile name, then the server's judgement.
-        void Turn(int a, int b)
-        {
-            Until(() => MyTurn, "the player's turn");
-            stage.Command("click Tile" + a);
-            stage.Command("click Tile" + b);
-            Until(() => LastTurnResult.turnResult?.cards.secondCard?.index == b, "the turn of " + a + "," + b);
-        }
-
-        [Fact]
-        public void APairsScoreShowsOnScreen()
-        {
-            Start();
-            int[] pair = Pair(Match());
-            Turn(pair[0], pair[1]);
-            Until(() => Text("s1") == "1", "the player's score on screen", 5f);
-            Assert.Equal("0", Text("s2"));
-        }
-
         [Fact]
         public void AFreezeThePlayerUsedDoesNotBlockThePlayersNextTaps()
         {
@@ -103,14 +57,15 @@ namespace Game.Tests
         public void ASecondMatchInOneRunFindsAnOpponent()
         {
             Start();
-            int[] cards = Match();
-            for (int[] taken = new int[0]; taken.Length < cards.Length; taken = taken.Concat(Pair(cards, taken)).ToArray())
-                Turn(Pair(cards, taken)[0], Pair(cards, taken)[1]);
-            Until(() => UnityEngine.Object.FindObjectOfType<GoToWelcomeButtonController>() != null, "the summary");
+            WinMatch(Match());
+            Until(Active<GoToWelcomeButtonController>, "the summary's OK");
             stage.Command("call GoToWelcomeButtonController.GoToWelcomeScene");
             Until(() => SceneManager.GetActiveScene().name == "WelcomeScene", "the welcome scene");
             stage.Run(2f);
-            Assert.NotNull(Match());
+            // The second match plays: its first pair scores on screen.
+            int[] pair = Pair(Match());
+            Turn(pair[0], pair[1]);
+            Until(() => Text("s1") == "1", "the second match's score");
         }
 
         [Fact]
@@ -128,6 +83,7 @@ namespace Game.Tests
                 int[] left = Enumerable.Range(0, cards.Length).Where(i => GameplayUIReferences.Instance.gridUI.GetGrid()[i].GetComponent<TileScripts>().isActive).ToArray();
                 Turn(left[0], left.First(i => cards[i] != cards[left[0]]));
             }
+            Assert.True(shown(), "the opponent's tip on screen");
         }
     }
 }

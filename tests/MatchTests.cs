@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -15,47 +14,11 @@ namespace Game.Tests
     {
         static GameObject[] Grid { get { return GameplayUIReferences.Instance.gridUI.GetGrid(); } }
 
-        // A returning player taps Play and the first world, closes the booster tutorial a first match opens with, picks
-        // the given boosters while the opponent is found, and taps Start; returns the dealt cards.
-        int[] StartMatch(params BoosterType[] boosters)
-        {
-            Search();
-            Until(() => Active<StartButtonController>() && Text("p2Name") == "Charlie", "an opponent and the Start button");
-            foreach (BoosterType type in boosters)
-                GameplayUIReferences.Instance.boosterSelectionUI.boosterSelectionPanel.GetBoosterOFType(type).GetComponentInChildren<Button>().onClick.Invoke();
-            stage.Command("call StartButtonController.OnStartButtonClicked");
-            int[] cards = null;
-            Until(() => (cards = stage.Server.Cards(id)) != null, "the deal");
-            return cards;
-        }
-
-        void Tap(int tile)
-        {
-            Input.SimulatePress(Grid[tile]);
-            stage.Run(0.1f);
-        }
-
-        // One turn: two taps, then the server's judgement.
-        void Turn(int a, int b)
-        {
-            Until(() => MyTurn, "the player's turn");
-            Tap(a);
-            Until(() => GameplayModel.Instance.lastCardResult != null && GameplayModel.Instance.lastCardResult.index == a, "card " + a);
-            Tap(b);
-            Until(() => LastTurnResult.turnResult != null && LastTurnResult.turnResult.cards.secondCard?.index == b, "the turn of " + a + "," + b);
-        }
-
         [Fact]
         public void AWholeMatchFromTheSearchToTheSummaryAndBack()
         {
-            int[] cards = StartMatch();
-            for (int[] taken = new int[0]; taken.Length < cards.Length; )
-            {
-                int[] pair = Pair(cards, taken);
-                Turn(pair[0], pair[1]);
-                taken = taken.Concat(pair).ToArray();
-            }
-            Until(() => SceneManager.GetActiveScene().name == "SummaryScene", "the summary");
+            Start();
+            WinMatch(Match());
             Until(() => Active<GoToWelcomeButtonController>() || Active<EnlargeRewardPopupController>(), "the rewards");
             Assert.Equal("VICTORY!", Text("winnerText"));
             Assert.Equal("100", Text("mainText"));
@@ -65,23 +28,26 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AMatchingPairScoresAndThePlayerGoesAgainWhileAMissPassesTheTurn()
+        public void AMatchingPairScoresOnScreenAndThePlayerGoesAgainWhileAMissPassesTheTurn()
         {
-            int[] cards = StartMatch();
+            Start();
+            int[] cards = Match();
             int[] pair = Pair(cards);
             Turn(pair[0], pair[1]);
             Until(() => MyTurn, "the player's turn again");
-            Assert.Equal(1, MainConfig.Instance.gameplayConf.playerPoints);
+            Until(() => Text("s1") == "1", "the player's score on screen", 5);
+            Assert.Equal("0", Text("s2"));
             int miss = Enumerable.Range(0, cards.Length).First(i => !pair.Contains(i) && cards[i] != cards[Pair(cards, pair)[0]]);
             Turn(Pair(cards, pair)[0], miss);
             Until(() => MainConfig.Instance.gameplayConf.gameplayState == GameplayState.OpponentTurn, "the opponent's turn");
-            Assert.Equal(1, MainConfig.Instance.gameplayConf.playerPoints);
+            Assert.Equal("1", Text("s1"));
         }
 
         [Fact]
         public void ATipBoughtWithEnergyShowsAPair()
         {
-            int[] cards = StartMatch(BoosterType.tip);
+            Start();
+            int[] cards = Match("Tip");
             int[] taken = new int[0];
             // Each pair of level-1 cards gives 10 energy; the tip costs 25.
             for (int i = 0; i < 3; i++)

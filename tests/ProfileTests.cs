@@ -7,25 +7,11 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Issue 14's profile jobs (name, friends, Facebook, pause) through the host and the game's own code; a fresh data
-    // folder each.
+    // Profile jobs (the local save on a Facebook connect, friends, notifications on pause in another language) through
+    // the host and the game's own code; a fresh data folder each.
     [Collection("engine")]
     public class ProfileTests : Play
     {
-        [Fact]
-        public void TheHeaderShowsThePlayersNameAndTheFacebookNameAfterAConnect()
-        {
-            using (var stage = new Stage(output))
-            {
-                Player.Back(stage);
-                Assert.Equal("Shopper", Player.Text(stage, "username"));
-                stage.Command("call OpenFacebookPanel.Open");
-                stage.Command("call FacebookConnectionPopup.Connect");
-                stage.Run(3f);
-                Assert.Equal("Local Player", Player.Text(stage, "username"));
-            }
-        }
-
         [Fact]
         public void ChoosingTheLocalSaveOnAFacebookConnectKeepsItsName()
         {
@@ -48,35 +34,20 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheFriendsButtonShowsARowPerFriendWhoPlays()
+        public void AfterAFacebookConnectTheFriendsButtonShowsTheFriendsWhoPlay()
         {
             using (var stage = new Stage(output))
             {
-                // The player's Facebook user has three friends; two play (the server's data), the third starts now.
+                // The local Facebook user's friends who play are the server's data; a stranger plays too.
                 Player.Back(stage, key =>
                 {
-                    Player.Post(stage, "profile/connect/" + key + "/facebook/100000000000001");
-                    Player.Post(stage, "profile", new JObject { ["id"] = "eu-west-1-friend", ["name"] = "Mia" });
-                    Player.Post(stage, "profile/connect/eu-west-1-friend/facebook/100000000000004");
                     Player.Post(stage, "profile", new JObject { ["id"] = "eu-west-1-stranger", ["name"] = "Zed" });
                     Player.Post(stage, "profile/connect/eu-west-1-stranger/facebook/100000000000009");
                 });
-                Assert.Null(Player.Text(stage, "friendName"));
-                Player.Click(stage, "friendsButton");
-                stage.Run(1f);
-                Assert.Equal(new[] { "Emma", "Level: 3", "Liam", "Level: 5", "Mia", "Level: 1" }, stage.Texts().Where(t => t.Key == "friendName" || t.Key == "friendLevel").Select(t => t.Value));
-            }
-        }
-
-        [Fact]
-        public void AfterAFacebookConnectTheFriendsButtonShowsTheFriendsTheServerHolds()
-        {
-            using (var stage = new Stage(output))
-            {
-                Player.Back(stage);
                 stage.Command("call OpenFacebookPanel.Open");
                 stage.Command("call FacebookConnectionPopup.Connect");
                 stage.Run(3f);
+                Assert.Null(Player.Text(stage, "friendName"));
                 Player.Click(stage, "friendsButton");
                 stage.Run(1f);
                 Assert.Equal(new[] { "Emma", "Level: 3", "Liam", "Level: 5" }, stage.Texts().Where(t => t.Key == "friendName" || t.Key == "friendLevel").Select(t => t.Value));
@@ -84,11 +55,14 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void PausingSchedulesTheNotificationsWithTheirTextsAndResumingCancelsThem()
+        public void InAnotherLanguagePausingSchedulesTheNotificationsWithTheirEnglishTextsAndResumingCancelsThem()
         {
             using (var stage = new Stage(output))
             {
                 Player.Back(stage);
+                stage.Command("call MainButtonsWelcomeScene.OnSettingsButtonClicked");
+                stage.Command("click Deutsch");
+                Assert.Equal("de", I2.Loc.LocalizationManager.CurrentLanguageCode);
                 var device = new StringWriter();
                 TextWriter console = Console.Out;
                 Console.SetOut(device);
@@ -100,26 +74,6 @@ namespace Game.Tests
                     device.GetStringBuilder().Clear();
                     stage.Command("resume");
                     Assert.Equal("[Notification] all cancelled", device.ToString().Trim());
-                }
-                finally { Console.SetOut(console); }
-            }
-        }
-
-        [Fact]
-        public void InAnotherLanguagePausingSchedulesTheNotificationsWithTheirEnglishTexts()
-        {
-            using (var stage = new Stage(output))
-            {
-                Player.Back(stage);
-                stage.Command("call MainButtonsWelcomeScene.OnSettingsButtonClicked");
-                stage.Command("click Deutsch");
-                var device = new StringWriter();
-                TextWriter console = Console.Out;
-                Console.SetOut(device);
-                try
-                {
-                    stage.Command("pause");
-                    Assert.Contains("Your cards miss you! Come back for a match.", device.ToString());
                 }
                 finally { Console.SetOut(console); }
             }

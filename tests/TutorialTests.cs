@@ -32,8 +32,6 @@ namespace Game.Tests
             return stage;
         }
 
-        static string Text(Stage stage, string name) { return stage.Texts().LastOrDefault(t => t.Key == name).Value; }
-
         [Fact]
         public void TheTutorialCompletesAndCreatesTheProfile()
         {
@@ -54,12 +52,12 @@ namespace Game.Tests
         {
             using (Stage stage = BootIntoTutorial())
             {
-                Assert.Equal("Turn over two tiles to find a pair!", Text(stage, "bubbleText"));
+                Assert.Equal("Turn over two tiles to find a pair!", Player.Text(stage, "bubbleText"));
                 Play(stage, "tap Tile0; tap Tile1; run 3");
-                Assert.Equal("Not a pair! Try again.", Text(stage, "bubbleText"));
+                Assert.Equal("Not a pair! Try again.", Player.Text(stage, "bubbleText"));
                 Play(stage, "tap Tile0; tap Tile3; run 2");
-                Assert.Equal("Well done! Find one more pair.", Text(stage, "bubbleText"));
-                Assert.Equal("1", Text(stage, "s1"));
+                Assert.Equal("Well done! Find one more pair.", Player.Text(stage, "bubbleText"));
+                Assert.Equal("1", Player.Text(stage, "s1"));
             }
         }
 
@@ -70,7 +68,7 @@ namespace Game.Tests
             {
                 Play(stage, "tap Tile0; tap Tile3; run 1; tap Tile1; tap Tile2; run 3; click StartButton; run 1");
                 Play(stage, "tap Tile0; tap Tile1; run 2; tap Tile10");
-                Assert.Contains("CHARLIE", Text(stage, "text"));
+                Assert.Contains("CHARLIE", Player.Text(stage, "text"));
                 Assert.Equal(8, UnityEngine.Object.FindObjectOfType<GridUI>().GetGrid()[10].layer);
             }
         }

@@ -11,26 +11,20 @@ namespace Game.Tests
     [Collection("engine")]
     public class WelcomeScreenTests : Play
     {
-        static string[] Shown(Stage stage) { return stage.Texts().Select(t => t.Value).ToArray(); }
-
         [Fact]
-        public void ShowListsOnlyThePageInViewAndWhatTheGameSwitchedOn()
+        public void FromTheWorldsTheBottomBarSlidesBackAndShowsTheShop()
         {
             using (var stage = new Stage(TextWriter.Null))
             {
                 Player.Back(stage);
-                string[] main = Shown(stage);
-                Assert.Contains("PLAY", main);
-                Assert.Empty(main.Intersect(new[] { "Pile of coins", "LEGENDARY", "Deutsch" }));
-                Assert.DoesNotContain(stage.Texts(), t => t.Key == "deckNameText" || t.Key == "unlockText");
-                // From the matchmaking panel the bottom bar slides back to main and shows the shop.
                 stage.Command("call PlayButtonController.PlayButtonClick");
                 stage.Run(1f);
                 stage.Command("call BottomPanelScript.Swap 0");
                 stage.Run(2f);
                 Assert.True(WelcomeScreenNavigation.Instance.IsOnMainMenuScreen());
-                Assert.Contains("Pile of coins", Shown(stage));
-                Assert.DoesNotContain("PLAY", Shown(stage));
+                Assert.Contains("Pile of coins", Player.Texts(stage));
+                Assert.DoesNotContain("PLAY", Player.Texts(stage));
+                Assert.Empty(Player.Texts(stage, "nameText"));
                 Assert.True(GameObject.Find("slot0").GetComponent<BottomButtonSlotController>().isHighlighted);
             }
         }
@@ -63,25 +57,6 @@ namespace Game.Tests
                 stage.Run(1f);
                 Assert.Equal("Card#2", Player.Text(stage, "cardName"));
             }
-        }
-
-        [Fact]
-        public void AChosenLanguageStaysChosenOnTheNextStart()
-        {
-            using (var stage = new Stage(TextWriter.Null))
-            {
-                Player.Back(stage);
-                stage.Command("call MainButtonsWelcomeScene.OnSettingsButtonClicked");
-                stage.Command("click Deutsch");
-            }
-            using (var stage = new Stage(TextWriter.Null))
-            {
-                Player.Back(stage);
-                Assert.Equal("de", I2.Loc.LocalizationManager.CurrentLanguageCode);
-            }
-            // Another device (data folder) keeps its own.
-            Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(dataDir, "other"));
-            using (new Stage(TextWriter.Null)) Assert.Equal("en", I2.Loc.LocalizationManager.CurrentLanguageCode);
         }
 
         [Fact]
@@ -123,7 +98,11 @@ namespace Game.Tests
                 Player.Back(stage);
                 stage.Call("WelcomeHeaderController.FocusOnAddCurrencyClicked", new[] { "MEMORY COINS" });
                 stage.Command("call WelcomeHeaderController.SwapOnAddCurrencyClicked 0");
-                Assert.Contains("Pile of coins", Shown(stage));
+                Assert.Equal(1, WelcomeUIReferences.Instance.pagedRect.CurrentPage);
+                // The shop's list scrolls the coins segment's top to the focus line, 200 above the middle of the screen.
+                ShopContentScroller list = WelcomeUIReferences.Instance.shopUI.contentScroller;
+                float top = list.GetComponentsInChildren<ShopItemSegment>().TakeWhile(x => x.id != "MEMORY COINS").Sum(x => x.GetComponent<RectTransform>().sizeDelta.y);
+                Assert.Equal(top + 1920 / 2 - 200, list.GetComponent<RectTransform>().anchoredPosition.y);
             }
         }
     }

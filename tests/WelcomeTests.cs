@@ -14,31 +14,6 @@ namespace Game.Tests
     [Collection("engine")]
     public class WelcomeTests : Play
     {
-        // A player who finished the tutorial, made through the server's routes as the client makes one (POST profile,
-        // tutorial complete) under the identity the Cognito stand-in keeps; `before` may use more routes with the
-        // player's id. Then the boot, which takes them to WelcomeScene. Returns the profile the server holds.
-        internal static JObject ReturningPlayer(Stage stage, string name = "Alice", Action<string> before = null)
-        {
-            string id = "eu-west-1:" + Guid.NewGuid();
-            PlayerPrefs.SetString("CognitoIdentity:eu-west-1:IDENTITY_POOL_ID", id);
-            PlayerPrefs.Save();
-            id = id.Replace(':', '-');
-            Player.Post(stage, "profile", new JObject { ["id"] = id, ["name"] = name });
-            Player.Post(stage, id + "/tutorial/main/complete");
-            before?.Invoke(id);
-            stage.Boot();
-            for (int i = 0; i < 30 && SceneManager.GetActiveScene().name != "WelcomeScene"; i++) stage.Run(1f);
-            Assert.Equal("WelcomeScene", SceneManager.GetActiveScene().name);
-            stage.Run(2f);
-            JObject profile = Player.Profile(stage, id);
-            profile["id"] = id;
-            return profile;
-        }
-
-        static string[] Texts(Stage stage, string name) { return stage.Texts().Where(t => t.Key == name).Select(t => t.Value).ToArray(); }
-
-        static string Text(Stage stage, string name) { return Texts(stage, name).FirstOrDefault(); }
-
         // A tap on a world's page in the worlds list.
         static void TapWorld(Stage stage, int world)
         {
@@ -51,10 +26,10 @@ namespace Game.Tests
         {
             using (var stage = new Stage(output))
             {
-                JObject profile = ReturningPlayer(stage);
-                Assert.Equal((string)profile["coins"], Text(stage, "coins"));
-                Assert.Equal((string)profile["diamonds"], Text(stage, "diamonds"));
-                Assert.Equal((string)profile["level"], Text(stage, "level"));
+                JObject profile = Player.ReturningPlayer(stage);
+                Assert.Equal((string)profile["coins"], Player.Text(stage, "coins"));
+                Assert.Equal((string)profile["diamonds"], Player.Text(stage, "diamonds"));
+                Assert.Equal((string)profile["level"], Player.Text(stage, "level"));
             }
         }
 
@@ -63,7 +38,7 @@ namespace Game.Tests
         {
             using (var stage = new Stage(output))
             {
-                ReturningPlayer(stage);
+                Player.ReturningPlayer(stage);
                 stage.Command("call PlayButtonController.PlayButtonClick");
                 stage.Run(1f);
                 stage.Command("click WorldButton");
@@ -78,16 +53,16 @@ namespace Game.Tests
         {
             using (var stage = new Stage(output))
             {
-                ReturningPlayer(stage);
+                Player.ReturningPlayer(stage);
                 // The worlds come into view with Play.
-                Assert.Empty(Texts(stage, "nameText"));
+                Assert.Empty(Player.Texts(stage, "nameText"));
                 stage.Command("call PlayButtonController.PlayButtonClick");
                 stage.Run(1f);
-                Assert.Equal(new[] { "Forest", "Ocean", "Space" }, Texts(stage, "nameText").OrderBy(n => n));
+                Assert.Equal(new[] { "Forest", "Ocean", "Space" }, Player.Texts(stage, "nameText").OrderBy(n => n));
                 // Only the unlocked world shows its entry fee.
-                Assert.Equal(new[] { "50" }, Texts(stage, "feeText"));
+                Assert.Equal(new[] { "50" }, Player.Texts(stage, "feeText"));
                 // Ocean still needs its 12 cards.
-                Assert.Contains("12", Texts(stage, "requiredCardsText"));
+                Assert.Contains("12", Player.Texts(stage, "requiredCardsText"));
                 TapWorld(stage, 2);
                 Assert.Equal("WelcomeScene", SceneManager.GetActiveScene().name);
             }
@@ -99,7 +74,7 @@ namespace Game.Tests
             using (var stage = new Stage(output))
             {
                 // Five new cards at 100 coins spend the 500 a new player has.
-                JObject profile = ReturningPlayer(stage, before: id =>
+                JObject profile = Player.ReturningPlayer(stage, before: id =>
                 {
                     for (int i = 0; i < 5; i++) Player.Post(stage, "shop/" + id + "/purchase/card_w2_" + i + "/1");
                 });
@@ -107,7 +82,7 @@ namespace Game.Tests
                 Assert.Null(UnityEngine.Object.FindObjectOfType<NotEnoughCoinsPanel>());
                 TapWorld(stage, 1);
                 Assert.Equal("WelcomeScene", SceneManager.GetActiveScene().name);
-                Assert.Equal("NOT ENOUGH COINS", Text(stage, "TitleText"));
+                Assert.Equal("NOT ENOUGH COINS", Player.Text(stage, "TitleText"));
                 stage.Command("click shopButton");
                 stage.Run(1f);
                 Assert.Null(UnityEngine.Object.FindObjectOfType<NotEnoughCoinsPanel>());
@@ -120,12 +95,12 @@ namespace Game.Tests
         {
             using (var stage = new Stage(output))
             {
-                JObject profile = ReturningPlayer(stage, "Bob", id => Player.Post(stage, "profile", new JObject { ["id"] = "eu-west-1-other", ["name"] = "Ann" }));
-                Assert.Null(Text(stage, "PopUpLevel"));
+                JObject profile = Player.ReturningPlayer(stage, "Bob", id => Player.Post(stage, "profile", new JObject { ["id"] = "eu-west-1-other", ["name"] = "Ann" }));
+                Assert.Null(Player.Text(stage, "PopUpLevel"));
                 stage.Command("call WelcomePanelController.OnAvatarClicked");
                 stage.Run(2f);
-                Assert.Equal((string)profile["level"], Text(stage, "PopUpLevel"));
-                Assert.Equal("N/A", Text(stage, "PopUpRatio"));
+                Assert.Equal((string)profile["level"], Player.Text(stage, "PopUpLevel"));
+                Assert.Equal("N/A", Player.Text(stage, "PopUpRatio"));
                 // Ranked by victories, then by name: the first three (Emma and Liam are the server's own players, Liam
                 // waits behind the more button), then the player's own row.
                 LeaderBoardComponent[] rows = UnityEngine.Object.FindObjectsOfType<LeaderBoardComponent>().OrderBy(r => r.transform.GetSiblingIndex()).ToArray();
@@ -140,12 +115,12 @@ namespace Game.Tests
         {
             using (var stage = new Stage(output))
             {
-                ReturningPlayer(stage);
+                Player.ReturningPlayer(stage);
                 stage.Command("call MainButtonsWelcomeScene.OnSettingsButtonClicked");
-                Assert.Equal("Settings", Text(stage, "settingsTitleText"));
+                Assert.Equal("Settings", Player.Text(stage, "settingsTitleText"));
                 stage.Command("click musicToggle");
                 stage.Command("call SettingsPanelUI.Close");
-                Assert.Null(Text(stage, "settingsTitleText"));
+                Assert.Null(Player.Text(stage, "settingsTitleText"));
                 stage.Command("call MainButtonsWelcomeScene.OnSettingsButtonClicked");
                 Assert.False(AudioMgr.instance.isMusicEnabled);
                 Assert.False(PrefsMgr.IsMusicEnabled);
@@ -154,35 +129,24 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ChoosingALanguageSetsIt()
+        public void LoggingInWithFacebookConnectsTheProfilePaysItsRewardAndShowsItsName()
         {
             using (var stage = new Stage(output))
             {
-                ReturningPlayer(stage);
-                stage.Command("call MainButtonsWelcomeScene.OnSettingsButtonClicked");
-                LanguageButton german = UnityEngine.Object.FindObjectsOfType<LanguageButton>().First(b => b.GetComponentInChildren<TMPro.TMP_Text>().text == "Deutsch");
-                german.setGlobalLanguage();
-                Assert.Equal("de", I2.Loc.LocalizationManager.CurrentLanguageCode);
-                UnityEngine.Object.FindObjectsOfType<LanguageButton>().First(b => b.GetComponentInChildren<TMPro.TMP_Text>().text == "English").setGlobalLanguage();
-            }
-        }
-
-        [Fact]
-        public void LoggingInWithFacebookConnectsTheProfileAndPaysItsReward()
-        {
-            using (var stage = new Stage(output))
-            {
-                JObject before = ReturningPlayer(stage);
+                JObject before = Player.ReturningPlayer(stage);
+                Assert.Equal("Alice", Player.Text(stage, "username"));
                 stage.Command("call OpenFacebookPanel.Open");
-                Assert.Equal("DISCONNECTED", Text(stage, "ConnectButtonText"));
+                Assert.Equal("DISCONNECTED", Player.Text(stage, "ConnectButtonText"));
                 stage.Command("call FacebookConnectionPopup.Connect");
                 stage.Run(3f);
                 JObject after = Player.Profile(stage, (string)before["id"]);
                 Assert.Equal("100000000000001", (string)after["facebookID"]);
                 Assert.Equal((int)before["diamonds"] + 20, (int)after["diamonds"]);
-                Assert.Equal(((int)after["diamonds"]).ToString(), Text(stage, "diamonds"));
-                Assert.Equal("CONNECTED", Text(stage, "DisconnectButtonText"));
-                Assert.Null(Text(stage, "ConnectButtonText"));
+                Assert.Equal(((int)after["diamonds"]).ToString(), Player.Text(stage, "diamonds"));
+                Assert.Equal("CONNECTED", Player.Text(stage, "DisconnectButtonText"));
+                Assert.Null(Player.Text(stage, "ConnectButtonText"));
+                // The header shows the Facebook name.
+                Assert.Equal("Local Player", Player.Text(stage, "username"));
             }
         }
 
@@ -191,7 +155,7 @@ namespace Game.Tests
         {
             using (var stage = new Stage(output))
             {
-                ReturningPlayer(stage);
+                Player.ReturningPlayer(stage);
                 Assert.Empty(NativePopupBoard.Open);
             }
         }
@@ -201,12 +165,12 @@ namespace Game.Tests
         {
             using (var stage = new Stage(output))
             {
-                ReturningPlayer(stage);
+                Player.ReturningPlayer(stage);
                 stage.Command("call BottomPanelScript.Swap 2");
-                Assert.Equal(new[] { "Forest", "Ocean", "Space" }, Texts(stage, "deckNameText"));
-                Assert.Equal(new[] { "0/12", "0/12", "12/12" }, Texts(stage, "countText").OrderBy(t => t));
+                Assert.Equal(new[] { "Forest", "Ocean", "Space" }, Player.Texts(stage, "deckNameText"));
+                Assert.Equal(new[] { "0/12", "0/12", "12/12" }, Player.Texts(stage, "countText").OrderBy(t => t));
                 // The boosters a new player has: two tips, a freeze and a shuffle.
-                Assert.Equal(new[] { "<size=40>x</size>1", "<size=40>x</size>1", "<size=40>x</size>2" }, Texts(stage, "amountText").Where(t => t.StartsWith("<size")).OrderBy(t => t));
+                Assert.Equal(new[] { "<size=40>x</size>1", "<size=40>x</size>1", "<size=40>x</size>2" }, Player.Texts(stage, "amountText").Where(t => t.StartsWith("<size")).OrderBy(t => t));
             }
         }
     }

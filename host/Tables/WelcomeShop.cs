@@ -14,8 +14,13 @@ namespace Host
     {
         static readonly Dictionary<string, Func<Stage, Component, object>> WelcomeShopTable = WithShopPopups(new Dictionary<string, Func<Stage, Component, object>>
         {
-            // The shop's items panel is the scroller's object; popups go under its root.
-            ["ShopUI.itemsPanel"] = (s, o) => Object.FindObjectOfType<ShopContentScroller>().transform,
+            // The shop's items panel is the scroller's object, a list taller than the screen; popups go under its root.
+            ["ShopUI.itemsPanel"] = (s, o) =>
+            {
+                var list = Object.FindObjectOfType<ShopContentScroller>().GetComponent<RectTransform>();
+                list.sizeDelta = new Vector2(1080, 5000);
+                return list;
+            },
             ["ShopUI.segmentPrefab"] = (s, o) => s.Asset("Segment", "ShopItemSegment"),
             ["ShopItemSegment.contentPanel"] = (s, o) => s.Ui(o, "grid", new[] { typeof(GridLayoutGroup) }),
             // A segment's clock is off until a timed offer turns it on.
