@@ -67,6 +67,5 @@ namespace Host
         };
 
         static bool InTutorial => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "TutorialScene";
-
     }
 }

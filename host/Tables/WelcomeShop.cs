@@ -116,9 +116,10 @@ namespace Host
             {
                 s.Text(o, "TitleText").text = "NOT ENOUGH COINS";
                 s.Text(o, "InfoText").text = "SHORT ON COINS? GET SOME MORE IN THE SHOP!";
-                return Hide(o, s.ShopButton(o));
+                s.ShopButton(o);
+                return Hide(o, (AnimationClip)null);
             },
-            ["NotEnoughDiamondsPanel.blurAnimation"] = (s, o) => Hide(o, s.ShopButton(o)),
+            ["NotEnoughDiamondsPanel.blurAnimation"] = (s, o) => { s.ShopButton(o); return Hide(o, (AnimationClip)null); },
         });
 
         // A shop popup (and the random cards one, a ShopPopup too): its buy button is its price button; the claim text,
@@ -154,11 +155,10 @@ namespace Host
             return t;
         }
 
-        // A not-enough panel's SHOP button (wired to its OpenShop); the panel's blur clip isn't needed here.
-        AnimationClip ShopButton(Component panel)
+        // A not-enough panel's SHOP button, wired to its OpenShop.
+        void ShopButton(Component panel)
         {
             Text(Wired(panel, "shopButton", "OpenShop"), "shopButtonText").text = "SHOP";
-            return null;
         }
 
         T[] Slots<T>(Component owner, string name, params Type[] more) where T : Component
