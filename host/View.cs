@@ -65,9 +65,15 @@ namespace Host
 
         // The board as a person sees it: a tile that turns over shows the card the game set on it (its texture, named by
         // the card), and a tile whose destroy clip plays or that is put away leaves the board. Boosters: a tile a tip
-        // bounces, a tile that freezes or thaws, and the booster the opponent uses (its icon).
+        // bounces, a tile that freezes or thaws, and the booster the opponent uses (its icon). A chat bubble that shows an
+        // emote (its image).
         void ReportTiles()
         {
+            ChatUI chat = Object.FindObjectOfType<ChatUI>();
+            if (chat != null)
+                foreach (Transform[] bubble in new[] { new[] { chat.p1Bubble, chat.p1Img }, new[] { chat.p2Bubble, chat.p2Img } })
+                    if (NewTriggers(bubble[0].GetComponent<Animator>()).Contains("Reveal") && bubble[1].gameObject.activeSelf)
+                        output.WriteLine("  " + bubble[0].name + " shows emote " + bubble[1].GetComponent<Image>().sprite?.name);
             if (GameplayUIReferences.Instance != null && NewTriggers(GameplayUIReferences.Instance.opponentsBooster?.GetComponent<Animator>()).Contains("Feedback"))
                 output.WriteLine("  the opponent uses " + GameplayUIReferences.Instance.opponentsBoosterImage.sprite?.name);
             foreach (GameObject tile in Object.FindObjectOfType<GridUI>()?.GetGrid() ?? new GameObject[0])

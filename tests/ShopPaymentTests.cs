@@ -34,6 +34,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheRemoveAdsItemPaidThroughTheStoreRemovesAdsAndShowsDisabled()
+        {
+            using (var stage = new Stage(TextWriter.Null))
+            {
+                string id = Player.Back(stage);
+                stage.Command("call BottomPanelScript.Swap 0");
+                StandInStore.NextPurchasePaid = true;
+                Assert.True(Player.Tap(stage, "REMOVE ADS!"));
+                stage.Run(3f);
+                Assert.True((bool)Player.Profile(stage, id)["noInterstitialAds"]);
+                Assert.Equal("DISABLED", Player.Text(stage, "ownedText"));
+            }
+        }
+
+        [Fact]
         public void TheStarterPackIsOfferedAfterAMatchAndBoughtThroughTheStoreOnce()
         {
             using (var stage = new Stage(TextWriter.Null))

@@ -18,6 +18,8 @@ namespace Host
             ["YourTurn"] = a => a.AddClipEvents("PopUpYourTurn", 1f, "AnimationStarted", "AnimationEnded"),
             // A used booster's button fades out, leaving its slot empty.
             ["BoosterButtonUI"] = a => a.AddClipEvents("Activated", 1f, "HideButton"),
+            // A chat bubble shows its message, then hides.
+            ["ChatBubble"] = a => a.AddClipEvents("Reveal", 3f, "Hide"),
             // A world page's unlock (the wrapper's Animator) shows the world's unlock note, then frees the worlds' scroll and
             // the bottom bar.
             ["WrapperController"] = a => { a.AddClipEvents("Unlock", 1f, "SetPanelScrollable"); a.AddClipShows("Unlock", "WorldButton/unlockText"); },

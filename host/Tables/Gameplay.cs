@@ -64,9 +64,10 @@ namespace Host
             ["ChatUI.textPanel"] = (s, o) => s.Part(s.ChatPanel(o), "textPanel"),
             ["ChatUI.emojiPanel"] = (s, o) => s.Part(s.ChatPanel(o), "emojiPanel"),
             ["ChatUI.chatPanel"] = (s, o) => s.ChatPanel(o),
-            // Each player's chat bubble (an Animator revealing it), hidden until a message comes, holds its text and emote.
-            ["ChatUI.p1Bubble"] = (s, o) => { Transform t = s.Ui(o, "p1Bubble", new[] { typeof(Animator) }); return Hide(t, t); },
-            ["ChatUI.p2Bubble"] = (s, o) => { Transform t = s.Ui(o, "p2Bubble", new[] { typeof(Animator) }); return Hide(t, t); },
+            // Each player's chat bubble (an Animator revealing it, a ChatBubble its clip hides), hidden until a message comes,
+            // holds its text and emote.
+            ["ChatUI.p1Bubble"] = (s, o) => { Transform t = s.Ui(o, "p1Bubble", new[] { typeof(Animator), typeof(ChatBubble) }); return Hide(t, t); },
+            ["ChatUI.p2Bubble"] = (s, o) => { Transform t = s.Ui(o, "p2Bubble", new[] { typeof(Animator), typeof(ChatBubble) }); return Hide(t, t); },
             ["ChatUI.p1Text"] = (s, o) => s.Text(o.transform.Find("p1Bubble"), "p1ChatText"),
             ["ChatUI.p2Text"] = (s, o) => s.Text(o.transform.Find("p2Bubble"), "p2ChatText"),
             ["ChatUI.p1Img"] = (s, o) => s.Ui(o.transform.Find("p1Bubble"), "p1Img", new[] { typeof(Image) }),

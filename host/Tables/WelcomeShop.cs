@@ -59,7 +59,7 @@ namespace Host
             ["BoosterPurchasePopupUI.animatedObjectPrefab"] = (s, o) => s.Asset("AnimatedObject", "ShopItemContainer"),
             ["BoosterPurchasePopupUI.buyButton"] = (s, o) => Hide(o, s.PriceButton(o).GetComponent<ShopPriceButton>()),
             // The store products the game sells (the shop's "iap" items and the starter pack).
-            ["IAPController.availableProducts"] = (s, o) => new[] { Product("diamonds_small"), Product("diamonds_big"), Product("starterpack.1") },
+            ["IAPController.availableProducts"] = (s, o) => new[] { Product("diamonds_small"), Product("diamonds_big"), Product("starterpack.1"), Product("remove_ads") },
             // The starter pack's button reopens the offer (its onClick wired in the scene); off until the offer shows it.
             ["WelcomeUIReferences.starterPackButton"] = (s, o) =>
             {

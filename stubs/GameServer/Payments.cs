@@ -1,6 +1,7 @@
 // Stand-in for the game's backend, store payments part: checks the store receipt the client sends after a purchase (one
 // from the store stand-in, with a transaction id not seen before, for a product sold through the store: the shop's
-// "iap" items and data.json's storeProducts) and grants that product's item; a receipt seen before answers 19001.
+// "iap" items and data.json's storeProducts) and grants that product's item; a receipt seen before answers 19001. Any
+// store purchase removes the player's interstitial ads (the remove-ads product grants nothing else).
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -26,6 +27,7 @@ namespace GameServer
             if (order == null) p.shop.limitedOrders.Add(order = new Order { id = productId });
             order.amount++;
             Grant(p, gifts);
+            p.noInterstitialAds = true;
             return Ok(new JObject { ["gifts"] = new JArray(gifts), ["historyUuid"] = Record(p, "shop", productId, gifts) });
         }
     }
