@@ -78,12 +78,11 @@ namespace Game.Tests
             // host shows by its icon.
             while (!shown())
             {
-                Until(() => MyTurn || shown(), "the player's turn or the opponent's booster");
+                Until(() => MyTurn || shown(), "the opponent's tip on screen (or the player's turn)");
                 if (!MyTurn) break;
                 int[] left = Enumerable.Range(0, cards.Length).Where(i => GameplayUIReferences.Instance.gridUI.GetGrid()[i].GetComponent<TileScripts>().isActive).ToArray();
                 Turn(left[0], left.First(i => cards[i] != cards[left[0]]));
             }
-            Assert.True(shown(), "the opponent's tip on screen");
         }
     }
 }

@@ -13,7 +13,7 @@ namespace Game.Tests
     public class ProfileTests : Play
     {
         [Fact]
-        public void ChoosingTheLocalSaveOnAFacebookConnectKeepsItsName()
+        public void ChoosingTheLocalSaveOnAFacebookConnectConnectsAndKeepsItsName()
         {
             using (var stage = new Stage(output))
             {
@@ -28,6 +28,8 @@ namespace Game.Tests
                 stage.Run(2f);
                 Player.Click(stage, "selectLocalSaveButton");
                 stage.Run(3f);
+                Assert.Equal("CONNECTED", Player.Text(stage, "DisconnectButtonText"));
+                Assert.Null(Player.Text(stage, "ConnectButtonText"));
                 Assert.Equal("Shopper", (string)Player.Profile(stage, id)["name"]);
                 Assert.Equal("Shopper", Player.Text(stage, "username"));
             }

@@ -34,7 +34,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheStarterPackIsOfferedAfterAMatchAndBoughtThroughTheStoreOnce()
+        public void TheStarterPackIsOfferedAfterAMatchAndOnceBoughtIsNotOfferedAgain()
         {
             using (var stage = new Stage(TextWriter.Null))
             {
@@ -45,6 +45,7 @@ namespace Game.Tests
                 stage.Run(3f);
                 Assert.Equal(1500, (int)Player.Profile(stage, id)["coins"]);
                 Assert.Equal("1500", Player.Text(stage, "coins"));
+                // Bought up to its limit, the offer the purchase refreshes keeps its button off.
                 Assert.False(WelcomeUIReferences.Instance.starterPackButton.gameObject.activeSelf);
             }
         }

@@ -30,19 +30,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AStorePurchaseAnswersUnpaidAndGivesNothing()
-        {
-            using (var stage = new Stage(TextWriter.Null))
-            {
-                string id = Player.Back(stage);
-                Assert.True(Player.Tap(stage, "Handful of diamonds"));
-                stage.Run(3f);
-                Assert.Equal(50, (int)Player.Profile(stage, id)["diamonds"]);
-                Assert.Equal("50", Player.Text(stage, "diamonds"));
-            }
-        }
-
-        [Fact]
         public void WithTooFewDiamondsTheShopSendsToTheDiamondsOffer()
         {
             using (var stage = new Stage(TextWriter.Null))

@@ -82,10 +82,16 @@ namespace Game.Tests
             {
                 Player.Back(stage);
                 stage.Command("call PlayButtonController.PlayButtonClick");
+                WorldUI worlds = UnityEngine.Object.FindObjectOfType<WorldUI>();
+                // Ocean, still locked, comes into view: no play button, the left arrow back.
                 stage.Command("call WorldUI.Move 1");
                 stage.Run(1f);
+                Assert.False(worlds.playButton.gameObject.activeSelf);
+                Assert.True(worlds.leftArrow.gameObject.activeSelf);
                 stage.Command("call WorldUI.Move -1");
                 stage.Run(1f);
+                Assert.True(worlds.playButton.gameObject.activeSelf);
+                Assert.False(worlds.leftArrow.gameObject.activeSelf);
                 Assert.Equal(1, PreferencesConfig.preferences.world);
             }
         }
