@@ -51,28 +51,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AnOpenedVictoryChestGivesOneMoreGiftForAnAd()
-        {
-            using (var stage = new Stage(TextWriter.Null))
-            {
-                string id = VictoryBoxUnlocking(stage);
-                Player.Click(stage, "OpenBoxButton");
-                stage.Run(2f);
-                OpenChest(stage);
-                Assert.Equal("Get a free Reward!", Player.Text(stage, "titleText"));
-                Player.Click(stage, "watchButton");
-                stage.Run(2f);
-                ChestPopupRewardController chest = WelcomeUIReferences.Instance.chestPopupRewardController;
-                Assert.True(chest.Victory_chest.gameObject.activeSelf);
-                Assert.Equal("3", Player.Text(stage, "counterText"));
-                OpenChest(stage);
-                Assert.Equal(590, (int)Player.Profile(stage, id)["coins"]);
-                Assert.Equal("590", Player.Text(stage, "coins"));
-                Assert.False(WelcomeUIReferences.Instance.additionalRewardPopup.gameObject.activeSelf);
-            }
-        }
-
-        [Fact]
         public void TheSummaryBonusIsGrantedThenItsCoinsFly()
         {
             stage = new Stage(output);

@@ -12,9 +12,7 @@ namespace Game.Tests
         {
             using (var stage = new Stage(output))
             {
-                stage.Boot();
-                for (int i = 0; i < 30 && UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != "TutorialScene"; i++) stage.Run(1f);
-                Assert.Equal("TutorialScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+                Player.BootInto(stage, "TutorialScene");
             }
         }
 

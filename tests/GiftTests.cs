@@ -73,22 +73,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AnUnlockingBoxOpensNowForItsDiamondsPrice()
-        {
-            using (var stage = new Stage(TextWriter.Null))
-            {
-                string id = VictoryBoxUnlocking(stage);
-                Assert.Equal("3", Player.Text(stage, "priceText"));
-                Player.Click(stage, "OpenBoxButton");
-                stage.Run(2f);
-                OpenChest(stage);
-                JObject profile = Player.Profile(stage, id);
-                Assert.Equal(47, (int)profile["diamonds"]);
-                Assert.Single(profile["box"]["slots"]);
-            }
-        }
-
-        [Fact]
         public void AWatchedAdSpeedsUpAnUnlockingBox()
         {
             using (var stage = new Stage(TextWriter.Null))

@@ -117,6 +117,15 @@ namespace Game.Tests
             return id;
         }
 
+        // A player with a victory box unlocking (VictoryBoxUnlocking) who opened it now for its diamonds; returns the id.
+        protected static string VictoryBoxOpenedNow(Stage stage)
+        {
+            string id = VictoryBoxUnlocking(stage);
+            Player.Click(stage, "OpenBoxButton");
+            stage.Run(2f);
+            return id;
+        }
+
         // Each click on the open chest shows the next gift; the click after the last closes it.
         protected static void OpenChest(Stage stage)
         {
@@ -148,9 +157,7 @@ namespace Game.Tests
             Post(stage, "profile", new JObject { ["id"] = id, ["name"] = name });
             Post(stage, id + "/tutorial/main/complete");
             before?.Invoke(id);
-            stage.Boot();
-            for (int i = 0; i < 30 && SceneManager.GetActiveScene().name != "WelcomeScene"; i++) stage.Run(1f);
-            Assert.Equal("WelcomeScene", SceneManager.GetActiveScene().name);
+            BootInto(stage, "WelcomeScene");
             stage.Run(2f);
             JObject profile = Profile(stage, id);
             profile["id"] = id;
@@ -169,6 +176,22 @@ namespace Game.Tests
             })["id"];
             stage.Run(1f);
             return key;
+        }
+
+        // The boot, then frames until that scene is active (within 30 seconds of game time).
+        public static void BootInto(Stage stage, string scene)
+        {
+            stage.Boot();
+            for (int i = 0; i < 30 && SceneManager.GetActiveScene().name != scene; i++) stage.Run(1f);
+            Assert.Equal(scene, SceneManager.GetActiveScene().name);
+        }
+
+        // The Facebook popup opened and its connect pressed (the local Facebook user), then the answers waited for.
+        public static void ConnectFacebook(Stage stage)
+        {
+            stage.Command("call OpenFacebookPanel.Open");
+            stage.Command("call FacebookConnectionPopup.Connect");
+            stage.Run(3f);
         }
 
         public static JObject Profile(Stage stage, string key) { return (JObject)Get(stage, "profile/" + key)["data"]; }

@@ -23,9 +23,7 @@ namespace Game.Tests
                     Player.Post(stage, "profile", new JObject { ["id"] = "eu-west-1-fb", ["name"] = "Other" });
                     Player.Post(stage, "profile/connect/eu-west-1-fb/facebook/100000000000001");
                 });
-                stage.Command("call OpenFacebookPanel.Open");
-                stage.Command("call FacebookConnectionPopup.Connect");
-                stage.Run(2f);
+                Player.ConnectFacebook(stage);
                 Player.Click(stage, "selectLocalSaveButton");
                 stage.Run(3f);
                 Assert.Equal("CONNECTED", Player.Text(stage, "DisconnectButtonText"));
@@ -46,9 +44,7 @@ namespace Game.Tests
                     Player.Post(stage, "profile", new JObject { ["id"] = "eu-west-1-stranger", ["name"] = "Zed" });
                     Player.Post(stage, "profile/connect/eu-west-1-stranger/facebook/100000000000009");
                 });
-                stage.Command("call OpenFacebookPanel.Open");
-                stage.Command("call FacebookConnectionPopup.Connect");
-                stage.Run(3f);
+                Player.ConnectFacebook(stage);
                 Assert.Null(Player.Text(stage, "friendName"));
                 Player.Click(stage, "friendsButton");
                 stage.Run(1f);

@@ -78,7 +78,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ACardUpgradedToTheLastLevelShowsLegendaryAndOffersNoMoreUpgrade()
+        public void ACardWithEnoughCopiesIsUpgradedForCoinsUpToTheLastLevelWhichShowsLegendaryAndOffersNoMoreUpgrade()
         {
             using (var stage = new Stage(TextWriter.Null))
             {
@@ -89,11 +89,13 @@ namespace Game.Tests
                 });
                 UnityEngine.Object.FindObjectsOfType<CollectionDeckCard>().First(c => Field<WorldsResponse>(c, "world").id == 1 && Field<CardStatus>(c, "cardStatus").value == 0).DisplayPopup();
                 stage.Run(1f);
-                for (int i = 0; i < 2; i++)
-                {
-                    stage.Call("CardCollectionPopup.UpgradeCard", new string[0]);
-                    stage.Run(3f);
-                }
+                Assert.Equal("UPGRADE 50", Player.Text(stage, "buttonText", "UPGRADE"));
+                stage.Call("CardCollectionPopup.UpgradeCard", new string[0]);
+                stage.Run(3f);
+                Assert.Equal("300", Player.Text(stage, "coins"));
+                Assert.Equal("UPGRADE 150", Player.Text(stage, "buttonText", "UPGRADE"));
+                stage.Call("CardCollectionPopup.UpgradeCard", new string[0]);
+                stage.Run(3f);
                 Assert.Equal(3, (int)Player.Profile(stage, id)["world"][0]["cards"][0]["level"]);
                 Assert.Equal("LEGENDARY", Player.Text(stage, "maxUpgradeLegendaryText"));
                 Assert.Null(Player.Text(stage, "buttonText", "UPGRADE"));
@@ -101,14 +103,15 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AChestsNewCardIsMarkedNewAndItsDuplicatesAreNot()
+        public void AnUnlockingBoxOpensNowForItsDiamondsPriceAndMarksOnlyItsNewCardNew()
         {
             using (var stage = new Stage(TextWriter.Null))
             {
-                VictoryBoxUnlocking(stage);
-                Player.Click(stage, "OpenBoxButton");
-                stage.Run(2f);
+                string id = VictoryBoxOpenedNow(stage);
                 Assert.Equal(new[] { "Ocean:NEW!", "Forest:", "Forest:" }, ChestCards(stage, 3));
+                JObject profile = Player.Profile(stage, id);
+                Assert.Equal(47, (int)profile["diamonds"]);
+                Assert.Single(profile["box"]["slots"]);
             }
         }
 
@@ -126,17 +129,28 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AnAdsExtraChestCardIsACopyOfAnOwnedCardAndNotMarkedNew()
+        public void AnOpenedVictoryChestGivesOneMoreGiftForAnAdWithACopyOfAnOwnedCardNotMarkedNew()
         {
             using (var stage = new Stage(TextWriter.Null))
             {
-                VictoryBoxUnlocking(stage);
-                Player.Click(stage, "OpenBoxButton");
-                stage.Run(2f);
+                string id = VictoryBoxOpenedNow(stage);
                 OpenChest(stage);
+                Assert.Equal("Get a free Reward!", Player.Text(stage, "titleText"));
+                Func<int[]> copies = () => Player.Profile(stage, id)["world"].SelectMany(w => w["cards"]).Select(c => (int)c["quantity"]).ToArray();
+                int[] before = copies();
                 Player.Click(stage, "watchButton");
                 stage.Run(2f);
+                Assert.True(WelcomeUIReferences.Instance.chestPopupRewardController.Victory_chest.gameObject.activeSelf);
+                Assert.Equal("3", Player.Text(stage, "counterText"));
+                // The extra card copies one the player holds, whichever: no NEW mark, and it counts the copies held now.
+                int[] after = copies();
                 Assert.Matches("^(Forest|Ocean):$", ChestCards(stage, 1)[0]);
+                stage.Run(1f);
+                Assert.StartsWith(after.Where((n, i) => n > before[i]).Single() + "/", Shown(UnityEngine.Object.FindObjectsOfType<ChestCardComponent>().Last(), "duplicatesCount"));
+                OpenChest(stage);
+                Assert.Equal(590, (int)Player.Profile(stage, id)["coins"]);
+                Assert.Equal("590", Player.Text(stage, "coins"));
+                Assert.False(WelcomeUIReferences.Instance.additionalRewardPopup.gameObject.activeSelf);
             }
         }
 

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // WelcomeScene's shop and card upgrade, for a player back after the tutorial; a fresh data folder each.
+    // WelcomeScene's shop, for a player back after the tutorial; a fresh data folder each.
     [Collection("engine")]
     public class ShopTests : Play
     {
@@ -45,29 +45,6 @@ namespace Game.Tests
                 JObject profile = Player.Profile(stage, id);
                 Assert.Equal(20, (int)profile["diamonds"]);
                 Assert.Equal(1500, (int)profile["coins"]);
-            }
-        }
-
-        [Fact]
-        public void ACardWithEnoughCopiesIsUpgradedForCoins()
-        {
-            using (var stage = new Stage(TextWriter.Null))
-            {
-                string id = Player.Back(stage, key =>
-                {
-                    for (int i = 0; i < 2; i++) Player.Post(stage, "shop/" + key + "/purchase/card_w1_0/1");
-                    foreach (JObject gift in Player.Get(stage, key + "/gifts-history")["data"]) Player.Delete(stage, key + "/gifts-history/" + gift["uuid"]);
-                });
-                CollectionDeckCard card = UnityEngine.Object.FindObjectsOfType<CollectionDeckCard>().First(c => Field<WorldsResponse>(c, "world").id == 1 && Field<CardStatus>(c, "cardStatus").value == 0);
-                card.DisplayPopup();
-                stage.Run(1f);
-                Assert.Equal("UPGRADE 50", Player.Text(stage, "buttonText", "UPGRADE"));
-                stage.Call("CardCollectionPopup.UpgradeCard", new string[0]);
-                stage.Run(3f);
-                JObject profile = Player.Profile(stage, id);
-                Assert.Equal(2, (int)profile["world"][0]["cards"][0]["level"]);
-                Assert.Equal("405", Player.Text(stage, "coins"));
-                Assert.Equal("UPGRADE 150", Player.Text(stage, "buttonText", "UPGRADE"));
             }
         }
     }

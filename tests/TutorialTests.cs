@@ -26,8 +26,7 @@ namespace Game.Tests
         Stage BootIntoTutorial()
         {
             var stage = new Stage(output);
-            stage.Boot();
-            for (int i = 0; i < 30 && SceneManager.GetActiveScene().name != "TutorialScene"; i++) stage.Run(1f);
+            Player.BootInto(stage, "TutorialScene");
             stage.Run(3f);
             return stage;
         }

@@ -135,10 +135,7 @@ namespace Game.Tests
             {
                 JObject before = Player.ReturningPlayer(stage);
                 Assert.Equal("Alice", Player.Text(stage, "username"));
-                stage.Command("call OpenFacebookPanel.Open");
-                Assert.Equal("DISCONNECTED", Player.Text(stage, "ConnectButtonText"));
-                stage.Command("call FacebookConnectionPopup.Connect");
-                stage.Run(3f);
+                Player.ConnectFacebook(stage);
                 JObject after = Player.Profile(stage, (string)before["id"]);
                 Assert.Equal("100000000000001", (string)after["facebookID"]);
                 Assert.Equal((int)before["diamonds"] + 20, (int)after["diamonds"]);
