@@ -1,4 +1,4 @@
-// What Unity's scene files would hold: the root components of each scene (shared/SCENES.md; "A+B" share an
+// What Unity's scene files would hold: the root components of each scene ("A+B" share an
 // object), and a short table of scene data that code needs and that a plain object of the field's type can't give.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// The host's stage: builds each scene's root components (shared/SCENES.md) the way Unity loads a scene, fills the
+// The host's stage: builds each scene's root components (Scenes.cs) the way Unity loads a scene, fills the
 // scene data that code reads, runs frames and passes taps. Not a renderer: it prints what a person would see.
 using System;
 using System.Collections;

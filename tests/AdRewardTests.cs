@@ -1,10 +1,7 @@
-using System;
 using System.IO;
 using System.Linq;
 using Host;
 using Newtonsoft.Json.Linq;
-using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Threading;
 using Host;
 using Newtonsoft.Json.Linq;
 using UnityEngine;

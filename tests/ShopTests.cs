@@ -1,11 +1,6 @@
-using System;
 using System.IO;
-using System.Linq;
-using System.Net.Http;
-using System.Text;
 using Host;
 using Newtonsoft.Json.Linq;
-using UnityEngine;
 using Xunit;
 
 namespace Game.Tests

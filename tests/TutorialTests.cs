@@ -1,4 +1,3 @@
-using System.Linq;
 using System.Net.Http;
 using Host;
 using Newtonsoft.Json.Linq;

@@ -24,18 +24,16 @@ namespace Host
             {
                 Transform start = s.Ui(null, "StartButton", new[] { typeof(Button), typeof(TutorialStartButtonUI) });
                 start.GetComponent<Button>().onClick.AddListener(() => Object.FindObjectOfType<TutorialController>().BoosterButtonClicked());
-                Transform panel = s.Ui(o, "boosters", new Type[0], start);
-                panel.gameObject.SetActive(false);
-                return panel;
+                return Off(s.Ui(o, "boosters", new Type[0], start)).transform;
             },
-            ["Tutorial.p1Name"] = (s, o) => s.Ui(o.transform.Find("boosters"), "p1Name", new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>(),
-            ["Tutorial.p2Name"] = (s, o) => s.Ui(o.transform.Find("boosters"), "p2Name", new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>(),
+            ["Tutorial.p1Name"] = (s, o) => s.Text(o.transform.Find("boosters"), "p1Name"),
+            ["Tutorial.p2Name"] = (s, o) => s.Text(o.transform.Find("boosters"), "p2Name"),
             // The tutorial's ui (switched on for the second board) holds the score labels; other scenes show them with the scores.
             ["Tutorial.ui"] = (s, o) => Off(s.Ui(o, "ui", new Type[0])).transform,
             ["ScoreUI.s1Label"] = (s, o) => s.Text(InTutorial ? Object.FindObjectOfType<Tutorial>().ui : o.transform, "s1Label"),
             ["ScoreUI.s2Label"] = (s, o) => s.Text(InTutorial ? Object.FindObjectOfType<Tutorial>().ui : o.transform, "s2Label"),
             ["TutorialBubble.bubble"] = (s, o) => s.Ui(o, "bubble", new[] { typeof(Animator) }).gameObject,
-            ["TutorialBubble.bubbleText"] = (s, o) => s.Ui(o.transform.Find("bubble"), "bubbleText", new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>(),
+            ["TutorialBubble.bubbleText"] = (s, o) => s.Text(o.transform.Find("bubble"), "bubbleText"),
             // Tile moves run a curve from 1 (start) to 0 (end position).
             ["GridUI.curve"] = (s, o) => new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 0f)),
             ["GridUI.destroyCurve"] = (s, o) => new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 0f)),
@@ -44,7 +42,7 @@ namespace Host
             ["ScoreUI.s1"] = (s, o) => s.Ui(o, "s1", new[] { typeof(TextMeshProUGUI), typeof(Animator) }).GetComponent<TextMeshProUGUI>(),
             ["ScoreUI.s2"] = (s, o) => s.Ui(o, "s2", new[] { typeof(TextMeshProUGUI), typeof(Animator) }).GetComponent<TextMeshProUGUI>(),
             ["YourTurnUI.yourTurnPanel"] = (s, o) => s.Ui(o, "yourTurnPanel", new[] { typeof(YourTurn), typeof(Animator) }).GetComponent<YourTurn>(),
-            // The tile (shared/SCENES.md): its scripts and Animator on the root, the booster animator on a child, layer 8.
+            // The tile: its scripts and Animator on the root, the booster animator on a child, layer 8.
             ["GridGeneratorV2.tilePrefab"] = (s, o) =>
             {
                 GameObject tile = s.Prefab("Tile", typeof(CardModel), typeof(CardClicked), typeof(CardAnimationEvents), typeof(TileSound), typeof(Animator), typeof(TileScripts));
@@ -62,7 +60,7 @@ namespace Host
             ["TileScripts.level3Text"] = (s, o) => s.Ui(o.transform.Find("level3Gfx"), "level3Text", new[] { typeof(TextMeshPro) }).GetComponent<TextMeshPro>(),
             // The "opponent left" panel shows only in single-player mode.
             ["PlayersUI.opponentLeft"] = (s, o) => Off(s.Ui(o, "opponentLeft", new Type[0])).transform,
-            ["PlayersUI.opponentLeftText"] = (s, o) => s.Ui(o.transform.Find("opponentLeft"), "opponentLeftText", new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>(),
+            ["PlayersUI.opponentLeftText"] = (s, o) => s.Text(o.transform.Find("opponentLeft"), "opponentLeftText"),
             ["CardAnimationEvents.mainObject"] = (s, o) => o.gameObject,
         };
 

@@ -92,10 +92,11 @@ namespace Host
         // The owner's child of that name, made once.
         Transform Part(Component owner, string name) { return owner.transform.Find(name) ?? Ui(owner, name, new Type[0]); }
 
-        T[] Many<T>(Component owner, string name, int count) where T : Component
+        // That many children of the owner with T (and more components), named by number from `first` on.
+        T[] Many<T>(Component owner, string name, int count, int first = 0, params Type[] more) where T : Component
         {
             var all = new T[count];
-            for (int i = 0; i < count; i++) all[i] = Ui(owner, name + i, new[] { typeof(T) }).GetComponent<T>();
+            for (int i = 0; i < count; i++) all[i] = Ui(owner, name + (first + i), new[] { typeof(T) }.Concat(more).ToArray()).GetComponent<T>();
             return all;
         }
 

@@ -74,8 +74,8 @@ namespace Host
             ["WelcomeUIReferences.RecivedWindowShopPopupPrefab"] = (s, o) => s.Asset("RecivedWindowShopPopup", "ShopPopup+CanvasGroup"),
 
             // Gift boxes: four victory slots, each a box (with the Button that opens it) over its slot.
-            ["RewardUI.giftSlots"] = (s, o) => s.Slots<GiftSlotController>(o, "VictorySlot"),
-            ["RewardUI.slotGiftBoxes"] = (s, o) => s.Slots<WelcomeScreenGiftBoxComponent>(o, "GiftBox", typeof(Button)),
+            ["RewardUI.giftSlots"] = (s, o) => s.Many<GiftSlotController>(o, "VictorySlot", 4, 1),
+            ["RewardUI.slotGiftBoxes"] = (s, o) => s.Many<WelcomeScreenGiftBoxComponent>(o, "GiftBox", 4, 1, typeof(Button)),
             ["WelcomeScreenGiftBoxComponent.openNow"] = (s, o) => s.Ui(o, "openNow", new Type[0], s.Ui(null, "openNowText", new[] { typeof(TextMeshProUGUI) })).gameObject,
             ["WelcomeScreenGiftBoxComponent.title"] = (s, o) => s.Ui(o, "title", new[] { typeof(TextMeshProUGUI) }).gameObject,
             ["WelcomeScreenGiftBoxComponent.ready"] = (s, o) => s.Ui(o, "ready", new[] { typeof(TextMeshProUGUI) }).gameObject,
@@ -97,7 +97,7 @@ namespace Host
             ["ChestCardComponent.duplicatesBar"] = (s, o) => s.Ui(s.Ui(o, "duplicates", new Type[0]), "duplicatesBar", new Type[0]),
             ["ChestCardComponent.newCardIndicator"] = (s, o) => Off(s.Ui(o, "newCardIndicator", new Type[0])),
             ["ChestCardComponent.newCardText"] = (s, o) => s.Text(o.transform.Find("newCardIndicator"), "newCardText"),
-            ["ChestCardComponent.upgradeAvailable"] = (s, o) => Off(s.Ui(o, "upgradeAvailable", new[] { typeof(TextMeshProUGUI) })).GetComponent<TextMeshProUGUI>(),
+            ["ChestCardComponent.upgradeAvailable"] = (s, o) => Off(s.Text(o, "upgradeAvailable").transform).GetComponent<TextMeshProUGUI>(),
             // The card popup: its energy bonus line has its label as second child; the top level shows on the legendary badge.
             ["CardCollectionPopup.maxedOutEnergyBonus"] = (s, o) => s.Ui(o, "maxedOutEnergyBonus", new[] { typeof(TextMeshProUGUI) },
                 s.Ui(null, "icon", new[] { typeof(Image) }), s.Ui(null, "energyLabel", new[] { typeof(TextMeshProUGUI) })).GetComponent<TextMeshProUGUI>(),
@@ -129,7 +129,7 @@ namespace Host
             foreach (string p in new[] { "ShopPopup.", "ShopRandomCardsPopup." })
             {
                 table[p + "button"] = (s, o) => s.PriceButton(o).GetComponent<Button>();
-                table[p + "claimRewardText"] = (s, o) => Off(s.Ui(o, "claimRewardText", new[] { typeof(TextMeshProUGUI) })).GetComponent<TextMeshProUGUI>();
+                table[p + "claimRewardText"] = (s, o) => Off(s.Text(o, "claimRewardText").transform).GetComponent<TextMeshProUGUI>();
                 table[p + "wchatAdButtonText"] = (s, o) => s.Text(o.transform.Find("AdButton"), "wchatAdButtonText");
                 table[p + "okButtonText"] = (s, o) => s.Text(o.transform.Find("OKButton"), "okButtonText");
                 table[p + "newCardText"] = (s, o) => s.Text(o.transform.Find("singleCardObject"), "newCardText");
@@ -159,13 +159,6 @@ namespace Host
         void ShopButton(Component panel)
         {
             Text(Wired(panel, "shopButton", "OpenShop"), "shopButtonText").text = "SHOP";
-        }
-
-        T[] Slots<T>(Component owner, string name, params Type[] more) where T : Component
-        {
-            var slots = new T[4];
-            for (int i = 0; i < 4; i++) slots[i] = Ui(owner, name + (i + 1), new[] { typeof(T) }.Concat(more).ToArray()).GetComponent<T>();
-            return slots;
         }
 
         /// <summary>A price button that is itself the Button pressed to buy.</summary>
