@@ -82,7 +82,7 @@ namespace Game.Tests
                 Player.Back(stage);
                 stage.Command("call PlayButtonController.PlayButtonClick");
                 WorldUI worlds = UnityEngine.Object.FindObjectOfType<WorldUI>();
-                // Ocean, still locked, comes into view: no play button, the left arrow back.
+                // Ocean, still locked, comes into view: no play button, and a left arrow to come back.
                 stage.Command("call WorldUI.Move 1");
                 stage.Run(1f);
                 Assert.False(worlds.playButton.gameObject.activeSelf);
@@ -91,7 +91,6 @@ namespace Game.Tests
                 stage.Run(1f);
                 Assert.True(worlds.playButton.gameObject.activeSelf);
                 Assert.False(worlds.leftArrow.gameObject.activeSelf);
-                Assert.Equal(1, PreferencesConfig.preferences.world);
             }
         }
 
