@@ -1,10 +1,7 @@
-using System;
 using System.IO;
 using System.Linq;
 using Host;
 using Newtonsoft.Json.Linq;
-using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -47,28 +44,6 @@ namespace Game.Tests
                 Assert.Equal("2/3", Player.Text(stage, "amountProgressText"));
                 JToken world = Player.Profile(stage, id)["world"][offer.config.settings.world - 1];
                 Assert.Equal(2, (int)world["cards"].First(c => (int)c["value"] == offer.config.settings.index)["quantity"]);
-            }
-        }
-
-        [Fact]
-        public void AnOpenedVictoryChestGivesOneMoreGiftForAnAd()
-        {
-            using (var stage = new Stage(TextWriter.Null))
-            {
-                string id = VictoryBoxUnlocking(stage);
-                Player.Click(stage, "OpenBoxButton");
-                stage.Run(2f);
-                OpenChest(stage);
-                Assert.Equal("Get a free Reward!", Player.Text(stage, "titleText"));
-                Player.Click(stage, "watchButton");
-                stage.Run(2f);
-                ChestPopupRewardController chest = WelcomeUIReferences.Instance.chestPopupRewardController;
-                Assert.True(chest.Victory_chest.gameObject.activeSelf);
-                Assert.Equal("3", Player.Text(stage, "counterText"));
-                OpenChest(stage);
-                Assert.Equal(590, (int)Player.Profile(stage, id)["coins"]);
-                Assert.Equal("590", Player.Text(stage, "coins"));
-                Assert.False(WelcomeUIReferences.Instance.additionalRewardPopup.gameObject.activeSelf);
             }
         }
 

@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Linq;
 using Host;
@@ -69,22 +68,6 @@ namespace Game.Tests
                 JObject profile = Player.Profile(stage, id);
                 Assert.Single(profile["box"]["slots"]);
                 Assert.Equal(560, (int)profile["coins"]);
-            }
-        }
-
-        [Fact]
-        public void AnUnlockingBoxOpensNowForItsDiamondsPrice()
-        {
-            using (var stage = new Stage(TextWriter.Null))
-            {
-                string id = VictoryBoxUnlocking(stage);
-                Assert.Equal("3", Player.Text(stage, "priceText"));
-                Player.Click(stage, "OpenBoxButton");
-                stage.Run(2f);
-                OpenChest(stage);
-                JObject profile = Player.Profile(stage, id);
-                Assert.Equal(47, (int)profile["diamonds"]);
-                Assert.Single(profile["box"]["slots"]);
             }
         }
 

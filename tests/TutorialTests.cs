@@ -1,4 +1,3 @@
-using System.Linq;
 using System.Net.Http;
 using Host;
 using Newtonsoft.Json.Linq;
@@ -26,8 +25,7 @@ namespace Game.Tests
         Stage BootIntoTutorial()
         {
             var stage = new Stage(output);
-            stage.Boot();
-            for (int i = 0; i < 30 && SceneManager.GetActiveScene().name != "TutorialScene"; i++) stage.Run(1f);
+            Player.BootInto(stage, "TutorialScene");
             stage.Run(3f);
             return stage;
         }

@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Linq;
 using Host;
@@ -82,11 +81,16 @@ namespace Game.Tests
             {
                 Player.Back(stage);
                 stage.Command("call PlayButtonController.PlayButtonClick");
+                WorldUI worlds = UnityEngine.Object.FindObjectOfType<WorldUI>();
+                // Ocean, still locked, comes into view: no play button, and a left arrow to come back.
                 stage.Command("call WorldUI.Move 1");
                 stage.Run(1f);
+                Assert.False(worlds.playButton.gameObject.activeSelf);
+                Assert.True(worlds.leftArrow.gameObject.activeSelf);
                 stage.Command("call WorldUI.Move -1");
                 stage.Run(1f);
-                Assert.Equal(1, PreferencesConfig.preferences.world);
+                Assert.True(worlds.playButton.gameObject.activeSelf);
+                Assert.False(worlds.leftArrow.gameObject.activeSelf);
             }
         }
 
