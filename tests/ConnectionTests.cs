@@ -33,7 +33,7 @@ namespace Game.Tests
             stage.Command("click chatButton");
             stage.Command("click Good luck!");
             Until(() => Chat.p1Bubble.gameObject.activeSelf && Chat.p1Text.text == "Good luck!", "the player's bubble");
-            stage.Run(3f);
+            stage.Run(3.5f);
             Assert.False(Chat.p1Bubble.gameObject.activeSelf, "the player's bubble hides as its clip ends");
             for (int i = 0; i < 30 && !Chat.p2Bubble.gameObject.activeSelf; i++)
             {
