@@ -40,7 +40,10 @@ namespace Host
 
         void Report()
         {
-            foreach (var pair in TextObjects())
+            List<KeyValuePair<Component, string>> texts = TextObjects();
+            // A text out of view is forgotten: it prints again when it comes back.
+            foreach (Component gone in shownTexts.Keys.Except(texts.Select(p => p.Key)).ToList()) shownTexts.Remove(gone);
+            foreach (var pair in texts)
                 if (!shownTexts.TryGetValue(pair.Key, out string old) || old != pair.Value)
                 {
                     shownTexts[pair.Key] = pair.Value;

@@ -134,6 +134,9 @@ namespace Game.Tests
             {
                 JObject before = Player.ReturningPlayer(stage);
                 Assert.Equal("Alice", Player.Text(stage, "username"));
+                stage.Command("call OpenFacebookPanel.Open");
+                Assert.Equal("DISCONNECTED", Player.Text(stage, "ConnectButtonText"));
+                Assert.Null(Player.Text(stage, "DisconnectButtonText"));
                 Player.ConnectFacebook(stage);
                 JObject after = Player.Profile(stage, (string)before["id"]);
                 Assert.Equal("100000000000001", (string)after["facebookID"]);

@@ -202,9 +202,9 @@ namespace Host
             ["ToggleUI.toggle"] = (s, o) => o.GetComponent<Toggle>(),
             ["SettingsPanelUI.musicUILoader"] = (s, o) => s.Ui(o, "musicIcon", new[] { typeof(Image), typeof(UILoader) }).GetComponent<UILoader>(),
             ["SettingsPanelUI.sfxUILoader"] = (s, o) => s.Ui(o, "sfxIcon", new[] { typeof(Image), typeof(UILoader) }).GetComponent<UILoader>(),
-            // The Facebook popup (closed until opened): a connect and a disconnect button with their labels; the choice of saves, closed.
+            // The Facebook popup (closed until opened): a connect and a disconnect button (inactive until a connect) with their labels; the choice of saves, closed.
             ["FacebookConnectionPopup.connectButton"] = (s, o) => Hide(o, s.Wired(o, "connectButton", "Connect").GetComponent<Button>()),
-            ["FacebookConnectionPopup.disconnectButton"] = (s, o) => s.Wired(o, "disconnectButton", "Disconnect").GetComponent<Button>(),
+            ["FacebookConnectionPopup.disconnectButton"] = (s, o) => Off(s.Wired(o, "disconnectButton", "Disconnect")).GetComponent<Button>(),
             ["FacebookConnectionPopup.ConnectButtonText"] = (s, o) => s.Text(s.Part(o, "connectButton"), "ConnectButtonText"),
             ["FacebookConnectionPopup.DisconnectButtonText"] = (s, o) => s.Text(s.Part(o, "disconnectButton"), "DisconnectButtonText"),
             ["FacebookConnectionPopup.selectSavePanel"] = (s, o) => Off(s.Part(o, "selectSavePanel")).transform,
