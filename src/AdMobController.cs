@@ -121,9 +121,9 @@ public class AdMobController : AdProvider
             rewardType = AdRewardType.none;
         }
 
-        // At most one attempt per refreshRate, and only while no video is ready. For example, an
-        // attempt at Time.time 10 blocks the next until after 40.
-        if (Time.time > nextUpdate && !IsVideoAdReady())
+        // At most one attempt per refreshRate, and only while the video or the interstitial is not
+        // ready. For example, an attempt at Time.time 10 blocks the next until after 40.
+        if (Time.time > nextUpdate && !(IsVideoAdReady() && IsInterstitialAdReady()))
         {
             nextUpdate = Time.time + refreshRate;
             RefreshAd();
