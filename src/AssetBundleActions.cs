@@ -124,7 +124,7 @@ public class AssetBundleActions : MonoBehaviour
 
 	public bool IsAssetCashed(string url, int version)
 	{
-		return Caching.IsVersionCached((url), version);
+		return Caching.IsVersionCached(string.Format("https://{0}", url), version);
 	}
 
 	public bool AreAllAssetsCashed()
