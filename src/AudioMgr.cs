@@ -414,7 +414,7 @@ public class AudioMgr : MonoBehaviour
         AudioSource inactiveAudioSource = GetInactiveMusicAudioSource();
         
         // Already playing this clip so nothing to do
-        if (activeAudioSource.clip == clip && activeAudioSource.volume > GlobalMusicVolume)
+        if (activeAudioSource.isPlaying && activeAudioSource.clip == clip && activeAudioSource.volume >= GlobalMusicVolume)
         {
             return;
         }
@@ -493,23 +493,6 @@ public class AudioMgr : MonoBehaviour
         }
         
         
-        switch(previousTrackEndMode)
-        {
-            case TrackEndMode.hard:
-                {
-                    activeAudioSource.Stop();
-                    break;
-                }
-
-            case TrackEndMode.fadeout:
-                {
-                    float fadeOutLength = TRANSITION_INTERVAL;
-                    StartCoroutine(FadeOutMusic(activeAudioSource, fadeOutLength));
-                    startDelay += 1;
-                    break;
-                }
-        }
-
         //Delayed start if needed
         switch(howDoWeKickIn)
         {
