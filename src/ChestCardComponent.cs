@@ -565,7 +565,7 @@ public class ChestCardComponent : MonoBehaviour
 
         // Equal sizes give zero duration, so the loop below never runs and the final state is set
         // at once.
-        ChangeBar(startSize == endSize);
+        ChangeBar(startSize == endSize && changeBarAfterUpdate);
 
         yield return new WaitForSeconds(initialDelay);
 
