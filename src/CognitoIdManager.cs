@@ -67,6 +67,12 @@ public class CognitoIdManager : MonoBehaviour
 
         credentials.GetIdentityIdAsync(result =>
         {
+            if (result.Exception != null)
+            {
+                Debug.LogError("GetIdentityIdAsync failed: " + result.Exception);
+                return;
+            }
+
             // Colons become hyphens. For example, "eu-west-1:abc" is stored as "eu-west-1-abc".
             CognitoId = result.Response.Replace(':', '-');
 

@@ -35,6 +35,7 @@ namespace Amazon.CognitoIdentity
     public class AmazonCognitoIdentityResult<T>
     {
         public T Response { get; }
+        public Exception Exception { get; }
         public AmazonCognitoIdentityResult(T response) { Response = response; }
     }
 
