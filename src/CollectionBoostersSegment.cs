@@ -23,7 +23,8 @@ public class CollectionBoostersSegment : MonoBehaviour
     public void CreateBoosters(BoosterDataResult[] boosters, CollectionUI collectionUI, List<GameObject> eventPassTargets)
     {
         GridLayoutGroup gridLayout = GetComponent<GridLayoutGroup>();
-        // Integer division happens before CeilToInt, so 7 boosters at 3 per row give 2 rows.
+        // itemsPerRow is a float, so the division keeps its fraction and 7 boosters at 3 per row
+        // give 3 rows.
         int rows = Mathf.CeilToInt(boosters.Length / collectionUI.config.itemsPerRow);
         GetComponent<RectTransform>().sizeDelta = new Vector2(collectionUI.config.screenWidth, gridLayout.spacing.y * (rows-1) + gridLayout.cellSize.y * rows + gridLayout.padding.top + gridLayout.padding.bottom);
         // One shared popup made under the parent canvas.
