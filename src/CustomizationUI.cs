@@ -72,7 +72,7 @@ public class CustomizationUI : MonoBehaviour {
 	}
 
     public void SetOpponentNameActive(bool setActive) {
-        p1Name.gameObject.SetActive(setActive);
+        p2Name.gameObject.SetActive(setActive);
     }
 
 	private void ShowBoosterTutorial() {
