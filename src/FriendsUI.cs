@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -7,6 +8,8 @@ public class FriendsUI : MonoBehaviour
 {
     public Transform prefab;
     public Transform panel;
+
+    private readonly List<Transform> spawnedRows = new List<Transform>();
 
     // Use this for initialization
     void Start()
@@ -20,17 +23,23 @@ public class FriendsUI : MonoBehaviour
     }
 
     /// <summary>
-    /// Appends new entries without removing earlier ones, so each OnShowFriends adds one more full
-    /// set of rows.
+    /// Removes rows from the previous call, then spawns one row per configured friend.
     /// </summary>
     private void SpawnFriends()
     {
+        foreach (Transform row in spawnedRows)
+        {
+            if (row != null)
+                Destroy(row.gameObject);
+        }
+        spawnedRows.Clear();
         foreach (FriendConfig config in MainConfig.Instance.friendsConf.FriendConfigs)
         {
             // When prefab or panel is unset the loop still runs but creates nothing.
             if (prefab != null && panel != null)
             {
                 Transform t = Instantiate(prefab, panel);
+                spawnedRows.Add(t);
 
                 t.GetComponent<Friend>().SetLevel(config.level);
                 t.GetComponent<Friend>().SetName(config.name);
