@@ -233,6 +233,7 @@ public class GamePlaySceneLoad : MonoBehaviour
 			if (!string.IsNullOrEmpty(www.error))
 			{
 				Debug.LogError(www.error);
+				NotificationCenter.Instance.OnShowNotification("Failed: " + www.error);
 			}
 			else
 			{
@@ -255,6 +256,7 @@ public class GamePlaySceneLoad : MonoBehaviour
 			if (!string.IsNullOrEmpty(www.error))
 			{
 				Debug.LogError(www.error);
+				NotificationCenter.Instance.OnShowNotification("Failed: " + www.error);
 			}
 			else
 			{
