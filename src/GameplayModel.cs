@@ -190,9 +190,9 @@ public class ResumeResult
 
 public class ResumeTimer
 {
-	private float turn;
+	public float turn;
 
-	private float game;
+	public float game;
 }
 
 public class StartBoxTimeoutResult
