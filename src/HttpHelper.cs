@@ -129,7 +129,15 @@ public class HttpHelper : MonoBehaviour
         }
         if (withLoaders)
             NotificationCenter.Instance.OnServerRequesRecived();
-        successCallback(request.response.Text, parametersSuccess);
+        if (request.exception == null && request.response != null && request.response.status >= 200 && request.response.status < 300)
+        {
+            successCallback(request.response.Text, parametersSuccess);
+        }
+        else if (failCallback != null)
+        {
+            string error = request.exception != null ? request.exception.Message : (request.response != null ? request.response.status.ToString() : "no response");
+            failCallback(error, parametersFail);
+        }
     }
 
 }
