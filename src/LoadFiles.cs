@@ -20,7 +20,7 @@ public class LoadFiles : MonoBehaviour
                 // separators.
                 if(dir.Split('\\')[dir.Split('\\').Length-1] == dir2.Split('\\')[dir2.Split('\\').Length - 1])
                 {
-                    File.Replace(dir, dir2, "ddasd");
+                    File.Replace(dir, dir2, dir2 + ".bak");
                     Debug.Log("Done " + dir + " " + dir2);
                 }
             }
