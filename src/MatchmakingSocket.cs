@@ -235,7 +235,7 @@ public class MatchmakingSocketConnection : MonoBehaviour
         string findRequestJson = JsonConvert.SerializeObject(findRequest);
         JSONObject data = new JSONObject(findRequestJson);
         socket.Emit("/gs/" + AppConfig.appVersion + "/" + "find", data);
-        searching = false;
+        searching = true;
     }
 
     private void OnDestroy()
