@@ -43,7 +43,7 @@ public class PanelControls : MonoBehaviour {
 		// panel.
 		if (nick != String.Empty && nick != null) 
 		{
-			welcomePanel.localPosition = mainPos;
+			welcomePanel.position = mainPos;
 			loginPanel.position = loginPos;
 			loginPanel.gameObject.SetActive (false);
 			welcomePanel.gameObject.SetActive (true);
@@ -51,7 +51,7 @@ public class PanelControls : MonoBehaviour {
 		}
 		else 
 		{
-			loginPanel.localPosition = mainPos;
+			loginPanel.position = mainPos;
 			welcomePanel.gameObject.SetActive (false);
 			loginPanel.gameObject.SetActive (true);
 			welcomePanel.position = welcomePos;
