@@ -72,7 +72,7 @@ public class PlayerLatencyManger {
         // Add throws if two active endpoints share a region.
         _playerLatencyMap.Add(glPoint.region, ping.time);
     
-        if (_playerLatencyMap.Count == activeEndPointCount)
+        if (_playerLatencyMap == playerLatencyMap && _playerLatencyMap.Count == activeEndPointCount)
         {
             initialized = true;
         }
