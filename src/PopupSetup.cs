@@ -28,6 +28,7 @@ public class PopupSetup : MonoBehaviour
     private string description;
     private string purchaseButtonText;
     private bool imageActive = false;
+    private UnityEngine.Events.UnityAction clickListener;
 
     public void Init(Action onClick)
     {
@@ -38,14 +39,16 @@ public class PopupSetup : MonoBehaviour
         MainImage.gameObject.SetActive(imageActive);
         MainImage.gameObject.GetComponent<RectTransform>().anchoredPosition = imagePos;
         OverMainImage.gameObject.SetActive(false);
-        // Each Init call adds one more listener, so after repeated Init calls a click runs onClick
-        // once per call.
-        button.onClick.AddListener(() =>
+        // Each Init call replaces the listener added by the previous call, so a click runs onClick
+        // once.
+        if (clickListener != null) button.onClick.RemoveListener(clickListener);
+        clickListener = () =>
         {
             // onClick runs before the popup hides, so it still sees the popup as active.
             onClick();
             popup.SetActive(false);
-        });
+        };
+        button.onClick.AddListener(clickListener);
         buttonText.text = purchaseButtonText;
         purchaseButtonImage.gameObject.SetActive(false);
         closePopupButton.gameObject.SetActive(closePopupButtonActive);
