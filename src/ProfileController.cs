@@ -277,8 +277,6 @@ public class ProfileController : MonoBehaviour
                 string firstName = data.data.id;
                 CognitoIdManager.Instance.SetFBConnectedID(firstName);
                 result.Invoke(dataToSend, onSucceed, onFailed);
-                onSucceed();
-                GetProfile();
             }
             catch (Exception e)
             {
