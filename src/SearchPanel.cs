@@ -37,7 +37,16 @@ public class SearchPanel : MonoBehaviour
         searchPanel.gameObject.SetActive(false);
         searchButton.gameObject.SetActive(true);
         worldScroll.enabled = true;
-
+        if(leftDisabled)
+        {
+            leftArrow.gameObject.SetActive(true);
+            leftDisabled = false;
+        }
+        if(rightDisabled)
+        {
+            rightArrow.gameObject.SetActive(true);
+            rightDisabled = false;
+        }
     }
 
     void OnDestroy()
