@@ -814,8 +814,8 @@ public class ServerConnection : MonoBehaviour, IServerConnection
         TurnResult turnResult = JsonConvert.DeserializeObject<TurnResult>(jsonString);
         LastTurnResult.turnResult = turnResult;
         // The second card becomes lastCardResult even before the null checks below; a turn with no
-        // cards throws here.
-        GameplayModel.Instance.lastCardResult = turnResult.cards.secondCard;
+        // cards leaves it null.
+        GameplayModel.Instance.lastCardResult = turnResult.cards != null ? turnResult.cards.secondCard : null;
 
         NotificationCenter.Instance.NewLogMessage("[SocketIO] Turn received: " + e.name + " " + e.data);
 
