@@ -22,9 +22,18 @@ public class ServerTimeout : MonoBehaviour
     /// </summary>
     public virtual void Update()
     {
-        while (ExecuteOnMainThread.Count > 0)
+        while (true)
         {
-            ExecuteOnMainThread.Dequeue().Invoke();
+            Action action;
+            lock (ExecuteOnMainThread)
+            {
+                if (ExecuteOnMainThread.Count == 0)
+                {
+                    break;
+                }
+                action = ExecuteOnMainThread.Dequeue();
+            }
+            action.Invoke();
         }
     }
 
@@ -80,10 +89,13 @@ public class ServerTimeout : MonoBehaviour
         if (socket.sid != string.Empty && socket.sid != null)
         {
             Coroutine newCoroutine = null;
-            ExecuteOnMainThread.Enqueue(()=>
+            lock (ExecuteOnMainThread)
             {
-                newCoroutine = StartCoroutine(TimeOutCoroutine());
-            });
+                ExecuteOnMainThread.Enqueue(()=>
+                {
+                    newCoroutine = StartCoroutine(TimeOutCoroutine());
+                });
+            }
 
             // The coroutine is assigned only when the queue runs in Update, so the value added
             // here is null.
@@ -103,7 +115,10 @@ public class ServerTimeout : MonoBehaviour
                 Debug.Log("Trying...");
                 Debug.Log("Canceling timeout, list size: " + activeCoroutines.Count);
                 // Stops every coroutine on this component, covering all pending timers at once.
-                StopAllCoroutines();
+                lock (ExecuteOnMainThread)
+                {
+                    ExecuteOnMainThread.Enqueue(() => StopAllCoroutines());
+                }
             }
             catch
             {
