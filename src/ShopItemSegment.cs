@@ -170,6 +170,7 @@ public class ShopItemSegment : MonoBehaviour
 		// The full config is read here, not the visible copy. The last timed item's endTime
 		// replaces the current one.
 		ShopItemConfig[] items2 = newConfig.items;
+		base.enabled = false;
 		foreach (ShopItemConfig shopItemConfig2 in items2)
 		{
 			if (shopItemConfig2.visible && shopItemConfig2.startTime > 0)
