@@ -59,7 +59,7 @@ public class ShopPersonalizedOfferGenerator
 		{
 			shopConfig[this.GetCardsSegmentIndex(shopConfig)] = this.GenerateCardsSegmentItems(shopConfig, profile);
 		}
-		else
+		else if (shopItemSegmentConfig != null)
 		{
 			shopConfig[this.GetCardsSegmentIndex(shopConfig)] = this.UpdateShopCardsSegmentPrices(shopItemSegmentConfig, profile);
 		}
