@@ -197,7 +197,7 @@ public class ShopPopup : MonoBehaviour
 		OKButton.RemoveAllOnClickListeners();
 		OKButton.onClick.AddListener(delegate
 		{
-			base.gameObject.SetActive(false);
+			ClosePopup();
 		});
 		itemSprite = WelcomeGraphicsConfig.shop.GetSprite(itemConfig.imageID);
 		itemAdditionalSprite = null;
@@ -251,7 +251,7 @@ public class ShopPopup : MonoBehaviour
 			}
 			else
 			{
-				base.gameObject.SetActive(false);
+				ClosePopup();
 				WelcomeUIReferences.Instance.notEnoughDiamondsPanel.Open(itemConfig.currency);
 			}
 		});
@@ -446,7 +446,7 @@ public class ShopPopup : MonoBehaviour
 			base.enabled = false;
 			// Deactivated at zero alpha; cg.alpha stays at its last value and Display resets it to
 			// 1.
-			base.gameObject.SetActive(value: false);
+			ClosePopup();
 		}
 		else
 		{
