@@ -265,18 +265,18 @@ public class SlotSpinnerController : MonoBehaviour
     {
         for(int i = 0; i < images.Length; i++)
         {
-            images[i].transform.position += new Vector3(0, distance, 0);
+            images[i].transform.position += new Vector3(0, spinDirection*distance, 0);
             // An image that moves past one slot height wraps to the far end, keeping any
             // overshoot, and gets the next sprite.
             float newDistance = images[i].transform.localPosition.y - spinDirection*trueSlotHeight;
-            if(newDistance > 0)
+            if(newDistance*spinDirection > 0)
             {
                 if(TutorialBooster.CheckIfTutorialIsFinished())
                 {
                     AudioMgr.instance.PlaySlotSpinOnce();
                 }
                 SetNextImage(images[i]);
-                images[i].transform.localPosition = new Vector3(0, -spinDirection*trueSlotHeight + newDistance, 0);
+                images[i].transform.localPosition = new Vector3(0, -spinDirection*(images.Length - 1)*trueSlotHeight + newDistance, 0);
                 CheckIfCanStopThenStop(i);
             }
         }
