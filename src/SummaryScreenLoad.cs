@@ -53,6 +53,7 @@ public class SummaryScreenLoad : MonoBehaviour
 			if (!string.IsNullOrEmpty(www.error))
 			{
 				Debug.LogError(www.error);
+				NotifyUI();
 			}
 			else
 			{
