@@ -79,8 +79,8 @@ public class TestScript : MonoBehaviour
         Vector3 middlePoint;
         Vector3 normalisedVector = new Vector3(topleft.x + bottomright.x, topleft.y +bottomright.y, 0);
 
-        // Normalizing gives a unit vector. A sum of (6, 8) becomes (0.6, 0.8).
-        middlePoint = normalisedVector.normalized;
+        // Halving the sum gives the average of the two corners. A sum of (6, 8) becomes (3, 4).
+        middlePoint = normalisedVector * 0.5f;
         middlePoint.z = topleft.z;
 
         Instantiate(cube, middlePoint, cube.rotation);
