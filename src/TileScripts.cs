@@ -578,7 +578,7 @@ public class TileScripts : MonoBehaviour
 
 		Vector3 screenPoint;
 		screenPoint = default(Vector3);
-        screenPoint = Camera.main.WorldToScreenPoint(transform.localPosition);
+        screenPoint = Camera.main.WorldToScreenPoint(transform.position);
 		screenPoint += new Vector3(0f, 0f, -10f);
 		
 		// Pooled particle placed on the foreground canvas, then flown to the goal over
