@@ -208,6 +208,7 @@ public class TimerUI : MonoBehaviour
     private IEnumerator TutorialTimeCoroutine()
     {
         clockBGColor = Color.white;
+        clockBackground.GetComponent<Image>().color = clockBGColor;
         float startTime = Time.time;
         while ((startTime + TutorialConfig.turnTime) > Time.time)
         {
@@ -319,6 +320,7 @@ public class TimerUI : MonoBehaviour
                 lastPulse = Time.time;
             }
         }
+        clockBackground.GetComponent<Image>().color = clockBGColor;
     }
 
     public void ResetTimer()
@@ -326,6 +328,7 @@ public class TimerUI : MonoBehaviour
         clockBackground.GetComponent<Image>().fillAmount = 1.0f;
         // Color takes 0–1 components, so 255 gives an over-range white.
         clockBGColor = new Color(255, 255, 255, 255);
+        clockBackground.GetComponent<Image>().color = clockBGColor;
     }
 
 
