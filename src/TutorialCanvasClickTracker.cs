@@ -14,7 +14,7 @@ public class TutorialCanvasClickTracker : MonoBehaviour {
 		foreach (Touch touch in Input.touches)
 		{
 			int id = touch.fingerId;
-			if (UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject(id))
+			if (touch.phase == TouchPhase.Began && UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject(id))
 			{
 				NotificationCenter.Instance.OnTutorialCanvasClick ();
 				return;
