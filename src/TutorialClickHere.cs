@@ -63,6 +63,7 @@ public class TutorialClickHere : MonoBehaviour {
 		if (isSecondStep) {
 			worldPanel.parent = parent;
 			worldPanel.SetSiblingIndex (siblingIndex);
+			worldScroll.horizontal = true;
 			isSecondStep = false;
 		}
 	}
