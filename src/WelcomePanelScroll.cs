@@ -382,18 +382,19 @@ public class WelcomePanelScroll : MonoBehaviour, IEndDragHandler, IBeginDragHand
 
         float scrollPos = content.GetComponent<ScrollRect>().normalizedPosition.x;
 
+        int a = 0;
         foreach (float pos in centerPos)
         {
             if (scrollPos < pos)
             {
-                // The index comes from the cut-off value, not its place in the array. With 3
-                // panels, 0.25 gives 0, 0.75 gives 1 and 1.25 gives 2; a position past every
-                // cut-off returns 0.
-                return ((int)(pos * numberOfPanels - 1));
+                // The index is the cut-off's place in the array. With 3 panels, 0.25 gives 0,
+                // 0.75 gives 1 and 1.25 gives 2; a position past every cut-off returns the last index.
+                return a;
             }
+            a++;
         }
 
-        return 0;
+        return centerPos.Length - 1;
     }
 
    //Set size of all panels depending on ratio
