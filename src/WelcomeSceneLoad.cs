@@ -38,10 +38,15 @@ public class WelcomeSceneLoad : MonoBehaviour
 		NotificationCenter.Instance.OnInitializeLoader(3);
         LoadUI();
 
-		// In the tutorial scene the chat bundle is not requested, so chatReady stays false there.
+		// In the tutorial scene the chat bundle is not requested, so its step is marked ready at once.
 		if(SceneManager.GetActiveScene().name != "TutorialScene")
 		{
 			LoadChatIcons();
+		}
+		else
+		{
+			chatReady = true;
+			NotifyUI();
 		}
 		LoadShop();
 
@@ -65,13 +70,15 @@ public class WelcomeSceneLoad : MonoBehaviour
     /// </summary>
     void OnDestroy()
     {
-	    uiBundle.Unload(true);
+	    if (uiBundle != null)
+		    uiBundle.Unload(true);
 
-	    if(SceneManager.GetActiveScene().name != "TutorialScene")
+	    if(SceneManager.GetActiveScene().name != "TutorialScene" && chatBundle != null)
 	    {
 		    chatBundle.Unload(true);
 	    }
-	    shopBundle.Unload(true);
+	    if (shopBundle != null)
+		    shopBundle.Unload(true);
 
 	    NotificationCenter.Instance.ShopPurchaseEnd -= nextUnseenTransaction;
     }
@@ -102,6 +109,7 @@ public class WelcomeSceneLoad : MonoBehaviour
 	        // fires.
 	        if (!string.IsNullOrEmpty(www.error))
 	        {
+		        NotificationCenter.Instance.OnShowNotification("Failed: " + www.error);
 		        www.Dispose();
 		        return;
 	        }
@@ -137,6 +145,7 @@ public class WelcomeSceneLoad : MonoBehaviour
 			{
 				if (!string.IsNullOrEmpty(www.error))
 				{
+					NotificationCenter.Instance.OnShowNotification("Failed: " + www.error);
 					www.Dispose();
 					return;
 				}
