@@ -44,6 +44,11 @@ public class WelcomeScreenGiftBoxComponent : MonoBehaviour {
 		this.unlockTimeStamp = unlockTimeStamp;
 		this.duration = duration;
 		this.slot = slot;
+		isReady = false;
+		if(unlockCoroutine != null){
+			StopCoroutine(unlockCoroutine);
+			unlockCoroutine = null;
+		}
 		// A timestamp of 0 means unlocking has not started; a past timestamp is already ready, and
 		// any other value is counting down.
 		if(unlockTimeStamp != 0 && unlockTimeStamp < TimeHelper.GetCurrentUtcTimeStamp(false)){
