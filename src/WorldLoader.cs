@@ -172,18 +172,21 @@ public class WorldLoader : MonoBehaviour
                 wo.assetBundle = wdr.bundle;
                 wo.rewers = wdr.rewers;
 
-                // count only advances on success, so a world that fails to map leaves a null slot
-                // at the end of the array.
+                // count only advances on success, so a world that fails to map is dropped when
+                // the array is trimmed to count.
                 wd[count] = wo;        
 
                 Debug.Log("Now: " + wo.index);
 
                 count++;
             }
-            catch
-            {}
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
         }
 
+        Array.Resize(ref wd, count);
         return wd;
     }
        
