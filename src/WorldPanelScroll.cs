@@ -260,8 +260,8 @@ public class WorldPanelScroll : MonoBehaviour, IEndDragHandler, IDragHandler, IB
             }
             index++;
         }
-        // Positions beyond every boundary fall back to panel 0, not the last panel.
-        return 0;
+        // Positions beyond every boundary fall back to the last panel.
+        return positions.Length - 1;
     }
 
     void SetPanelSize()
