@@ -25,6 +25,7 @@ public class WorldUI : MonoBehaviour
             this.wps.AddPanel(panel);
         }
         this.worldPanels = panels;
+        this.currentPos = 0;
         this.currentPanel = this.worldPanels[0];
         this.leftArrow.gameObject.SetActive(false);
     }
@@ -54,14 +55,16 @@ public class WorldUI : MonoBehaviour
             this.playButton.gameObject.SetActive(false);
         }
 
-        // At either end only that end's arrow is hidden; the other arrow keeps its earlier state.
+        // At either end only that end's arrow is hidden; the other arrow is shown.
         if (this.currentPos == 0)
         {
             this.leftArrow.gameObject.SetActive(false);
+            this.rightArrow.gameObject.SetActive(true);
         }
         else if (this.currentPos == this.worldPanels.Length - 1)
         {
             this.rightArrow.gameObject.SetActive(false);
+            this.leftArrow.gameObject.SetActive(true);
         }
         else
         {
