@@ -319,9 +319,7 @@ public class TutorialTileScripts : MonoBehaviour
 			}
 		}
 		Vector3 position = default(Vector3);
-		// Converts the local position, not the world position, to screen space, so the start point
-		// matches the card only when its parent sits at the origin.
-		position = Camera.main.WorldToScreenPoint(base.transform.localPosition);
+		position = Camera.main.WorldToScreenPoint(base.transform.position);
 		GainReward gainReward2 = UnityEngine.Object.Instantiate<GainReward>(gainReward, TutorialUIReferences.Instance.ForegroundCanvas);
 		gainReward2.transform.position = position;
 		gainReward2.StartMove(gainReward2.transform.position, TutorialUIReferences.Instance.MovementGoal.position, 1f, null);
