@@ -46,9 +46,13 @@ namespace Game.Tests
                 });
                 Player.ConnectFacebook(stage);
                 Assert.Null(Player.Text(stage, "friendName"));
-                Player.Click(stage, "friendsButton");
-                stage.Run(1f);
-                Assert.Equal(new[] { "Emma", "Level: 3", "Liam", "Level: 5" }, stage.Texts().Where(t => t.Key == "friendName" || t.Key == "friendLevel").Select(t => t.Value));
+                // Shown a second time, the list still holds each friend once.
+                for (int shown = 0; shown < 2; shown++)
+                {
+                    Player.Click(stage, "friendsButton");
+                    stage.Run(1f);
+                    Assert.Equal(new[] { "Emma", "Level: 3", "Liam", "Level: 5" }, stage.Texts().Where(t => t.Key == "friendName" || t.Key == "friendLevel").Select(t => t.Value));
+                }
             }
         }
 

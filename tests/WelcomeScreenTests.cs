@@ -91,6 +91,18 @@ namespace Game.Tests
                 stage.Run(1f);
                 Assert.True(worlds.playButton.gameObject.activeSelf);
                 Assert.False(worlds.leftArrow.gameObject.activeSelf);
+                // Reloaded with Ocean in view, the worlds start again at Forest: two steps on, Space has the last page beyond it.
+                stage.Command("call WorldUI.Move 1");
+                stage.Run(1f);
+                ProfileController.Instance.GetProfile();
+                stage.Run(2f);
+                for (int step = 0; step < 2; step++)
+                {
+                    stage.Command("call WorldUI.Move 1");
+                    stage.Run(1f);
+                }
+                Assert.True(worlds.leftArrow.gameObject.activeSelf);
+                Assert.True(worlds.rightArrow.gameObject.activeSelf);
             }
         }
 
