@@ -39,14 +39,14 @@ public class ShopItemSegment : MonoBehaviour
 	{
 		// The text is rebuilt only when the remaining whole seconds change, not on every frame.
 		int currentUtcTimeStamp = TimeHelper.GetCurrentUtcTimeStamp(false);
-		int num = endTime - currentUtcTimeStamp;
-		if (timeLeft != num)
+		int secondsLeft = endTime - currentUtcTimeStamp;
+		if (timeLeft != secondsLeft)
 		{
-			timeLeft = num;
-			Localization.SetLocalizedString(timerText, "Shop/timed_offer", "TIMED OFFER", (string s) => string.Format("{0}: {1}", s, Localization.GetLocalizedTime(TimeHelper.TimeToString(num, TimeHelper.TimeStringFormat.fullTime))));
+			timeLeft = secondsLeft;
+			Localization.SetLocalizedString(timerText, "Shop/timed_offer", "TIMED OFFER", (string s) => string.Format("{0}: {1}", s, Localization.GetLocalizedTime(TimeHelper.TimeToString(secondsLeft, TimeHelper.TimeStringFormat.fullTime))));
 			// Only one refresh is requested per expiry, and none while a card popup is open.
 			// UpdateSegment clears the flag.
-			if (num <= 0 && !ShopController.Instance.isCardPopupOpen && !updateRequestSend)
+			if (secondsLeft <= 0 && !ShopController.Instance.isCardPopupOpen && !updateRequestSend)
 			{
 				updateRequestSend = true;
 				WelcomeUIReferences.Instance.shopUI.InitiateUpdateUI();
@@ -60,45 +60,35 @@ public class ShopItemSegment : MonoBehaviour
 		// throws here.
 		if (config.items[0].startTime > 0)
 		{
-			RectTransform rectTransform = labelPanel;
-			Vector2 sizeDelta = labelPanel.sizeDelta;
-			float x = sizeDelta.x;
-			float segmentLabelTimeLimitedHeight = (float)shopUI.UIConfig.segmentLabelTimeLimitedHeight;
-			rectTransform.sizeDelta = new Vector2(x, segmentLabelTimeLimitedHeight);
+			labelPanel.sizeDelta = new Vector2(labelPanel.sizeDelta.x, shopUI.UIConfig.segmentLabelTimeLimitedHeight);
 			timer.SetActive(true);
 			timerText.enabled = true;
 		}
 		else
 		{
-			RectTransform rectTransform2 = labelPanel;
-			Vector2 sizeDelta2 = labelPanel.sizeDelta;
-			float x2 = sizeDelta2.x;
-			float segmentLabelDefaultHeight = (float)shopUI.UIConfig.segmentLabelDefaultHeight;
-			rectTransform2.sizeDelta = new Vector2(x2, segmentLabelDefaultHeight);
+			labelPanel.sizeDelta = new Vector2(labelPanel.sizeDelta.x, shopUI.UIConfig.segmentLabelDefaultHeight);
 			timer.SetActive(false);
 			timerText.enabled = false;
 		}
 		displayedItemsList = new List<ShopItem>();
 		id = config.name;
 		Localization.GetLocalizedShopSegment(labelText, config.name);
-		GridLayoutGroup componentInChildren = GetComponentInChildren<GridLayoutGroup>();
-		RectTransform component = GetComponent<RectTransform>();
-		float x3 = shopUI.UIConfig.shopScreenWidth;
-		Vector2 sizeDelta3 = labelPanel.sizeDelta;
+		GridLayoutGroup grid = GetComponentInChildren<GridLayoutGroup>();
+		RectTransform segmentRect = GetComponent<RectTransform>();
 		// The grid has three columns. For example, 4 items gives 2 rows, so the height is label
 		// height plus 2 times itemHeight.
-		component.sizeDelta = new Vector2(x3, sizeDelta3.y + (float)Mathf.CeilToInt((float)config.items.Length / 3f) * (float)shopUI.UIConfig.itemHeight);
-		GameObject original = null;
+		segmentRect.sizeDelta = new Vector2(shopUI.UIConfig.shopScreenWidth, labelPanel.sizeDelta.y + Mathf.CeilToInt(config.items.Length / 3f) * shopUI.UIConfig.itemHeight);
+		GameObject itemPrefab = null;
 		// A segment with a single item uses the large tile at full screen width.
 		if (config.items.Length == 1)
 		{
-			original = itemBigPrefab;
-			componentInChildren.cellSize = new Vector2(shopUI.UIConfig.shopScreenWidth, shopUI.UIConfig.itemHeight);
+			itemPrefab = itemBigPrefab;
+			grid.cellSize = new Vector2(shopUI.UIConfig.shopScreenWidth, shopUI.UIConfig.itemHeight);
 		}
 		else
 		{
-			original = itemSmallPrefab;
-			componentInChildren.cellSize = new Vector2(componentInChildren.cellSize.x, (float)shopUI.UIConfig.itemHeight);
+			itemPrefab = itemSmallPrefab;
+			grid.cellSize = new Vector2(grid.cellSize.x, shopUI.UIConfig.itemHeight);
 		}
 		ShopItemConfig[] items = config.items;
 		for (int i = 0; i < items.Length; i++)
@@ -106,13 +96,13 @@ public class ShopItemSegment : MonoBehaviour
 			ShopItemConfig shopItemConfig = items[i];
 			if (shopItemConfig.visible)
 			{
-				ShopItem component2 = UnityEngine.Object.Instantiate(original, contentPanel).GetComponent<ShopItem>();
-				component2.Display(shopItemConfig, shopUI);
-				component2.SetEventPass(passTargets);
-				displayedItemsList.Add(component2);
+				ShopItem shopItem = UnityEngine.Object.Instantiate(itemPrefab, contentPanel).GetComponent<ShopItem>();
+				shopItem.Display(shopItemConfig, shopUI);
+				shopItem.SetEventPass(passTargets);
+				displayedItemsList.Add(shopItem);
 				if (shopItemConfig.currency == "iap")
 				{
-					shopUI.AddIapItem(component2);
+					shopUI.AddIapItem(shopItem);
 				}
 				// Only the first timed item starts the timer, because that enables the component.
 				// Later items do not change endTime.
@@ -136,46 +126,44 @@ public class ShopItemSegment : MonoBehaviour
 			// Duplicate item ids make Add throw.
 			dictionary.Add(shopItemConfig.id, shopItemConfig);
 		}
-		int num;
 		// The loop runs backwards so RemoveAt does not shift indexes that are still to be visited.
-		for (num = displayedItemsList.Count - 1; num >= 0; num--)
+		for (int i = displayedItemsList.Count - 1; i >= 0; i--)
 		{
-			if (displayedItemsList[num] == null)
+			if (displayedItemsList[i] == null)
 			{
-				displayedItemsList.RemoveAt(num);
+				displayedItemsList.RemoveAt(i);
 			}
-			else if (num < shopItemSegmentConfig.items.Length)
+			else if (i < shopItemSegmentConfig.items.Length)
 			{
-				displayedItemsList[num].Display(shopItemSegmentConfig.items[num], shopUI);
+				displayedItemsList[i].Display(shopItemSegmentConfig.items[i], shopUI);
 			}
 			else
 			{
 				// Extra tiles are hidden and dropped from the list but not destroyed.
-				displayedItemsList[num].gameObject.SetActive(false);
-				displayedItemsList.RemoveAt(num);
+				displayedItemsList[i].gameObject.SetActive(false);
+				displayedItemsList.RemoveAt(i);
 			}
 		}
-		int num2 = 0;
+		int availableCount = 0;
 		for (int j = 0; j < displayedItemsList.Count; j++)
 		{
 			if (displayedItemsList[j].config.available)
 			{
-				num2++;
+				availableCount++;
 			}
 		}
-		if (num2 == 0)
+		if (availableCount == 0)
 		{
 			Disable();
 		}
 		// The full config is read here, not the visible copy. The last timed item's endTime
 		// replaces the current one.
-		ShopItemConfig[] items2 = newConfig.items;
 		base.enabled = false;
-		foreach (ShopItemConfig shopItemConfig2 in items2)
+		foreach (ShopItemConfig item in newConfig.items)
 		{
-			if (shopItemConfig2.visible && shopItemConfig2.startTime > 0)
+			if (item.visible && item.startTime > 0)
 			{
-				AddSegmentTimer(shopItemConfig2.endTime);
+				AddSegmentTimer(item.endTime);
 			}
 		}
 		updateRequestSend = false;
