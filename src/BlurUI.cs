@@ -301,11 +301,11 @@ public class BlurUI : MonoBehaviour
 		}
 		else
 		{
-			string localizedString = Localization.GetLocalizedString("Default/connection_1", "Connection lost");
-			string localizedString2 = Localization.GetLocalizedString("Default/connection_3", "No response from server, check your connection");
-			MNPopup mnpopup = new MNPopup(localizedString, localizedString2);
-			string localizedString3 = Localization.GetLocalizedString("Default/OK", "OK");
-			mnpopup.AddAction(localizedString3, delegate()
+			string title = Localization.GetLocalizedString("Default/connection_1", "Connection lost");
+			string message = Localization.GetLocalizedString("Default/connection_3", "No response from server, check your connection");
+			MNPopup mnpopup = new MNPopup(title, message);
+			string okLabel = Localization.GetLocalizedString("Default/OK", "OK");
+			mnpopup.AddAction(okLabel, delegate()
 			{
 				this.LoaderClosingSetup();
 			});

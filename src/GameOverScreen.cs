@@ -142,8 +142,7 @@ public class GameOverScreen : MonoBehaviour
 		{
 			return;
 		}
-		int num = this.lagTime;
-		this.lagTime = num + 1;
+		this.lagTime++;
 		if (this.lagTime > 1)
 		{
 			this.lagIcon.gameObject.SetActive(true);
@@ -174,15 +173,15 @@ public class GameOverScreen : MonoBehaviour
 	private void CantSync()
 	{
 		NotificationCenter.Instance.OnCloseConnection();
-		string text = Localization.GetLocalizedString("Default/connection_1", "Connection lost");
-		string text2 = Localization.GetLocalizedString("Default/connection_3", "No response from server, check your connection");
-		MNPopup mnpopup = new MNPopup(text, text2);
-		string text3 = Localization.GetLocalizedString("Default/OK", "Ok");
+		string title = Localization.GetLocalizedString("Default/connection_1", "Connection lost");
+		string message = Localization.GetLocalizedString("Default/connection_3", "No response from server, check your connection");
+		MNPopup mnpopup = new MNPopup(title, message);
+		string okLabel = Localization.GetLocalizedString("Default/OK", "Ok");
 		MNPopup.MNPopupAction onPositiveButtonPressedCallback = delegate()
 		{
 			this.GoToLoading();
 		};
-		mnpopup.AddAction(text3, onPositiveButtonPressedCallback);
+		mnpopup.AddAction(okLabel, onPositiveButtonPressedCallback);
 		mnpopup.AddDismissListener(delegate()
 		{
 			Debug.Log("Listener dismissed");

@@ -41,10 +41,8 @@ public class LoadingScreenScript : MonoBehaviour
 		NotificationCenter.Instance.OpponentDidNotJoinGame += this.OpponentDidNotJoin;
 		// Blocks input at once; AnimationEnded unblocks it.
 		GameplayModel.Instance.canTap = false;
-		string text = ServerConnectionConfig.p1username;
-		string text2 = ServerConnectionConfig.p2username;
-		this.p1Text.text = text;
-		this.p2Text.text = text2;
+		this.p1Text.text = ServerConnectionConfig.p1username;
+		this.p2Text.text = ServerConnectionConfig.p2username;
 	}
 
 	/// <summary>
