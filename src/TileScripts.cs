@@ -126,7 +126,7 @@ public class TileScripts : MonoBehaviour
 	{
 		if (ps != null)
 		{
-			float num = 0f;
+			float emissionRate = 0f;
 			// Emission rate per success streak: below 2 none, 2 gives 400, 3 gives 800, 4 gives
 			// 1000, 5 or more gives 1500.
 			if (MainConfig.Instance.gameplayConf.successInRow < 2)
@@ -136,21 +136,21 @@ public class TileScripts : MonoBehaviour
 			switch (MainConfig.Instance.gameplayConf.successInRow)
 			{
 				case 2:
-					num = 400f;
+					emissionRate = 400f;
 					break;
 				case 3:
-					num = 800f;
+					emissionRate = 800f;
 					break;
 				case 4:
-					num = 1000f;
+					emissionRate = 1000f;
 					break;
 				default:
-					num = 1500f;
+					emissionRate = 1500f;
 					break;
 			}
 			ps.gameObject.SetActive(true);
 			ParticleSystem.EmissionModule emission = ps.emission;
-			emission.rateOverTime = num;
+			emission.rateOverTime = emissionRate;
 			ps.Play();
 		}
 	}
@@ -576,9 +576,7 @@ public class TileScripts : MonoBehaviour
 
 		Debug.Log($"SpawnReward {rewardName}");
 
-		Vector3 screenPoint;
-		screenPoint = default(Vector3);
-        screenPoint = Camera.main.WorldToScreenPoint(transform.position);
+		Vector3 screenPoint = Camera.main.WorldToScreenPoint(transform.position);
 		screenPoint += new Vector3(0f, 0f, -10f);
 		
 		// Pooled particle placed on the foreground canvas, then flown to the goal over

@@ -49,7 +49,7 @@ public class TutorialTileScripts : MonoBehaviour
 	/// </summary>
 	public void ThrowParticles()
 	{
-		float num = 0f;
+		float emissionRate = 0f;
 		if (MainConfig.Instance.gameplayConf.successInRow < 2)
 		{
 			return;
@@ -57,21 +57,21 @@ public class TutorialTileScripts : MonoBehaviour
 		switch (MainConfig.Instance.gameplayConf.successInRow)
 		{
 		case 2:
-			num = 400f;
+			emissionRate = 400f;
 			break;
 		case 3:
-			num = 800f;
+			emissionRate = 800f;
 			break;
 		case 4:
-			num = 1000f;
+			emissionRate = 1000f;
 			break;
 		default:
-			num = 1500f;
+			emissionRate = 1500f;
 			break;
 		}
 		this.ps.gameObject.SetActive(true);
 		ParticleSystem.EmissionModule emission = this.ps.emission;
-		emission.rateOverTime = num;
+		emission.rateOverTime = emissionRate;
 		this.ps.Play();
 	}
 
@@ -144,8 +144,8 @@ public class TutorialTileScripts : MonoBehaviour
 		{
 			Debug.Log("CUBE CLICKED " + base.transform.position);
 			this.ResetTriggers();
-			CardModel component = base.gameObject.GetComponent<CardModel>();
-			GameplayController.Instance.RevealCard(component);
+			CardModel cardModel = base.gameObject.GetComponent<CardModel>();
+			GameplayController.Instance.RevealCard(cardModel);
 		}
 	}
 
@@ -291,12 +291,12 @@ public class TutorialTileScripts : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Only "coins", "diamonds" and "puzzle" select a prefab; any other name leaves gainReward null
+	/// Only "coins", "diamonds" and "puzzle" select a prefab; any other name leaves rewardPrefab null
 	/// before it is instantiated.
 	/// </summary>
 	private void SpawnReward(CardConfig card, string rewardName)
 	{
-		GainReward gainReward = null;
+		GainReward rewardPrefab = null;
 		if (rewardName != null)
 		{
 			if (!(rewardName == "coins"))
@@ -305,24 +305,23 @@ public class TutorialTileScripts : MonoBehaviour
 				{
 					if (rewardName == "puzzle")
 					{
-						gainReward = this.memoKey;
+						rewardPrefab = this.memoKey;
 					}
 				}
 				else
 				{
-					gainReward = this.diamond;
+					rewardPrefab = this.diamond;
 				}
 			}
 			else
 			{
-				gainReward = this.coin;
+				rewardPrefab = this.coin;
 			}
 		}
-		Vector3 position = default(Vector3);
-		position = Camera.main.WorldToScreenPoint(base.transform.position);
-		GainReward gainReward2 = UnityEngine.Object.Instantiate<GainReward>(gainReward, TutorialUIReferences.Instance.ForegroundCanvas);
-		gainReward2.transform.position = position;
-		gainReward2.StartMove(gainReward2.transform.position, TutorialUIReferences.Instance.MovementGoal.position, 1f, null);
+		Vector3 position = Camera.main.WorldToScreenPoint(base.transform.position);
+		GainReward reward = UnityEngine.Object.Instantiate<GainReward>(rewardPrefab, TutorialUIReferences.Instance.ForegroundCanvas);
+		reward.transform.position = position;
+		reward.StartMove(reward.transform.position, TutorialUIReferences.Instance.MovementGoal.position, 1f, null);
 	}
 
 	public Transform cube;
