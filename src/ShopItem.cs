@@ -135,12 +135,9 @@ public class ShopItem : MonoBehaviour
 	public void Display(ShopItemConfig itemConfig, ShopUI shopUI)
 	{
 		config = itemConfig;
-		ShopItem shopItem = this;
-		string type = config.type;
-		ShopConfigItemType shopConfigItemType = ShopConfigItemType.cards;
 		// Only the "cards" type fills worldID, cardID and the card status. Later card branches
 		// read these fields and rely on this flag.
-		shopItem.isCard = type == shopConfigItemType.ToString();
+		isCard = config.type == ShopConfigItemType.cards.ToString();
 		if (isCard)
 		{
 			amountOfCards = config.quantity;
@@ -149,9 +146,8 @@ public class ShopItem : MonoBehaviour
 			// world 3, card 12.
 			string[] array = config.imageID.Split('-');
 			string s = array[0];
-			ShopItem shopItem2 = this;
 			char c = s[s.Length - 1];
-			shopItem2.worldID = int.Parse(c.ToString());
+			worldID = int.Parse(c.ToString());
 			cardID = int.Parse(config.imageID.Split('-')[1]);
 			// World IDs are 1-based while the profile array is 0-based. A world digit of 0 or a
 			// card index past the end throws here.
@@ -188,7 +184,7 @@ public class ShopItem : MonoBehaviour
 			discountText.enabled = false;
 			discountImage.enabled = false;
 		}
-		string s2 = null;
+		string priceString = null;
 		// Once blocked (sold out or purchased), the price text is left untouched, because
 		// BlockedSetUp has already hidden it.
 		if (!isBlocked)
@@ -196,28 +192,28 @@ public class ShopItem : MonoBehaviour
 			switch (itemConfig.currency)
 			{
 			case "iap":
-				s2 = IAPController.GetProductPriceString(itemConfig.id);
-				if (s2 == null)
+				priceString = IAPController.GetProductPriceString(itemConfig.id);
+				if (priceString == null)
 				{
 					StringBuilder stringBuilder = new StringBuilder("Loading");
 					// The number of dots cycles 0 to 3 with the running time, so repeated
 					// refreshes animate "Loading" until the store returns a price.
 					stringBuilder.Append('.', (int)(Time.time % 4f));
-					s2 = stringBuilder.ToString();
+					priceString = stringBuilder.ToString();
 				}
-				price.SetTextNoIcon(Localization.GetLocalizedPrice(s2));
+				price.SetTextNoIcon(Localization.GetLocalizedPrice(priceString));
 				break;
 			case "coins":
-				s2 = itemConfig.price.ToString();
-				price.SetTextNIcon(Localization.GetLocalizedNumber(s2), GetCurrencySprite("coins"));
+				priceString = itemConfig.price.ToString();
+				price.SetTextNIcon(Localization.GetLocalizedNumber(priceString), GetCurrencySprite("coins"));
 				break;
 			case "diamonds":
-				s2 = itemConfig.price.ToString();
-				price.SetTextNIcon(Localization.GetLocalizedNumber(s2), GetCurrencySprite("diamonds"));
+				priceString = itemConfig.price.ToString();
+				price.SetTextNIcon(Localization.GetLocalizedNumber(priceString), GetCurrencySprite("diamonds"));
 				break;
 			default:
-				s2 = "Currency error";
-				price.SetTextNoIcon(Localization.GetLocalizedPrice(s2));
+				priceString = "Currency error";
+				price.SetTextNoIcon(Localization.GetLocalizedPrice(priceString));
 				break;
 			}
 		}
@@ -364,11 +360,11 @@ public class ShopItem : MonoBehaviour
 		}
 		string labelKey = BoostersConfig.boostersConfig[boosterType].labelKey;
 		string descriptionKey = BoostersConfig.boostersConfig[boosterType].descriptionKey;
-		int i = lastConfig.price;
-		Sprite sprite = SharedGraphics.shared.GetSprite(BoostersConfig.boostersConfig[boosterType].infoIcon);
-		Sprite sprite2 = SharedGraphics.shared.GetSprite(BoostersConfig.boostersConfig[boosterType].infoEffectIcon);
+		int boosterPrice = lastConfig.price;
+		Sprite boosterIconSprite = SharedGraphics.shared.GetSprite(BoostersConfig.boostersConfig[boosterType].infoIcon);
+		Sprite boosterEffectSprite = SharedGraphics.shared.GetSprite(BoostersConfig.boostersConfig[boosterType].infoEffectIcon);
 		WelcomeUIReferences.Instance.shopUI.SetLastPurchasedPopupTypeBooster();
-		WelcomeUIReferences.Instance.boosterPurchasePopupUI.SetPopup(labelKey, descriptionKey, i.ToString(), sprite, sprite2, delegate
+		WelcomeUIReferences.Instance.boosterPurchasePopupUI.SetPopup(labelKey, descriptionKey, boosterPrice.ToString(), boosterIconSprite, boosterEffectSprite, delegate
 		{
 			// Affordability is checked when Buy is pressed, not when the popup opens, because the
 			// balance may have changed in between.
@@ -418,8 +414,7 @@ public class ShopItem : MonoBehaviour
 		}
 		try
 		{
-			Sprite sprite = null;
-			sprite = WelcomeGraphicsConfig.shop.GetSprite(config.imageID);
+			Sprite sprite = WelcomeGraphicsConfig.shop.GetSprite(config.imageID);
 			itemImage.sprite = sprite;
 			if (string.Compare(config.type, "cards") == 0)
 			{
@@ -467,7 +462,7 @@ public class ShopItem : MonoBehaviour
 		{
 			// Size is min(quantity, 3). For example, 5 cards gives 3 images, and 0 cards gives an
 			// empty array, so the next line throws.
-			ImageTab = new Image[(amountOfCards <= 3) ? amountOfCards : 3];
+			ImageTab = new Image[(amountOfCards <= MAX_CARDS_ON_DISPLAY) ? amountOfCards : MAX_CARDS_ON_DISPLAY];
 			ImageTab[0] = itemImage;
 			// The original image shifts left 15 units only for packs with more than one card, and
 			// only once, which the flag guards.
