@@ -133,9 +133,9 @@ public class CardUpgradeController
         // Rebuilt per response, but levelCap and maxVal keep their earlier values and only ever
         // grow.
         upgrades = new Dictionary<int, CardUpgradeInfo>();
-        CardUpgradeDataResponse derp = JsonConvert.DeserializeObject<CardUpgradeDataResponse>(response);
+        CardUpgradeDataResponse upgradeData = JsonConvert.DeserializeObject<CardUpgradeDataResponse>(response);
 
-        foreach (var element in derp.data)
+        foreach (var element in upgradeData.data)
         {
             // Add throws on a duplicate level in the response.
             upgrades.Add(element.level, element);

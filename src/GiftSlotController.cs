@@ -30,10 +30,10 @@ public class GiftSlotController : MonoBehaviour
 		{
 			// Breaks the line before the last space; a string with no space, or with one only at
 			// the start, is left as it is.
-			int num = s.LastIndexOf(" ");
-			if (num > 0 && num < s.Length)
+			int lastSpaceIndex = s.LastIndexOf(" ");
+			if (lastSpaceIndex > 0 && lastSpaceIndex < s.Length)
 			{
-				return s.Insert(num, "\n");
+				return s.Insert(lastSpaceIndex, "\n");
 			}
 			return s;
 		});
@@ -48,10 +48,10 @@ public class GiftSlotController : MonoBehaviour
 		}
 		Localization.SetLocalizedString(this.slotText, "Rewards/victory_slot", "VICTORY \nSLOT", delegate(string s)
 		{
-			int num = s.LastIndexOf(" ");
-			if (num > 0 && num < s.Length)
+			int lastSpaceIndex = s.LastIndexOf(" ");
+			if (lastSpaceIndex > 0 && lastSpaceIndex < s.Length)
 			{
-				return s.Insert(num, "\n");
+				return s.Insert(lastSpaceIndex, "\n");
 			}
 			return s;
 		});

@@ -34,8 +34,7 @@ public class LayoutElementController : MonoBehaviour
 
 	private LayoutElementController.LayoutElementValues CopyLayoutElementValues(LayoutElement layoutElemnt)
 	{
-		LayoutElementController.LayoutElementValues result = new LayoutElementController.LayoutElementValues(layoutElemnt);
-		return result;
+		return new LayoutElementController.LayoutElementValues(layoutElemnt);
 	}
 
 	/// <summary>
@@ -44,10 +43,10 @@ public class LayoutElementController : MonoBehaviour
 	/// </summary>
 	public void ScalePreferredWidth(float multiplier, bool instant)
 	{
-		float num = this.defaultLayoutElementValues.preferredWidth * multiplier;
+		float targetWidth = this.defaultLayoutElementValues.preferredWidth * multiplier;
 		if (instant)
 		{
-			this.layoutElement.preferredWidth = num;
+			this.layoutElement.preferredWidth = targetWidth;
 			return;
 		}
 		if (this.scalePreferredWidthCoroutine != null)
@@ -55,7 +54,7 @@ public class LayoutElementController : MonoBehaviour
 			base.StopCoroutine(this.scalePreferredWidthCoroutine);
 			this.scalePreferredWidthCoroutine = null;
 		}
-		this.scalePreferredWidthCoroutine = base.StartCoroutine(this.ScalePreferredWidthCoroutine(num, this.widthScaleSpeed));
+		this.scalePreferredWidthCoroutine = base.StartCoroutine(this.ScalePreferredWidthCoroutine(targetWidth, this.widthScaleSpeed));
 	}
 
 	/// <summary>
