@@ -97,8 +97,8 @@ public class AI : MonoBehaviour
             CardResult c2 = t.cards.secondCard;
 
             //assume that cards have not been remembered
-            bool b1 = true;
-            bool b2 = true;
+            bool firstIsNew = true;
+            bool secondIsNew = true;
 
             // A valid turn means the pair was matched, so those tiles leave the board and are
             // dropped from memory.
@@ -141,7 +141,7 @@ public class AI : MonoBehaviour
                             RememberedCard reToAdd = new RememberedCard(k.index, k.value, k.factor * learningMultiplier);
                             remembered.Remove(k);
                             remembered.Add(reToAdd);
-                            b1 = false;
+                            firstIsNew = false;
                             break;
                         }
                     }
@@ -157,7 +157,7 @@ public class AI : MonoBehaviour
                             RememberedCard reToAdd = new RememberedCard(k.index, k.value, k.factor * learningMultiplier);
                             remembered.Remove(k);
                             remembered.Add(reToAdd);
-                            b2 = false;
+                            secondIsNew = false;
                             break;
                         }
                     }
@@ -165,13 +165,13 @@ public class AI : MonoBehaviour
                 }
 
                 // Cards not yet in memory are added with the starting factor.
-                if (b1)
+                if (firstIsNew)
                 {
                     //add the 1st card to remembered
                     RememberedCard reToAdd = new RememberedCard(c1.index, c1.value, startLearningFactor);
                     remembered.Add(reToAdd);
                 }
-                if (b2)
+                if (secondIsNew)
                 {
                     //add the 2nd card to remembered
                     RememberedCard reToAdd = new RememberedCard(c2.index, c2.value, startLearningFactor);
