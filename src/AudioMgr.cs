@@ -470,8 +470,7 @@ public class AudioMgr : MonoBehaviour
                         {
                             float fadeOutLength = TRANSITION_INTERVAL;
                             StartCoroutine(FadeOutMusic(activeAudioSource, fadeOutLength));
-                            // Matches TRANSITION_INTERVAL of 1 s.
-                            startDelay += 1;
+                            startDelay += TRANSITION_INTERVAL;
                             break;
                         }
                 }

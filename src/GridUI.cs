@@ -187,7 +187,7 @@ public class GridUI : MonoBehaviour
     public void Reveal(CardConfig card)
     {
         CheckIfGridCorrect();
-        TileScripts element = gridElements[(int)card.index].GetComponent<TileScripts>();
+        TileScripts element = gridElements[card.index].GetComponent<TileScripts>();
         {
             element.Reveal(card.value);
         }
@@ -196,7 +196,7 @@ public class GridUI : MonoBehaviour
     private void PopupCard(CardConfig card)
     {
         CheckIfGridCorrect();
-        TileScripts element = gridElements[(int)card.index].GetComponent<TileScripts>();
+        TileScripts element = gridElements[card.index].GetComponent<TileScripts>();
         {
             // The popup is skipped, not queued, if any tile on the board is still animating.
             if (!ActiveRunningAnimations())
@@ -271,8 +271,8 @@ public class GridUI : MonoBehaviour
     private System.Collections.IEnumerator DestroyCardsCoroutine(CardConfig card1, CardConfig card2)
     {
         yield return new WaitForSeconds(0.5f);
-        TileScripts element1 = ((Transform)gridElements[card1.index].transform).GetComponent<TileScripts>();
-        TileScripts element2 = ((Transform)gridElements[card2.index].transform).GetComponent<TileScripts>();
+        TileScripts element1 = gridElements[card1.index].transform.GetComponent<TileScripts>();
+        TileScripts element2 = gridElements[card2.index].transform.GetComponent<TileScripts>();
         Vector3 endPosition = (element1.startPos + element2.startPos) / 2f;
         element1.Destroy(card1, false);
         element2.Destroy(card2, true);
@@ -389,8 +389,7 @@ public class GridUI : MonoBehaviour
 
     private void SimpleDestroy(CardConfig card)
     {
-        Transform tile1 = gridElements[(int)card.index].transform;
-        TileScripts element = ((Transform)tile1).GetComponent<TileScripts>();
+        TileScripts element = gridElements[card.index].transform.GetComponent<TileScripts>();
         {
             element.SimpleDestroy(card);
         }

@@ -17,8 +17,7 @@ public class ShopItemSegmentConfig
 	{
 		ShopItemSegmentConfig shopItemSegmentConfig = new ShopItemSegmentConfig();
 		List<ShopItemConfig> list = new List<ShopItemConfig>();
-		ShopItemConfig[] array = items;
-		foreach (ShopItemConfig shopItemConfig in array)
+		foreach (ShopItemConfig shopItemConfig in items)
 		{
 			if (shopItemConfig.visible)
 			{

@@ -36,11 +36,9 @@ public class ShopOfferConfig
 			Debug.LogError("Shop offer config not saved");
 			return null;
 		}
-		ShopItemSegmentConfig[] array = instance.segmentConfigs;
-		foreach (ShopItemSegmentConfig shopItemSegmentConfig in array)
+		foreach (ShopItemSegmentConfig shopItemSegmentConfig in instance.segmentConfigs)
 		{
-			ShopItemConfig[] items = shopItemSegmentConfig.items;
-			foreach (ShopItemConfig shopItemConfig in items)
+			foreach (ShopItemConfig shopItemConfig in shopItemSegmentConfig.items)
 			{
 				// Throws if any item has a null id. The first match across all segments is
 				// returned.

@@ -181,11 +181,11 @@ public class ShopPopup : MonoBehaviour
 		{
 			// Titles containing "#" are numbered cards, shown as the localized title plus the
 			// 1-based card index.
-			Localization.SetLocalizedString(itemName, itemConfig.titleKey, "Card", (StringConvert)((string s) => $"{s} #{Localization.GetLocalizedNumber(itemConfig.settings.index + 1)}"));
+			Localization.SetLocalizedString(itemName, itemConfig.titleKey, "Card", (string s) => $"{s} #{Localization.GetLocalizedNumber(itemConfig.settings.index + 1)}");
 		}
 		else if (itemConfig.type.Contains("booster"))
 		{
-			Localization.SetLocalizedString(itemName, itemConfig.titleKey, itemConfig.title, "Shared/booster", string.Empty, (StringConvert2)((string s, string s1) => s + " " + s1));
+			Localization.SetLocalizedString(itemName, itemConfig.titleKey, itemConfig.title, "Shared/booster", string.Empty, (string s, string s1) => s + " " + s1);
 		}
 		else
 		{
@@ -283,7 +283,7 @@ public class ShopPopup : MonoBehaviour
 		singleCardImage.sprite = itemSprite;
 		UpdateFrame(singleFrameImage, singleLevelBgImage, itemConfig);
 		singleCardAmount.text = $"x{Localization.GetLocalizedNumber(itemConfig.quantity)}";
-		Localization.SetLocalizedString(singleCardLevel, "Shared/level", "Level", (StringConvert)((string s) => $"{s} {Localization.GetLocalizedNumber(Mathf.Max(1, currentCardStatus.level))}"));
+		Localization.SetLocalizedString(singleCardLevel, "Shared/level", "Level", (string s) => $"{s} {Localization.GetLocalizedNumber(Mathf.Max(1, currentCardStatus.level))}");
 		animationPosition = singleCardImage.rectTransform.position;
 		runPurchaseAnimation = PlayItemPurchasedAnimation;
 		AdButton.gameObject.SetActive(false);
@@ -309,7 +309,7 @@ public class ShopPopup : MonoBehaviour
 		// The ad reward needs the item id and quantity ready before the ad button can be pressed.
 		AdsController.Instance.SetFreeCardParams(lastItemID, lastItemsAmount);
 		multipleCardsAmount.text = $"<size=60>x</size>{Localization.GetLocalizedNumber(itemConfig.quantity)}";
-		Localization.SetLocalizedString(multipleCardsLevel, "Shared/level", "Level", (StringConvert)((string s) => $"{s} {Localization.GetLocalizedNumber(Mathf.Max(1, currentCardStatus.level))}"));
+		Localization.SetLocalizedString(multipleCardsLevel, "Shared/level", "Level", (string s) => $"{s} {Localization.GetLocalizedNumber(Mathf.Max(1, currentCardStatus.level))}");
 		if (!currnetCardDisplayInfo.maxedOut)
 		{
 			amountProgressBar.gameObject.SetActive(true);

@@ -322,9 +322,7 @@ public class SlotSpinnerController : MonoBehaviour
         // Loads "avatar-1", "avatar-2" and so on until the first name that is missing.
         while(i != -1)
         {
-            Sprite sprite = null;
-            
-            sprite = SharedGraphics.shared.GetSprite("avatar-" + i);
+            Sprite sprite = SharedGraphics.shared.GetSprite("avatar-" + i);
            
 
             if(sprite != null)

@@ -222,13 +222,12 @@ public class WorldPanelScroll : MonoBehaviour, IEndDragHandler, IDragHandler, IB
         int index = 0;
         foreach (float j in positions)
         {
-            float f = (float)j;
             // The first boundary past the current position picks the panel. Past the last boundary
             // currentPanel keeps its old value.
-            if (currentPos < f)
+            if (currentPos < j)
             {
                 currentPanel = index;
-                Debug.Log("Check first swipe: " + currentPos + " " + f);
+                Debug.Log("Check first swipe: " + currentPos + " " + j);
                 break;
             }
             index++;
@@ -253,8 +252,7 @@ public class WorldPanelScroll : MonoBehaviour, IEndDragHandler, IDragHandler, IB
         int index = 0;
         foreach (float j in positions)
         {
-            float f = (float)j;
-            if (currentPos < f)
+            if (currentPos < j)
             {
                 return index;
             }
