@@ -222,13 +222,12 @@ public class WorldPanelScroll : MonoBehaviour, IEndDragHandler, IDragHandler, IB
         int index = 0;
         foreach (float j in positions)
         {
-            float f = (float)j;
             // The first boundary past the current position picks the panel. Past the last boundary
             // currentPanel keeps its old value.
-            if (currentPos < f)
+            if (currentPos < j)
             {
                 currentPanel = index;
-                Debug.Log("Check first swipe: " + currentPos + " " + f);
+                Debug.Log("Check first swipe: " + currentPos + " " + j);
                 break;
             }
             index++;
@@ -253,15 +252,14 @@ public class WorldPanelScroll : MonoBehaviour, IEndDragHandler, IDragHandler, IB
         int index = 0;
         foreach (float j in positions)
         {
-            float f = (float)j;
-            if (currentPos < f)
+            if (currentPos < j)
             {
                 return index;
             }
             index++;
         }
-        // Positions beyond every boundary fall back to panel 0, not the last panel.
-        return 0;
+        // Positions beyond every boundary fall back to the last panel.
+        return positions.Length - 1;
     }
 
     void SetPanelSize()
