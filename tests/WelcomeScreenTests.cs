@@ -103,6 +103,11 @@ namespace Game.Tests
                 }
                 Assert.True(worlds.leftArrow.gameObject.activeSelf);
                 Assert.True(worlds.rightArrow.gameObject.activeSelf);
+                // One more step brings the "more worlds" page: nothing to play, and no page beyond it.
+                stage.Command("call WorldUI.Move 1");
+                stage.Run(1f);
+                Assert.False(worlds.rightArrow.gameObject.activeSelf);
+                Assert.False(worlds.playButton.gameObject.activeSelf);
             }
         }
 

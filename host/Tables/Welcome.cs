@@ -156,6 +156,8 @@ namespace Host
             ["WelcomeScreenNavigation.swapSpeed"] = (s, o) => 3f,
             // Worlds: one page per world from WorldLoader.prefab (WrapperController, its wrapperContent the WorldComponent).
             ["WorldLoader.prefab"] = (s, o) => s.Asset("World", "WrapperController").transform,
+            // The page after the worlds ("more worlds"): WorldUI reads its WorldComponent, never loaded, so not enabled.
+            ["WorldLoader.moreWorldsPrefab"] = (s, o) => Engine.BuildAsset(() => new GameObject("MoreWorlds").AddComponent<WorldComponent>()).transform,
             ["WorldLoader.panel"] = (s, o) => s.Ui(o, "worldsPanel", new[] { typeof(HorizontalLayoutGroup) }),
             ["WrapperController.wrapperContent"] = (s, o) => s.Ui(o, "WorldButton", new[] { typeof(Button), typeof(WorldComponent) }).gameObject,
             ["WorldComponent.wrapperAnimator"] = (s, o) => o.transform.parent.GetComponent<Animator>(),
