@@ -33,7 +33,7 @@ public class LobbyAPI : MonoBehaviour
 
 	public void PostRequest(string path, Hashtable hash, Action<string> callback, Action<string> failCallback)
 	{
-		UnityHTTP.Request postRequest = new UnityHTTP.Request("post", string.Format("http://{1}:{2}/gs/{0}/profile", AppConfig.appVersion, ServerConnectionConfig.ip, ServerConnectionConfig.port), hash);
+		UnityHTTP.Request postRequest = new UnityHTTP.Request("post", path, hash);
 		postRequest.Send(delegate(UnityHTTP.Request request)
 		{
 			// A null parsed response object is treated as failure, and the failure callback gets

@@ -55,9 +55,9 @@ public class MainMenuUI : MonoBehaviour
 		if (!this.moving)
 		{
 			this.startTime = Time.time;
-			this.moving = true;
 			if (!this.visible)
 			{
+				this.moving = true;
 				base.StartCoroutine(this.Move(this.startPos, this.endPos));
 			}
 			else

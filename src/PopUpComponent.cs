@@ -14,12 +14,12 @@ public class PopUpComponent : MonoBehaviour {
 
  	void Start () {
 		button.onClick.AddListener(() => {
-			PopUp.Instance.Hide();
+			Destroy(gameObject);
 		});
 		Title.text = Localization.GetLocalizedString("Shared/info", "Info");
 		CloseButtonText.text = Localization.GetLocalizedString("Shared/close", "Close");
 		// Registers with the back-button stack so back closes this pop-up.
-		PopupManager.AddOpenPopup(gameObject, PopUp.Instance.Hide);
+		PopupManager.AddOpenPopup(gameObject, () => Destroy(gameObject));
 	}
 
 	public void Set(string t, Sprite spr, StringConvert convert)

@@ -401,9 +401,9 @@ public class ShopPopup : MonoBehaviour
 		AdButton.gameObject.SetActive(CardsDuplicatesPricesConfig.cardDuplicatesPriceConfig[acummulatedCards].ads && AdsController.IsVideoAdAvailable() && FeatureStatusConfig.featuresStatusConfig.allowFreeDuplicate);
 		priceButton.UpdateButton(currentItemConfig.price.ToString(), currentItemConfig.currency, -1f);
 		CardStatus cs = new CardStatus(currentCardStatus.value);
-		// The requirement is read as if the card were level 2. Once progress reaches that
-		// requirement, the buy button is hidden instead of re-enabled.
-		cs.level = 2;
+		// Once progress reaches the card's requirement, the buy button is hidden instead of
+		// re-enabled.
+		cs.level = currentCardStatus.level;
 		CardDisplayInfo displayInfo = CardUpgradeController.Instance.GetDisplayInfo(cs);
 		if (acummulatedCards < displayInfo.cardsRequired)
 		{

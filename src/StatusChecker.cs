@@ -100,7 +100,7 @@ public class StatusChecker
 			{
 				if (statusResponse.data.versions[i].force == true)
 				{
-					storeURL = statusResponse.data.maintenance[i].button;
+					storeURL = statusResponse.data.versions[i].button;
 					forceUpdate = true;
 					break;
 				}
@@ -155,4 +155,5 @@ public class StatusVersion
 	public string version;
 	public string description;
 	public bool force;
+	public string button;
 }

@@ -15,7 +15,7 @@ public class WorldUI : MonoBehaviour
 
     /// <summary>
     /// Registers every page with wps and makes the first page current. The left arrow is hidden
-    /// because the view starts at position 0.
+    /// because the view starts at position 0; the right arrow shows when there is a page beyond it.
     /// </summary>
     public void LoadPanels(Transform[] panels)
     {
@@ -28,6 +28,7 @@ public class WorldUI : MonoBehaviour
         this.currentPos = 0;
         this.currentPanel = this.worldPanels[0];
         this.leftArrow.gameObject.SetActive(false);
+        this.rightArrow.gameObject.SetActive(panels.Length > 1);
     }
 
     /// <summary>

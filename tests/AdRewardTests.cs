@@ -44,6 +44,11 @@ namespace Game.Tests
                 Assert.Equal("2/3", Player.Text(stage, "amountProgressText"));
                 JToken world = Player.Profile(stage, id)["world"][offer.config.settings.world - 1];
                 Assert.Equal(2, (int)world["cards"].First(c => (int)c["value"] == offer.config.settings.index)["quantity"]);
+                // One bought for coins reaches the card's requirement: nothing more to buy.
+                Player.Click(stage, "BuyButton");
+                stage.Run(2f);
+                Assert.Equal("3/3", Player.Text(stage, "amountProgressText"));
+                Assert.False(ShopUI.simplePopup.button.gameObject.activeSelf);
             }
         }
 

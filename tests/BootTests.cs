@@ -28,5 +28,18 @@ namespace Game.Tests
                 Assert.Contains(NativePopupBoard.Open, p => p.title == "Info");
             }
         }
+
+        [Fact]
+        public void AForcedUpdateShowsItsPopupAndGoesNoFurther()
+        {
+            using (var stage = new Stage(output))
+            {
+                stage.Server.ForceUpdate = true;
+                stage.Boot();
+                stage.Run(10f);
+                Assert.Equal("LoginScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+                Assert.Contains(NativePopupBoard.Open, p => p.title == "Game outdated");
+            }
+        }
     }
 }

@@ -108,6 +108,10 @@ namespace Game.Tests
                 stage.Run(1f);
                 Assert.False(worlds.rightArrow.gameObject.activeSelf);
                 Assert.False(worlds.playButton.gameObject.activeSelf);
+                // Reloaded there, Forest is in view again with the right arrow to step on.
+                ProfileController.Instance.GetProfile();
+                stage.Run(2f);
+                Assert.True(worlds.rightArrow.gameObject.activeSelf);
             }
         }
 

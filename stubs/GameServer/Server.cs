@@ -219,25 +219,21 @@ namespace GameServer
             return new JObject { ["status"] = "ERR", ["utc"] = Now, ["error"] = new JObject { ["code"] = code, ["message"] = message } };
         }
 
+        const string StoreLink = "https://store.example/app";
+
         JToken Status(string version, JObject cdn)
         {
             int now = Now;
-            // The client reads maintenance[i].button for the i-th version, so one window (past when there is no
-            // maintenance) is always listed.
-            var window = new JObject
-            {
-                ["status"] = Maintenance == null ? "finished" : "active",
-                ["from"] = Maintenance == null ? now - 7200 : now - 60,
-                ["to"] = Maintenance == null ? now - 3600 : now + 3600,
-                ["message"] = Maintenance ?? "",
-                ["button"] = "https://store.example/app"
-            };
+            // A window is listed only while there is maintenance; each window and version entry carries the store link.
+            var windows = new JArray();
+            if (Maintenance != null)
+                windows.Add(new JObject { ["status"] = "active", ["from"] = now - 60, ["to"] = now + 3600, ["message"] = Maintenance, ["button"] = StoreLink });
             return Ok(new JObject
             {
                 ["cdnPrefix"] = cdn["prefix"],
-                ["maintenance"] = new JArray(window),
+                ["maintenance"] = windows,
                 ["assetBundle"] = new JObject { ["protocol"] = "https", ["domain"] = cdn["domain"], ["bucket"] = cdn["bucket"] },
-                ["versions"] = new JArray(new JObject { ["platform"] = "ios", ["version"] = version, ["description"] = "", ["force"] = ForceUpdate })
+                ["versions"] = new JArray(new JObject { ["platform"] = "ios", ["version"] = version, ["description"] = "", ["force"] = ForceUpdate, ["button"] = StoreLink })
             });
         }
 
